@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Call911.GUI;
+using Call911.Managers;
+
+public class AssignmentManager : BaseWindow {
+
+	
+	public Transform auto;
+	// Use this for initialization
+	void Start ()
+    {
+        transform.Find("Canvas/ReturnButton").GetComponent<Button>().onClick.AddListener(doNotBuyThis);
+    }
+
+    /// <summary>
+    /// Cancels the pending purchase by removing the current infrastructure from the level data. It
+    /// then clears the info text and hides the Auto panel.
+    /// </summary>
+    public void doNotBuyThis()
+    {
+        GameManager.instance.levelData.infrastructure.Remove(ManagmentManager.instance.getInfra);
+
+        transform.Find("Canvas/InfoMessage/Text").GetComponent<Text>().text = string.Empty;
+        auto = transform.Find("Canvas/Auto");
+        if (auto.gameObject.activeSelf)
+            auto.gameObject.SetActive(false);
+
+        Debug.Log(GameManager.instance.levelData.infrastructure.Count);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Call911.Loaders
+{
+    public class LoadingBehavior : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Start is empty, so this component has no runtime effect.
+/// </summary>
+public class MarginComponent : MonoBehaviour
+{
+    void Start()
+    {
+    }
+}
