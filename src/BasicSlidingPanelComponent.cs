@@ -41,6 +41,7 @@ public class BasicSlidingPanelComponent : MonoBehaviour,
 	void Start() {
 		nextButton.onClick.AddListener (nextPage);
 		prevButton.onClick.AddListener (previousPage);
+		_fastSwipeThresholdMaxLimit = Screen.width;
 
 		foreach (GameObject page in pages) {
 			// Positions are read once here, so pages moved later keep their old targets.

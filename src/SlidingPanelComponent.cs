@@ -58,6 +58,7 @@ public class SlidingPanelComponent : MonoBehaviour,
 		defaultPaddingLeft = container.GetComponent<HorizontalLayoutGroup> ().padding.left;
 		defaultPaddingRight = container.GetComponent<HorizontalLayoutGroup> ().padding.right;
 		defaultSpacing = container.GetComponent<HorizontalLayoutGroup> ().spacing;
+		_fastSwipeThresholdMaxLimit = Screen.width;
 
         if (nextButton != null) {
 			nextButton.GetComponent<Button>().onClick.AddListener(nextButton_Click);

@@ -1,0 +1,29 @@
+// The start: it does Unity's part and no more. It builds each scene in code as the editor scene
+// holds it, loads one by name and steps frames until the game quits.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+    public const float FrameTime = 1f / 30f;
+
+    /// <summary>
+    /// host SCENE [FRAMES]: loads SCENE and runs until Application.Quit, or for FRAMES frames.
+    /// </summary>
+    public static int Main(string[] args)
+    {
+        Scenes.Register();
+        if (args.Length == 0)
+        {
+            Console.Error.WriteLine("usage: host SCENE [FRAMES]");
+            return 2;
+        }
+        Engine.LoadScene(args[0]);
+        int frames = args.Length > 1 ? int.Parse(args[1]) : int.MaxValue;
+        for (int frame = 0; frame < frames && !Engine.quitRequested; frame++)
+        {
+            Engine.Step(FrameTime);
+        }
+        return 0;
+    }
+}

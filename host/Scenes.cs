@@ -1,0 +1,7 @@
+// The scenes, built in code as the editor holds them, registered with the engine by name.
+public static class Scenes
+{
+    public static void Register()
+    {
+    }
+}

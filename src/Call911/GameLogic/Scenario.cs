@@ -1,0 +1,10 @@
+namespace Call911.GameLogic
+{
+    /// <summary>
+    /// A campaign city.
+    /// </summary>
+    public class Scenario
+    {
+        // pending #4
+    }
+}

@@ -1,0 +1,59 @@
+// Stand-in for the A* Pathfinding Project (Pathfinding): Seeker, Path, GraphNode and Int3. The
+// road-graph search is not here yet, so a path has no nodes.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Pathfinding
+{
+    /// <summary>
+    /// A position in whole millimetres: Precision units to one world unit.
+    /// </summary>
+    public struct Int3
+    {
+        public const int Precision = 1000;
+
+        public int x;
+        public int y;
+        public int z;
+
+        public static explicit operator Vector3(Int3 p)
+        {
+            return new Vector3(p.x / (float)Precision, p.y / (float)Precision, p.z / (float)Precision);
+        }
+    }
+
+    public class GraphNode
+    {
+        public Int3 position;
+    }
+
+    public class Path
+    {
+        /// <summary>
+        /// The nodes from start to end.
+        /// </summary>
+        public List<GraphNode> path = new List<GraphNode>();
+    }
+
+    public delegate void OnPathDelegate(Path p);
+
+    public class Seeker : MonoBehaviour
+    {
+        // pending #8
+        public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
+        {
+            Path found = new Path();
+            callback?.Invoke(found);
+            return found;
+        }
+    }
+}
+
+namespace Pathfinding.Serialization.JsonFx
+{
+    // Only named in a using. A namespace with no type isn't written to the assembly, and the
+    // game's using would then not compile; this type keeps it.
+    internal static class NamespaceMarker
+    {
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts with an empty engine and its own persistent and cache folders.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly string folder = Path.Combine(Path.GetTempPath(), "call911-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected EngineTest()
+    {
+        Engine.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(folder, "persistent"));
+        Environment.SetEnvironmentVariable("UNITY_TEMPORARY_CACHE_PATH", Path.Combine(folder, "cache"));
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        if (Directory.Exists(folder))
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    protected static void Frames(int count, float deltaTime = 0.25f, params KeyCode[] keys)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Engine.Step(deltaTime, keys);
+        }
+    }
+
+    /// <summary>
+    /// An inactive object, so fields can be set before Awake, as a scene does.
+    /// </summary>
+    protected static GameObject Inactive(string name, Transform parent = null)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+}
