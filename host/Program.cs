@@ -1,6 +1,7 @@
 // The start: it does Unity's part and no more. It builds each scene in code as the editor scene
 // holds it, loads one by name and steps frames until the game quits.
 using System;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -8,7 +9,8 @@ public static class Program
     public const float FrameTime = 1f / 30f;
 
     /// <summary>
-    /// host SCENE [FRAMES]: loads SCENE and runs until Application.Quit, or for FRAMES frames.
+    /// host SCENE [FRAMES]: loads SCENE and runs, at 30 frames a second, until Application.Quit or
+    /// for FRAMES frames.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -23,6 +25,7 @@ public static class Program
         for (int frame = 0; frame < frames && !Engine.quitRequested; frame++)
         {
             Engine.Step(FrameTime);
+            Thread.Sleep(TimeSpan.FromSeconds(FrameTime));
         }
         return 0;
     }

@@ -3,5 +3,6 @@ public static class Scenes
 {
     public static void Register()
     {
+        UnityEngine.Engine.RegisterScene("Menu", MenuScene.Build);
     }
 }

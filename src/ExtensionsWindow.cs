@@ -49,6 +49,11 @@ public class ExtensionsWindow : MonoBehaviour
             searchAndRescueDLC.buyButton.onClick.AddListener(InAppPurchaseComponent.instance.BuySearchAndRescueDLC);
         }
 
+        if (restorePurchasesButton)
+        {
+            restorePurchasesButton.onClick.AddListener(restorePurchases);
+        }
+
         // DLC description panel
         if (firstResponseDLC.showDescriptionButton)
         {

@@ -133,13 +133,13 @@ public class ExternalAssetsManager : Singleton<ExternalAssetsManager>
 
 	IEnumerator getCallsAudio()
 	{
+		// A bundle missing from its path is downloaded first, then loaded.
 		foreach(ContentInfo content in requiredAssetBundles)
 		{
-			AssetBundleManager.instance.loadAllCallsAudio(content.urlToSave);
+			if(!File.Exists(content.path))
+				yield return AssetBundleManager.instance.downloadAssetBundle(content.name);
+			yield return AssetBundleManager.instance.loadAssetBundles();
 		}
-
-		// Each bundle load is started synchronously above; this only yields one frame.
-		yield return null;
 	}
 
 	IEnumerator getDLC()

@@ -12,9 +12,20 @@ public abstract class EngineTest : IDisposable
 {
     protected readonly string folder = Path.Combine(Path.GetTempPath(), "call911-tests-" + Guid.NewGuid().ToString("N"));
 
+    /// <summary>
+    /// Requests go to a local port where nothing listens, never to the hosts the game names.
+    /// </summary>
+    static EngineTest()
+    {
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
+        Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:9");
+        Scenes.Register();
+    }
+
     protected EngineTest()
     {
         Engine.Reset();
+        GameOrientation.current = GameOrientation.ORIENTATION_MODE.PORTRAIT;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(folder, "persistent"));
         Environment.SetEnvironmentVariable("UNITY_TEMPORARY_CACHE_PATH", Path.Combine(folder, "cache"));
     }
@@ -34,6 +45,12 @@ public abstract class EngineTest : IDisposable
         {
             Engine.Step(deltaTime, keys);
         }
+    }
+
+    protected static void Load(string scene)
+    {
+        Engine.LoadScene(scene);
+        Frames(1);
     }
 
     /// <summary>

@@ -17,8 +17,30 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork
     }
 
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+
     public static class Application
     {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>
+        /// Told of every Debug message; errors and exceptions come with a stack trace.
+        /// </summary>
+        public static event LogCallback logMessageReceived;
+
+        internal static void Logged(object message, LogType type)
+        {
+            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + message);
+            logMessageReceived?.Invoke(message + "", type == LogType.Error || type == LogType.Exception ? Environment.StackTrace : "", type);
+        }
+
         public static bool isEditor
         {
             get { return false; }
@@ -108,22 +130,22 @@ namespace UnityEngine
     {
         public static void Log(object message)
         {
-            Console.WriteLine(message);
+            Application.Logged(message, LogType.Log);
         }
 
         public static void LogWarning(object message)
         {
-            Console.WriteLine("Warning: " + message);
+            Application.Logged(message, LogType.Warning);
         }
 
         public static void LogError(object message)
         {
-            Console.WriteLine("Error: " + message);
+            Application.Logged(message, LogType.Error);
         }
 
         public static void LogException(Exception exception)
         {
-            Console.WriteLine("Exception: " + exception);
+            Application.Logged(exception, LogType.Exception);
         }
     }
 

@@ -108,6 +108,11 @@ namespace UnityEngine.Events
             listeners.Remove(call);
         }
 
+        public void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())
@@ -165,6 +170,32 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    /// <summary>
+    /// Setting isOn fires onValueChanged only when the value changes.
+    /// </summary>
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        private bool value;
+
+        public bool isOn
+        {
+            get { return value; }
+            set
+            {
+                if (this.value != value)
+                {
+                    this.value = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
     }
 
     public class ScrollRect : UIBehaviour
