@@ -2,6 +2,7 @@
 // wires them.
 using System;
 using Call911.Assets;
+using Call911.GUI;
 using Call911.Managers;
 using LocalizationEditor;
 using UnityEngine;
@@ -13,6 +14,12 @@ public static class MenuScene
 {
     public static void Build()
     {
+        // The bundle managers start first, so their folders are set before anything loads.
+        new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>().crcAndroid = 614377127;
+        AssetDLCManager dlc = new GameObject("AssetDLCManager").AddComponent<AssetDLCManager>();
+        dlc.everyLifeMattersDLC = new BundleDLC { name = "elm", crcAndroid = 2207545197, mbSize = 100 };
+        dlc.searchAndRescueDLC = new BundleDLC { name = "sar", crcAndroid = 1003237229, mbSize = 100 };
+
         Transform canvas = Node("Canvas", null).transform;
         canvas.gameObject.AddComponent<Canvas>();
         GameObject managers = new GameObject("Managers");
@@ -24,10 +31,7 @@ public static class MenuScene
         managers.AddComponent<GameContent>();
         managers.AddComponent<ExternalAssetsManager>();
         managers.AddComponent<PlayerProfileManager>();
-        new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
-        AssetDLCManager dlc = new GameObject("AssetDLCManager").AddComponent<AssetDLCManager>();
-        dlc.everyLifeMattersDLC = new BundleDLC { name = "elm", mbSize = 100 };
-        dlc.searchAndRescueDLC = new BundleDLC { name = "sar", mbSize = 100 };
+        managers.AddComponent<InfoNotice>();
         PrefabsDatabase prefabs = managers.AddComponent<PrefabsDatabase>();
         prefabs.prefabs["CityPrefab"] = () => LabelledButton("CityPrefab", null).gameObject;
         prefabs.prefabs["BadgePanel"] = BadgePanel;
@@ -56,6 +60,8 @@ public static class MenuScene
         achievements.achievementsWindow = Node("AchievementsWindow", canvas, false);
         achievements.achievementsWindowMobile = Node("AchievementsWindowMobile", canvas, false);
         achievements.badgesGrid = Node("BadgesGrid", achievements.achievementsWindow.transform);
+        achievements.achievementsWindow.AddComponent<GameObjectSwitchComponent>().objectsList = new[] { achievements.badgesGrid };
+        achievements.achievementsWindowMobile.AddComponent<GameObjectSwitchComponent>().objectsList = new[] { achievements.badgesGrid };
         achievements.achievementButton = LabelledButton("Achievements", menuButtons.transform, "menu.achievements");
         achievements.backButton = LabelledButton("Back", achievements.achievementsWindow.transform, "menu.back");
         achievements.backButtonMobile = LabelledButton("Back", achievements.achievementsWindowMobile.transform, "menu.back");

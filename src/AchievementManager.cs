@@ -53,6 +53,8 @@ public class AchievementManager : Singleton<AchievementManager> {
 
     void googlePlayGamesInit()
     {
+        PlayGamesPlatform.Activate();
+        Social.localUser.Authenticate(AuthenticationHelper.authenticationResult);
     }
 
     /// <summary>

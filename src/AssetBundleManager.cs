@@ -105,6 +105,8 @@ public class AssetBundleManager : MonoBehaviour
             {
                 isLoaded = false;
                 Debug.Log("[Asset Bundle] error: " + www.error);
+                // A bundle that fails to load is removed, so the next try downloads it again.
+                deleteLocalAssetBundle();
             }
             www.Dispose();
             // Cleared on both paths so a later call can retry.
@@ -171,6 +173,7 @@ public class AssetBundleManager : MonoBehaviour
     {
         callsBundleName = CALLS_BUNDLE_NAME;
         assetBundleDir = Application.persistentDataPath + "/Bundles";
+        Directory.CreateDirectory(assetBundleDir);
         localBundlesURL = "file:///" + assetBundleDir;
     }
 

@@ -47,6 +47,7 @@ public class AssetDLCManager : MonoBehaviour
     {
         // The trailing slash matters because pack names are appended directly.
         assetBundleDir = Application.persistentDataPath + "/Bundles/DLC/";
+        Directory.CreateDirectory(assetBundleDir);
         localBundlesURL = "file:///" + assetBundleDir;
         serviceBundlesURL += "android/";
     }

@@ -27,7 +27,7 @@ public class AuthenticationHelper
 	/// Authentication callback; both loaders are hidden and the in-progress flag is cleared
 	/// whatever the outcome.
 	/// </summary>
-	private static void authenticationResult(bool success)
+	internal static void authenticationResult(bool success)
 	{
 		TipManager.instance.loader.SetActive(false);
 		TipManager.instance.loaderMobile.SetActive(false);

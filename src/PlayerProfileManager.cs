@@ -35,6 +35,7 @@ public class PlayerProfileManager : Singleton<PlayerProfileManager>
 		} else {
 			createNewPlayerProfile();
 		}
+		profileInstance.checkAchievements();
 	}
 
 	#region deserialization / serialization

@@ -12,13 +12,20 @@ public abstract class EngineTest : IDisposable
 {
     protected readonly string folder = Path.Combine(Path.GetTempPath(), "call911-tests-" + Guid.NewGuid().ToString("N"));
 
+    private static readonly StandInServer server;
+
     /// <summary>
-    /// Requests go to a local port where nothing listens, never to the hosts the game names.
+    /// Requests go through the proxy settings to the stand-in server, never to the hosts the game
+    /// names.
     /// </summary>
     static EngineTest()
     {
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
-        Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:9");
+        string authority = Path.Combine(Path.GetTempPath(), "call911-tests-authority-" + Guid.NewGuid().ToString("N") + ".pem");
+        server = new StandInServer(Path.Combine(AppContext.BaseDirectory, "content"), 0, authority);
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+        Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + server.Port);
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", authority);
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(authority);
         Scenes.Register();
     }
 
@@ -26,6 +33,8 @@ public abstract class EngineTest : IDisposable
     {
         Engine.Reset();
         GameOrientation.current = GameOrientation.ORIENTATION_MODE.PORTRAIT;
+        PlayerProfileManager.profileInstance = null;
+        NotificationHelper.isError = false;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(folder, "persistent"));
         Environment.SetEnvironmentVariable("UNITY_TEMPORARY_CACHE_PATH", Path.Combine(folder, "cache"));
     }
@@ -51,6 +60,20 @@ public abstract class EngineTest : IDisposable
     {
         Engine.LoadScene(scene);
         Frames(1);
+    }
+
+    /// <summary>
+    /// Steps frames, with time for requests to answer, until the condition holds.
+    /// </summary>
+    protected static void Until(Func<bool> condition)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition() && clock.Elapsed.TotalSeconds < 30)
+        {
+            Frames(1, 0.1f);
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.True(condition());
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for Unity's WWW, UnityEngine.Networking.UnityWebRequest, AssetBundle,
 // AssetBundleManifest and Caching. Requests really run, on a Task: http(s) through one shared
-// HttpClient (which honours the http_proxy, https_proxy and no_proxy variables), file:// URLs and
+// HttpClient (which honours the http_proxy, https_proxy and no_proxy variables, and trusts the
+// authorities in the file SSL_CERT_FILE names, as read when a request is made), file:// URLs and
 // plain paths from disk. A bundle is a ZIP file with one entry per asset, named by the entry's
 // file name without extension.
 using System;
@@ -9,6 +10,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -21,7 +24,23 @@ namespace UnityEngine
     /// </summary>
     internal sealed class WebDownload
     {
-        private static readonly HttpClient client = new HttpClient();
+        private static readonly HttpClient client = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = Trusted });
+
+        private static bool Trusted(HttpRequestMessage request, X509Certificate2 certificate, X509Chain chain, SslPolicyErrors errors)
+        {
+            string authorities = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
+            if (errors != SslPolicyErrors.RemoteCertificateChainErrors || string.IsNullOrEmpty(authorities) || !File.Exists(authorities))
+            {
+                return errors == SslPolicyErrors.None;
+            }
+            using (X509Chain own = new X509Chain())
+            {
+                own.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+                own.ChainPolicy.CustomTrustStore.ImportFromPemFile(authorities);
+                own.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                return own.Build(certificate);
+            }
+        }
         private readonly CancellationTokenSource cancel = new CancellationTokenSource();
         private readonly string url;
         private readonly Func<byte[], string> whenRead;

@@ -1,14 +1,33 @@
 namespace Call911.GameLogic
 {
     /// <summary>
-    /// A campaign city, locked until the one before it is done.
+    /// A campaign city, locked until the one before it is done. Scenario maps have their own map
+    /// id, one of Scenarios, and the city's name and country to look it up by.
     /// </summary>
     public class Scenario
     {
+        /// <summary>
+        /// The maps made for scenarios; each name is also the map's id.
+        /// </summary>
+        public enum Scenarios
+        {
+            campaign_miami,
+            campaign_detroit
+        }
+
         public string cityName;
         public string cityId;
         public bool locked = true;
-        // pending #4
+        public Scenarios scenario;
+        public City city = new City();
+        /// <summary>
+        /// Set when the map has day and night backgrounds rather than one.
+        /// </summary>
+        public string dayRoadsChart;
+        /// <summary>
+        /// The map is fetched from the resource server rather than the CDN.
+        /// </summary>
+        public bool noDownload;
 
         public Scenario()
         {
@@ -18,6 +37,22 @@ namespace Call911.GameLogic
         {
             this.cityName = cityName;
             this.cityId = cityId;
+        }
+    }
+
+    public class City
+    {
+        public string name = "";
+        public string country = "";
+
+        public string GetName()
+        {
+            return name;
+        }
+
+        public string GetCountry()
+        {
+            return country;
         }
     }
 }
