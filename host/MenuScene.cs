@@ -35,6 +35,11 @@ public static class MenuScene
         PrefabsDatabase prefabs = managers.AddComponent<PrefabsDatabase>();
         prefabs.prefabs["CityPrefab"] = () => LabelledButton("CityPrefab", null).gameObject;
         prefabs.prefabs["BadgePanel"] = BadgePanel;
+        prefabs.prefabs["DetectedCityTag"] = () => LabelledButton("DetectedCityTag", null).gameObject;
+        prefabs.prefabs["PathLine"] = PathLine;
+        managers.AddComponent<GoogleAnalyticsV3>();
+        managers.AddComponent<ConsoleManager>();
+        managers.AddComponent<MapDownloader>();
 
         GameObject menuButtons = Node("MenuButtons", canvas);
         TipManager tips = BuildTips(managers, canvas, menuButtons);
@@ -180,6 +185,14 @@ public static class MenuScene
         opens.landscapeWindow = landscapeWindow;
         opens.portraitWindow = portraitWindow;
         button.SetActive(true);
+    }
+
+    public static GameObject PathLine()
+    {
+        PathLineNew line = Node<PathLineNew>("PathLine", null);
+        line.newline = line.gameObject.AddComponent<Vectrosity.VectorObject2D>();
+        line.lineEnding = Node("LineEnding", line.transform).transform;
+        return line.gameObject;
     }
 
     static GameObject BadgePanel()

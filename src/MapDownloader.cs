@@ -69,6 +69,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 	
 	void Start ()
 	{
+		Directory.CreateDirectory(Application.temporaryCachePath + "/Maps/");
 	}
 	
 	public IEnumerator downloadContent(System.Action onEnd)
@@ -642,6 +643,11 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		city3.population = cft.population;
 		
 		city.GetComponentInChildren<Text> ().text = cityInfo;
+		// A suggestion has no id: picking it searches again by its name.
+		city3.button.onClick.AddListener(delegate {
+			PopUpManager.instance.hidePopUp();
+			StartCoroutine(cft.id == null ? checkTranslator(cityname) : checkMaps(cft.id, cityname));
+		});
 		
 		city.transform.SetParent (Singleton<PopUpManager>.instance.citiesContainer,false);
 	}

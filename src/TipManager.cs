@@ -44,7 +44,7 @@ public class TipManager : Singleton<TipManager>
         get { return GameOrientation.current == GameOrientation.ORIENTATION_MODE.LANDSCAPE; }
     }
 
-    public void displayLoaderWithTip(string message, bool withTip, bool hideButtons)
+    public void displayLoaderWithTip(string message, bool withTip = false, bool hideButtons = true)
     {
         GameObject shown = isLandscape ? loader : loaderMobile;
         shown.SetActive(true);

@@ -1,5 +1,6 @@
 // Stand-in for the A* Pathfinding Project (Pathfinding): Seeker, Path, GraphNode and Int3. The
 // road-graph search is not here yet, so a path has no nodes.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,11 +21,28 @@ namespace Pathfinding
         {
             return new Vector3(p.x / (float)Precision, p.y / (float)Precision, p.z / (float)Precision);
         }
+
+        public static explicit operator Int3(Vector3 p)
+        {
+            return new Int3 { x = (int)Math.Round(p.x * Precision), y = (int)Math.Round(p.y * Precision), z = (int)Math.Round(p.z * Precision) };
+        }
     }
 
     public class GraphNode
     {
         public Int3 position;
+        /// <summary>
+        /// The nodes reached from this one.
+        /// </summary>
+        public List<GraphNode> connections = new List<GraphNode>();
+    }
+
+    /// <summary>
+    /// The graph that seekers search, set by the scene's map when it loads.
+    /// </summary>
+    public static class AstarPath
+    {
+        public static List<GraphNode> graph = new List<GraphNode>();
     }
 
     public class Path

@@ -7,13 +7,16 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
+using System.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 
 public sealed class StandInServer : IDisposable
 {
@@ -92,16 +95,71 @@ public sealed class StandInServer : IDisposable
 
     private void Respond(Stream stream, string method, Uri url)
     {
+        if (url.AbsolutePath == "/call911_s/translator")
+        {
+            Send(stream, method, "200 OK", Encoding.UTF8.GetBytes(Translate(url.Query)));
+            return;
+        }
         string file = Path.GetFullPath(Path.Combine(contentFolder, Uri.UnescapeDataString(url.AbsolutePath).TrimStart('/')));
         byte[] body = file.StartsWith(contentFolder + Path.DirectorySeparatorChar) && File.Exists(file) ? File.ReadAllBytes(file) : null;
-        string status = body == null ? "404 Not Found" : "200 OK";
-        body = body ?? Encoding.UTF8.GetBytes("not found");
+        Send(stream, method, body == null ? "404 Not Found" : "200 OK", body ?? Encoding.UTF8.GetBytes("not found"));
+    }
+
+    private static void Send(Stream stream, string method, string status, byte[] body)
+    {
         Write(stream, "HTTP/1.1 " + status + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
         if (method != "HEAD")
         {
             stream.Write(body, 0, body.Length);
         }
         stream.Flush();
+    }
+
+    /// <summary>
+    /// The map service's city lookup, from the city list in call911_s/cities.xml: the cities named
+    /// so (towns only when asked), else error 2 when none of them can be played; names that begin
+    /// alike as suggestions (error 1); else error 0. An empty name is a server error, 255.
+    /// </summary>
+    private string Translate(string query)
+    {
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        foreach (string pair in query.TrimStart('?').Split('&', StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] parts = pair.Split('=', 2);
+            parameters[parts[0]] = parts.Length > 1 ? Uri.UnescapeDataString(parts[1]).Trim().ToLowerInvariant() : "";
+        }
+        string name = parameters.TryGetValue("cityname", out string given) ? given : "";
+        if (name.Length == 0)
+        {
+            return "<osm><error>255</error></osm>";
+        }
+        bool towns = parameters.TryGetValue("towns", out string withTowns) && withTowns == "yes";
+        List<XElement> known = XDocument.Load(Path.Combine(contentFolder, "call911_s", "cities.xml")).Root.Elements("city")
+            .Where(city => towns || (string)city.Attribute("town") != "yes").ToList();
+        List<XElement> named = known.Where(city => ((string)city.Attribute("name")).ToLowerInvariant() == name).ToList();
+        List<XElement> playable = named.Where(city => (string)city.Attribute("playable") != "no").ToList();
+        if (playable.Count > 0)
+        {
+            return "<osm>" + string.Concat(playable.Select(city => "<city><node id=\"" + city.Attribute("id").Value + "\">"
+                + string.Concat(new[] { "name", "population", "is_in" }.Select(key => Tag(key, city.Attribute(key))))
+                + Tag("is_in:country", city.Attribute("country")) + Tag("is_in:state", city.Attribute("region")) + "</node></city>")) + "</osm>";
+        }
+        if (named.Count > 0)
+        {
+            return "<osm><error>2</error></osm>";
+        }
+        string start = name.Substring(0, Math.Min(3, name.Length));
+        List<string> similar = known.Select(city => (string)city.Attribute("name")).Where(other => other.ToLowerInvariant().StartsWith(start)).Distinct().ToList();
+        if (similar.Count > 0)
+        {
+            return "<osm><error>1</error>" + string.Concat(similar.Select(other => "<sug name=\"" + SecurityElement.Escape(other) + "\"/>")) + "</osm>";
+        }
+        return "<osm><error>0</error></osm>";
+    }
+
+    private static string Tag(string key, XAttribute value)
+    {
+        return value == null ? "" : "<tag k=\"" + key + "\" v=\"" + SecurityElement.Escape(value.Value) + "\"/>";
     }
 
     private X509Certificate2 CertificateFor(string host)

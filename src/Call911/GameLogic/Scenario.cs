@@ -15,7 +15,6 @@ namespace Call911.GameLogic
             campaign_detroit
         }
 
-        public string cityName;
         public string cityId;
         public bool locked = true;
         public Scenarios scenario;
@@ -35,7 +34,7 @@ namespace Call911.GameLogic
 
         public Scenario(string cityName, string cityId)
         {
-            this.cityName = cityName;
+            city.name = cityName;
             this.cityId = cityId;
         }
     }
