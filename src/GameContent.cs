@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Call911.General;
 
 /// <summary>
@@ -5,6 +6,15 @@ using Call911.General;
 /// </summary>
 public class GameContent : Singleton<GameContent>
 {
+    /// <summary>
+    /// The ids of the calls that ring only once in a city.
+    /// </summary>
+    public List<string> getAllGenerableOnceConversations()
+    {
+        // pending #9
+        return new List<string>();
+    }
+
     public bool hasDLCELM()
     {
         return InAppPurchaseComponent.instance.IsPurchased(InAppPurchaseComponent.instance.everyLifeMattersDLC.id) && PreferencesEdit.instance.isEveryLifeMattersDLC;

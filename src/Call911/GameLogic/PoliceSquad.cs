@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Call911.GameLogic;
+using Call911.Managers;
 using System.Xml.Serialization;
 
 namespace Call911.GameLogic

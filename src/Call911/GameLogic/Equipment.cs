@@ -1,0 +1,44 @@
+using System;
+using System.Xml.Serialization;
+using UnityEngine;
+
+namespace Call911.GameLogic
+{
+    /// <summary>
+    /// A kind of equipment: bonus names the work codes it helps with, weapon damage is its hit in
+    /// a fight (0 for no weapon).
+    /// </summary>
+    public class EquipmentType
+    {
+        public string id;
+        public string name;
+        public int price;
+        public string bonus = string.Empty;
+        public float weapon;
+    }
+
+    [Serializable]
+    public class EquipmentInstance : GameLogicObject
+    {
+        public string ofTypeId;
+
+        [XmlIgnore]
+        public TeamMember assignedToPoliceman;
+
+        [XmlIgnore]
+        public EquipmentType ofType
+        {
+            get { return TypeDatabase<EquipmentType>.get("EquipmentTypes", ofTypeId, type => type.id); }
+        }
+
+        public bool isWeapon()
+        {
+            return ofType.weapon > 0;
+        }
+
+        public override string getName()
+        {
+            return LocalizationEditor.LEManager.Get(ofType.name);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Xml.Serialization;
+using UnityEngine;
+
+namespace Call911.GameLogic
+{
+    /// <summary>
+    /// A kind of building the player can own, such as a station.
+    /// </summary>
+    public class InfrastructureType
+    {
+        public string id;
+        public string name;
+        public int price;
+        public string iconName;
+
+        [XmlIgnore]
+        public Sprite icon
+        {
+            get { return getSprite(); }
+        }
+
+        public Sprite getSprite()
+        {
+            return Resources.Load<Sprite>("Icons/Infrastructure/" + iconName);
+        }
+    }
+
+    /// <summary>
+    /// A building placed at a point of the map.
+    /// </summary>
+    [Serializable]
+    public class InfrastructureInst : GameLogicObject
+    {
+        public string ofTypeId;
+        public double lat;
+        public double lon;
+
+        [XmlIgnore]
+        public InfrastructureType ofType
+        {
+            get { return TypeDatabase<InfrastructureType>.get("InfrastructureTypes", ofTypeId, type => type.id); }
+        }
+
+        [XmlIgnore]
+        public MapPoint mp
+        {
+            get { return new MapPoint { lat = lat, lon = lon }; }
+        }
+    }
+}

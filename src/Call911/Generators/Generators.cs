@@ -1,0 +1,3 @@
+namespace Call911.Generators
+{
+}
