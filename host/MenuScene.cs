@@ -102,7 +102,7 @@ public static class MenuScene
         rateUs.rateNeverButton = LabelledButton("Never", rateUs.popUp.transform, "popup.rateus.never");
     }
 
-    static TipManager BuildTips(GameObject managers, Transform canvas, GameObject menuButtons)
+    public static TipManager BuildTips(GameObject managers, Transform canvas, GameObject menuButtons)
     {
         TipManager tips = managers.AddComponent<TipManager>();
         tips.tipsCount = 3;
@@ -123,7 +123,7 @@ public static class MenuScene
         return tips;
     }
 
-    static void BuildPopUp(GameObject managers, Transform canvas)
+    public static void BuildPopUp(GameObject managers, Transform canvas)
     {
         PopUpManager popUps = managers.AddComponent<PopUpManager>();
         popUps.alertPanel = Node("AlertPanel", canvas, false);

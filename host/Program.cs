@@ -10,7 +10,8 @@ public static class Program
 
     /// <summary>
     /// host SCENE [FRAMES]: loads SCENE and runs, at 30 frames a second, until Application.Quit or
-    /// for FRAMES frames.
+    /// for FRAMES frames. host SCENE play-duty: plays one duty with the DutyPlayer's taps, as fast
+    /// as the frames go, and quits at its settlement.
     /// </summary>
     public static int Main(string[] args)
     {
@@ -21,11 +22,19 @@ public static class Program
             return 2;
         }
         Engine.LoadScene(args[0]);
-        int frames = args.Length > 1 ? int.Parse(args[1]) : int.MaxValue;
+        DutyPlayer player = args.Length > 1 && args[1] == "play-duty" ? new DutyPlayer() : null;
+        int frames = args.Length > 1 && player == null ? int.Parse(args[1]) : int.MaxValue;
         for (int frame = 0; frame < frames && !Engine.quitRequested; frame++)
         {
             Engine.Step(FrameTime);
-            Thread.Sleep(TimeSpan.FromSeconds(FrameTime));
+            if (player != null)
+            {
+                player.Tap();
+            }
+            else
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(FrameTime));
+            }
         }
         return 0;
     }

@@ -4,5 +4,6 @@ public static class Scenes
     public static void Register()
     {
         UnityEngine.Engine.RegisterScene("Menu", MenuScene.Build);
+        UnityEngine.Engine.RegisterScene("Game", GameScene.Build);
     }
 }

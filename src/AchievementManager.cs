@@ -54,7 +54,10 @@ public class AchievementManager : Singleton<AchievementManager> {
     void googlePlayGamesInit()
     {
         PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate(AuthenticationHelper.authenticationResult);
+        if (Social.localUser.authenticated)
+            loadAchievements();
+        else
+            Social.localUser.Authenticate(AuthenticationHelper.authenticationResult);
     }
 
     /// <summary>

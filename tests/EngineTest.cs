@@ -35,6 +35,7 @@ public abstract class EngineTest : IDisposable
         GameOrientation.current = GameOrientation.ORIENTATION_MODE.PORTRAIT;
         PlayerProfileManager.profileInstance = null;
         NotificationHelper.isError = false;
+        GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(folder, "persistent"));
         Environment.SetEnvironmentVariable("UNITY_TEMPORARY_CACHE_PATH", Path.Combine(folder, "cache"));
     }

@@ -43,7 +43,7 @@ namespace GooglePlayGames
 
         public void SignOut()
         {
-            user.signedIn = false;
+            user.authenticated = false;
             Log("signed out");
         }
 
@@ -102,11 +102,11 @@ namespace GooglePlayGames
 
     public class PlayGamesLocalUser : ILocalUser
     {
-        internal bool signedIn;
+        public bool authenticated { get; internal set; }
 
         public void Authenticate(Action<bool> callback)
         {
-            signedIn = true;
+            authenticated = true;
             PlayGamesPlatform.Log("signed in");
             callback?.Invoke(true);
         }
@@ -117,7 +117,7 @@ namespace GooglePlayGames
         /// </summary>
         public void GetStats(Action<CommonStatusCodes, PlayerStats> callback)
         {
-            callback?.Invoke(signedIn ? CommonStatusCodes.Success : CommonStatusCodes.SignInRequired, new PlayerStats());
+            callback?.Invoke(authenticated ? CommonStatusCodes.Success : CommonStatusCodes.SignInRequired, new PlayerStats());
         }
     }
 

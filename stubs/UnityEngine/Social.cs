@@ -56,6 +56,8 @@ namespace UnityEngine.SocialPlatforms
 
     public interface ILocalUser
     {
+        bool authenticated { get; }
+
         void Authenticate(Action<bool> callback);
     }
 

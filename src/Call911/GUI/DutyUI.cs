@@ -15,57 +15,125 @@ namespace Call911.GUI
     public class TopPanel : MonoBehaviour
     {
         public Clock clock;
+        /// <summary>
+        /// Seconds of game time in a duty.
+        /// </summary>
+        public float dutyTime = 600f;
 
+        /// <summary>
+        /// Readies the clock for a new duty.
+        /// </summary>
         public void clear()
         {
-            // pending #7
+            GameManager.instance.timeLeft = dutyTime;
         }
     }
 
     /// <summary>
-    /// Shows the time left of the duty and the game speed, and asks for speed changes.
+    /// Shows the time left of the duty, and a button per game speed: the current speed's button is
+    /// the one that can't be pressed.
     /// </summary>
     public class Clock : MonoBehaviour
     {
+        public static readonly float[] speeds = { 0f, 0.2f, 1f, 2f, 4f };
+
+        public Text timeText;
+        public Button[] speedButtons;
+
+        void Start()
+        {
+            for (int i = 0; i < speeds.Length; i++)
+            {
+                float speed = speeds[i];
+                speedButtons[i].onClick.AddListener(() => changeTimeRequest(speed));
+            }
+        }
+
+        void Update()
+        {
+            int secondsLeft = (int)GameManager.instance.timeLeft;
+            timeText.text = string.Format("{0}:{1:00}", secondsLeft / 60, secondsLeft % 60);
+        }
+
         public void changeTimeRequest(float speed)
         {
             GameManager.instance.changeTimeRequest(speed);
         }
 
+        /// <summary>
+        /// Locked buttons can't be pressed at all.
+        /// </summary>
         public void setSpeedHighlight(float speed, bool lockButtons)
         {
-            // pending #7
+            for (int i = 0; i < speeds.Length; i++)
+            {
+                speedButtons[i].interactable = !lockButtons && speeds[i] != speed;
+            }
         }
     }
 
     /// <summary>
-    /// The duty's reputation and cash.
+    /// The duty's reputation and the cash.
     /// </summary>
     public class InfoPanel : MonoBehaviour
     {
+        public Text reputationText;
+        public Text cashText;
+
         public void UpdateInfoPanel()
         {
-            // pending #7
+            LevelData level = GameManager.instance.levelData;
+            reputationText.text = level.statistics.reputation.ToString("0.#");
+            cashText.text = level.cash.ToString();
         }
     }
 
     /// <summary>
-    /// The settlement at the end of a duty.
+    /// The settlement at the end of a duty. Once closed, the city's end conditions are checked.
     /// </summary>
     public class DutySummary : MonoBehaviour
     {
         public bool canCheckConditions;
         public Transform teamMembersParent;
+        public Text summaryText;
 
         public void showSummary()
         {
-            // pending #7
+            LevelData level = GameManager.instance.levelData;
+            LevelStatistics duty = level.statistics;
+            summaryText.text = string.Join("\n", new[]
+            {
+                Line("summary.reports_done", duty.reportsDoneTotal),
+                Line("summary.reports_unresolved", duty.unresolvedReports),
+                Line("summary.reputation", duty.reputation.ToString("0.#")),
+                Line("summary.efficiency", duty.getEfficiency(duty.maxReputationToGet) + "%"),
+                Line("summary.awards", duty.financialAwards),
+                Line("summary.base_income", level.baseIncome),
+                Line("summary.salaries", -level.getSalaries()),
+                Line("summary.maintenance", -level.getVehiclesMaintenance()),
+                Line("summary.cash", level.cash)
+            });
+            Debug.Log(summaryText.text);
+            // pending #13
             gameObject.SetActive(true);
         }
 
         public void hideSummary()
         {
             gameObject.SetActive(false);
+            if (canCheckConditions)
+            {
+                canCheckConditions = false;
+                if (!GameManager.instance.checkIfFailure() && LevelData.isCareer)
+                {
+                    GameManager.instance.checkIfSuccess(GameManager.instance.showUnlockedCity);
+                }
+            }
+        }
+
+        private static string Line(string key, object value)
+        {
+            return LocalizationEditor.LEManager.Get(key) + " " + value;
         }
     }
 

@@ -10,10 +10,15 @@ namespace Call911.GameLogic
     /// </summary>
     public class EquipmentType
     {
+        [XmlAttribute]
         public string id;
+        [XmlAttribute]
         public string name;
+        [XmlAttribute]
         public int price;
+        [XmlAttribute]
         public string bonus = string.Empty;
+        [XmlAttribute]
         public float weapon;
     }
 

@@ -9,9 +9,13 @@ namespace Call911.GameLogic
     /// </summary>
     public class InfrastructureType
     {
+        [XmlAttribute]
         public string id;
+        [XmlAttribute]
         public string name;
+        [XmlAttribute]
         public int price;
+        [XmlAttribute]
         public string iconName;
 
         [XmlIgnore]

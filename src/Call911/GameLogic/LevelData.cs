@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Xml.Serialization;
+using UnityEngine;
 using Call911.General;
 using Call911.Report;
+using Call911.Managers;
 
 namespace Call911.GameLogic
 {
@@ -82,9 +85,60 @@ namespace Call911.GameLogic
             // pending #12
         }
 
+        /// <summary>
+        /// Where the city's game is kept: chapter careers under Stories, daily routines under
+        /// Career, anything else as the single city's last duty.
+        /// </summary>
+        public static string savePath(string cityId)
+        {
+            if (isCareer && careerMode == CareerModes.CHAPTER)
+            {
+                return Path.Combine(Application.persistentDataPath, "Stories", cityId + ".xml");
+            }
+            if (isCareer && careerMode == CareerModes.DAILYROUTINE)
+            {
+                return Path.Combine(Application.persistentDataPath, "Career", cityId + ".xml");
+            }
+            return PlayerProfileManager.oneCityLastSave(cityId);
+        }
+
+        /// <summary>
+        /// The city's saved game, or a new one from the city's level data in Resources (the
+        /// default city's for a city that has none).
+        /// </summary>
+        public static LevelData load(string cityId)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(LevelData));
+            LevelData level;
+            if (File.Exists(savePath(cityId)))
+            {
+                using (StreamReader reader = new StreamReader(savePath(cityId)))
+                {
+                    level = (LevelData)serializer.Deserialize(reader);
+                }
+            }
+            else
+            {
+                TextAsset data = Resources.Load<TextAsset>("Levels/" + cityId) ?? Resources.Load<TextAsset>("Levels/150921582");
+                level = (LevelData)serializer.Deserialize(new StringReader(data.text));
+                level.cityId = cityId;
+            }
+            foreach (PoliceSquad squad in level.squads)
+            {
+                squad.members.ForEach(member => member.assignedTo = squad);
+                squad.vehicles.ForEach(vehicle => vehicle.assignedTo = squad);
+            }
+            return level;
+        }
+
         public void SaveXML()
         {
-            // pending #13
+            string path = savePath(cityId);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (StreamWriter writer = new StreamWriter(path))
+            {
+                new XmlSerializer(typeof(LevelData)).Serialize(writer, this);
+            }
         }
     }
 
@@ -125,8 +179,7 @@ namespace Call911.GameLogic
         /// </summary>
         public float getMaxDutyReputation()
         {
-            // pending #7
-            return 0f;
+            return removedReports.Sum(report => report.ofType.opinionResolved);
         }
 
         /// <summary>

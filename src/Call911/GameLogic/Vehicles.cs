@@ -11,24 +11,41 @@ namespace Call911.GameLogic
     /// </summary>
     public class VehicleType
     {
+        [XmlAttribute]
         public string id;
+        [XmlAttribute]
         public string name;
+        [XmlAttribute]
         public string type;
+        [XmlAttribute]
         public string terrain = "ground";
+        [XmlAttribute]
         public string icon;
         [XmlIgnore]
         public Sprite iconSpriteBlack;
+        [XmlAttribute]
         public int price;
+        [XmlAttribute]
         public int maintenance;
+        [XmlAttribute]
         public float maxSpeed;
+        [XmlAttribute]
         public float acceleration;
+        [XmlAttribute]
         public float speedModif = 1f;
+        [XmlAttribute]
         public float armour;
+        [XmlAttribute]
         public int maxInTeam;
+        [XmlAttribute]
         public int teammembersSeats;
+        [XmlAttribute]
         public int criminalsSeats;
+        [XmlAttribute]
         public int placesInjuried;
+        [XmlAttribute]
         public bool patrols;
+        [XmlAttribute]
         public string buffs = string.Empty;
 
         /// <summary>

@@ -4,8 +4,18 @@ using Call911.Managers;
 
 namespace Call911.Loaders
 {
+	/// <summary>
+	/// Builds the chosen city from its map, kept with the maps or cached by the downloader, for
+	/// the game manager.
+	/// </summary>
 	public class MapLoader : MonoBehaviour
 	{
-		
+		void Awake()
+		{
+			string map = Application.persistentDataPath + "/Maps/" + Preferences.cityID + ".xml";
+			if (!System.IO.File.Exists(map))
+				map = Application.temporaryCachePath + "/Maps/" + Preferences.cityID + ".xml";
+			GameManager.instance.cityData = MapDownloader.instance.GetCity(map, MapDownloader.size.fullMap, Preferences.drawRoads, MapDownloader.PlayerDistrict.all, Preferences.cityID);
+		}
 	}
 }

@@ -494,6 +494,11 @@ namespace Call911.Managers {
             if (InAppPurchaseComponent.instance)
                 InAppPurchaseComponent.instance.InitializePurchasing();
             map.gameObject.SetActive(true);
+            levelData.statistics = new LevelStatistics();
+            setForLevelData(levelData);
+            deploymentMode = true;
+            dutyUI.gameObject.SetActive(true);
+            finishDeployment.gameObject.SetActive(true);
             StartCoroutine(loaderBeforeCoroutine(startDeploymentCtn()));
         }
 

@@ -40,7 +40,14 @@ namespace Call911.Police
         /// </summary>
         public void setDefaultLocation()
         {
-            // pending #7
+            if (squad.assignedToPlace != Vector2.zero)
+            {
+                transform.localPosition = Managers.GameManager.instance.latLonToVect(squad.assignedToPlace.y, squad.assignedToPlace.x);
+            }
+            else
+            {
+                Managers.GameManager.instance.assignToRandomStation(this);
+            }
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using Call911.General;
 using Call911.GUI;
 using Call911.Police;
 using Call911.Behaviour;
+using Call911.Managers;
 
 namespace Call911.Report
 {
@@ -17,33 +18,45 @@ namespace Call911.Report
 
         public void startBehaviour()
         {
-            // pending #7
+            behaviour = GetComponent<ReportBehaviourComponent>();
         }
 
         /// <summary>
-        /// Nobody saved it: the report fails.
+        /// The report fails and leaves the map.
         /// </summary>
         public void failReport()
         {
-            // pending #7
-        }
-
-        public void resolvedBy(PoliceBase police)
-        {
-            // pending #10
+            GameManager.instance.FailReport(reportInstance);
         }
 
         /// <summary>
-        /// Selects the report and moves the camera to it.
+        /// The unit resolved the report, which takes its resolved opinion unless how it went gave
+        /// it one.
+        /// </summary>
+        public void resolvedBy(PoliceBase police)
+        {
+            if (reportInstance.finalOpinion == 0f)
+            {
+                reportInstance.finalOpinion = reportInstance.ofType.opinionResolved;
+            }
+            GameManager.instance.CollectReport(this, police);
+        }
+
+        /// <summary>
+        /// Moves the camera over the report.
         /// </summary>
         public void showAndFollow()
         {
-            // pending #7
+            Transform camera = CameraWork.instance.transform;
+            camera.position = new Vector3(transform.position.x, transform.position.y, camera.position.z);
         }
 
+        /// <summary>
+        /// The simple look shows no icon.
+        /// </summary>
         public void setVisual(VisualUtils.VISUAL_TYPES visualType)
         {
-            // pending #7
+            GetComponent<ReportVisual>().icon.enabled = visualType == VisualUtils.VISUAL_TYPES.NORMAL;
         }
 
         /// <summary>
@@ -68,7 +81,7 @@ namespace Call911.Report
         /// </summary>
         public void blink()
         {
-            // pending #7
+            GetComponent<Animator>().Play("Blink");
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Call911.Assets;
 using Call911.GameLogic;
+using Call911.Managers;
 
 namespace Call911.Report
 {
@@ -32,6 +34,10 @@ namespace Call911.Report
         public bool ignorable = true;
         public bool inCentre;
         public bool randLocation = true;
+        /// <summary>
+        /// The units sent to the report.
+        /// </summary>
+        public List<Police.PoliceBase> assigned = new List<Police.PoliceBase>();
 
         public ReportInstance(ReportType ofType)
         {
@@ -40,11 +46,22 @@ namespace Call911.Report
         }
 
         /// <summary>
-        /// Counts down the time to react; a report left too long fails.
+        /// Counts down the time to react while no squad is on site. A report left too long fails
+        /// with its ignore opinion, unless it can't be ignored.
         /// </summary>
         public void iterate(float deltaTime)
         {
-            // pending #7
+            if (!ignorable || wayResolved != ResolveType.NONEYET || eventScene.getSquads().Count > 0)
+            {
+                return;
+            }
+            timeLeftToReact -= deltaTime;
+            if (timeLeftToReact <= 0f)
+            {
+                ReactionIgnore();
+                wayResolved = ResolveType.NOREACTION;
+                eventScene.reportBase.failReport();
+            }
         }
 
         public float getIgnoreOpinion()
@@ -60,34 +77,86 @@ namespace Call911.Report
             finalOpinion = getIgnoreOpinion();
         }
 
-        public ReportBase createReportBase(Vector3 position, bool ignoreOwnPlace)
+        /// <summary>
+        /// Puts the report on the map at the position; unless silent it also joins the new
+        /// reports.
+        /// </summary>
+        public ReportBase createReportBase(Vector3 position, bool silent)
         {
-            // pending #7
-            return null;
+            Vector2 place = GameManager.instance.VectToLatLon(position.x, position.y);
+            lon = place.x;
+            lat = place.y;
+            return silent ? GameManager.instance.createReportBase(this) : GameManager.instance.addReport(this);
         }
 
         public void makeScene(ReportBase reportBase)
         {
+            eventScene = new EventScene(this) { reportBase = reportBase };
             // pending #10
         }
 
         /// <summary>
-        /// Takes a random safe place on a road, at least minDistance and at most maxDistance (in
-        /// hundredths of the city's size) from the centre.
+        /// Takes a random place on a road, at least minDistance and at most maxDistance hundredths
+        /// of half the map's diagonal from its centre (any road place if none is), with an address.
         /// </summary>
         public void randSafeLocation(int maxDistance, int minDistance)
         {
-            // pending #7
+            CityData city = GameManager.instance.cityData;
+            double halfDiagonal = Math.Sqrt(Math.Pow((city.xmax - city.xmin) * city.lonFactor, 2) + Math.Pow((city.ymax - city.ymin) * city.latFactor, 2)) / 2;
+            List<Way> roads = new List<Way>(city.ways.Values);
+            for (int tries = 0; tries < 50; tries++)
+            {
+                Way road = roads[UnityEngine.Random.Range(0, roads.Count)];
+                int from = UnityEngine.Random.Range(0, road.points.Count - 1);
+                double along = UnityEngine.Random.value;
+                lat = road.points[from].lat + (road.points[from + 1].lat - road.points[from].lat) * along;
+                lon = road.points[from].lon + (road.points[from + 1].lon - road.points[from].lon) * along;
+                double fromCentre = Math.Sqrt(Math.Pow((lon - (city.xmin + city.xmax) / 2) * city.lonFactor, 2) + Math.Pow((lat - (city.ymin + city.ymax) / 2) * city.latFactor, 2));
+                if (fromCentre >= halfDiagonal * minDistance / 100 && fromCentre <= halfDiagonal * maxDistance / 100)
+                {
+                    break;
+                }
+            }
+            address = setAdress(UnityEngine.Random.Range(100, 300).ToString(), city.getWayNameFor(lat, lon));
         }
 
+        /// <summary>
+        /// Takes the place of the given kind nearest the city's centre (a road's if there is none
+        /// of that kind), with an address.
+        /// </summary>
         public void getLatLonCentre(string poi)
         {
-            // pending #9
+            CityData city = GameManager.instance.cityData;
+            double centreLat = (city.ymin + city.ymax) / 2, centreLon = (city.xmin + city.xmax) / 2;
+            List<MapPoint> places;
+            if (poi == null || !city.POIs.TryGetValue(poi, out places))
+            {
+                places = new List<MapPoint>();
+                foreach (Way way in city.ways.Values)
+                {
+                    places.AddRange(way.points);
+                }
+            }
+            MapPoint nearest = places[0];
+            foreach (MapPoint place in places)
+            {
+                if (Math.Abs(place.lat - centreLat) + Math.Abs(place.lon - centreLon) < Math.Abs(nearest.lat - centreLat) + Math.Abs(nearest.lon - centreLon))
+                {
+                    nearest = place;
+                }
+            }
+            lat = nearest.lat;
+            lon = nearest.lon;
+            address = setAdress(UnityEngine.Random.Range(100, 300).ToString(), city.getWayNameFor(lat, lon));
         }
 
+        /// <summary>
+        /// Places the report at the city's centre, as getLatLonCentre, and puts it on the map.
+        /// </summary>
         public void setInCityCentre(string poi)
         {
-            // pending #12
+            getLatLonCentre(poi);
+            createReportBase(GameManager.instance.latLonToVect(lat, lon), true);
         }
 
         public void setCallNextToReport(ReportBase report, float distance)
@@ -120,17 +189,26 @@ namespace Call911.Report
 
         public void removeFromQueue()
         {
-            Managers.GameManager.instance.removeFromQueue(this);
+            GameManager.instance.removeFromQueue(this);
         }
 
         public void showReportWindow()
         {
-            // pending #7
+            if (reportWindow == null)
+            {
+                reportWindow = PrefabsDatabase.instance.Spawn("ReportWindow").GetComponent<ReportWindow>();
+                reportWindow.transform.SetParent(GameManager.instance.dutyUI.transform, false);
+                reportWindow.report = this;
+            }
+            reportWindow.gameObject.SetActive(true);
         }
 
         public void hideReportWindow()
         {
-            // pending #7
+            if (reportWindow != null)
+            {
+                reportWindow.gameObject.SetActive(false);
+            }
         }
 
         public void refreshIcon()

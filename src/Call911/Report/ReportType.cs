@@ -12,15 +12,25 @@ namespace Call911.Report
     [Serializable]
     public class ReportType
     {
+        [XmlAttribute]
         public string id;
+        [XmlAttribute]
         public string name;
+        [XmlAttribute]
         public string type;
+        [XmlAttribute]
         public float popularity;
+        [XmlAttribute]
         public string poi;
+        [XmlAttribute]
         public string icon;
+        [XmlAttribute]
         public float maxSpeed;
+        [XmlAttribute]
         public float timeToReact = 60f;
+        [XmlAttribute]
         public float opinionResolved = 1f;
+        [XmlAttribute]
         public float opinionIgnored = -1f;
 
         [XmlIgnore]

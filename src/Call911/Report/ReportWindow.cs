@@ -7,6 +7,7 @@ namespace Call911.Report
     /// </summary>
     public class ReportWindow : MonoBehaviour
     {
+        public ReportInstance report;
         public TalkDetailsPanel talkDetailsPanel;
         public OnSiteDetailsPanel onSiteDetailsPanel;
 

@@ -1,21 +1,39 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using UnityEngine;
+using Call911.GameLogic;
+using Call911.Managers;
 
 namespace Call911.Report
 {
     /// <summary>
-    /// Makes the duty's reports: from the report types database, by popularity, at times between
-    /// the level's report times.
+    /// Makes the duty's reports: from the report types database (Preferences.reportsDB in
+    /// Resources), drawn by popularity, one every reportTimesMin to reportTimesMax seconds of game
+    /// time.
     /// </summary>
     public class ReportsGenerator
     {
         public Dictionary<string, ReportType> reportTypes = new Dictionary<string, ReportType>();
 
+        private float totalPopularity;
+        private float timeToNextReport;
+
+        public ReportsGenerator()
+        {
+            setPopularities();
+        }
+
         /// <summary>
-        /// Sets each type's popularity for the duty.
+        /// Every type back to its popularity in the database, for a new duty.
         /// </summary>
         public void setPopularities()
         {
-            // pending #7
+            List<ReportType> types = (List<ReportType>)new XmlSerializer(typeof(List<ReportType>), new XmlRootAttribute(Preferences.reportsDB)).Deserialize(new StringReader(Resources.Load<TextAsset>(Preferences.reportsDB).text));
+            reportTypes = types.ToDictionary(type => type.id);
+            updatePopularity();
+            timeToNextReport = 0f;
         }
 
         /// <summary>
@@ -23,22 +41,39 @@ namespace Call911.Report
         /// </summary>
         public void updatePopularity()
         {
-            // pending #7
+            totalPopularity = reportTypes.Values.Sum(type => type.popularity);
         }
 
         /// <summary>
-        /// True when the time for the next report has come.
+        /// True when the time for the next report has come; the time after it is drawn then.
         /// </summary>
         public bool checkForNewReport()
         {
-            // pending #7
-            return false;
+            LevelData level = GameManager.instance.levelData;
+            timeToNextReport -= GameManager.instance.getGameTimeDelta();
+            if (timeToNextReport > 0f || totalPopularity <= 0f)
+            {
+                return false;
+            }
+            timeToNextReport = Random.Range(level.reportTimesMin, level.reportTimesMax);
+            return true;
         }
 
+        /// <summary>
+        /// A report of a type drawn with a chance proportional to its popularity.
+        /// </summary>
         public ReportInstance getNewRandomReport()
         {
-            // pending #7
-            return null;
+            float draw = Random.Range(0f, totalPopularity);
+            foreach (ReportType type in reportTypes.Values)
+            {
+                draw -= type.popularity;
+                if (draw <= 0f && type.popularity > 0f)
+                {
+                    return new ReportInstance(type);
+                }
+            }
+            return new ReportInstance(reportTypes.Values.Last(type => type.popularity > 0f));
         }
 
         public ReportInstance newReportByID(string id)

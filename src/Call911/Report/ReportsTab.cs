@@ -61,6 +61,14 @@ namespace Call911.Report
         {
             get { return base.related as ReportBase; }
         }
+
+        void Update()
+        {
+            if (related)
+            {
+                time.text = ((int)related.reportInstance.timeLeftToReact).ToString();
+            }
+        }
     }
 
     public class ReportsTab : Singleton<ReportsTab>

@@ -1,0 +1,167 @@
+// The "Game" scene: the game manager with its duty UI, the map's layers, the management screen,
+// the loaders of the chosen city and game, and the prefabs spawned on the map, wired as the
+// editor scene wires them.
+using System.Reflection;
+using Assets.Scripts.GameLogic;
+using Call911.Assets;
+using Call911.Behaviour;
+using Call911.Follower;
+using Call911.GUI;
+using Call911.Loaders;
+using Call911.Managers;
+using Call911.Map;
+using Call911.Police;
+using Call911.Report;
+using Pathfinding;
+using TouchScript.Gestures;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using static SceneBuilder;
+
+public static class GameScene
+{
+    public static void Build()
+    {
+        Transform canvas = Node("Canvas", null).transform;
+        GameObject managers = new GameObject("Managers");
+        managers.AddComponent<PreferencesEdit>().gameVersion = "1.0";
+        PrefabsDatabase prefabs = managers.AddComponent<PrefabsDatabase>();
+        prefabs.prefabs["PoliceBase"] = PoliceBasePrefab;
+        prefabs.prefabs["ReportBase"] = ReportBasePrefab;
+        prefabs.prefabs["ObjectBase"] = ObjectBasePrefab;
+        prefabs.prefabs["PathLine"] = MenuScene.PathLine;
+        prefabs.prefabs["UnitPanel"] = () => Node<PanelsTreeItemInd>("UnitPanel", null).gameObject;
+        prefabs.prefabs["ReportPanel"] = ReportPanelPrefab;
+        prefabs.prefabs["ReportWindow"] = ReportWindowPrefab;
+        prefabs.prefabs["TeamMemeberSummary"] = TeamMemberSummaryPrefab;
+        MenuScene.BuildTips(managers, canvas, null).menuButtons = new GameObject[0];
+        MenuScene.BuildPopUp(managers, canvas);
+        managers.AddComponent<InAppPurchaseComponent>();
+        managers.AddComponent<GameContent>();
+        managers.AddComponent<GoogleAnalyticsV3>();
+        managers.AddComponent<AchievementManager>();
+        Node<TutorialManager>("Tutorial", canvas);
+        managers.AddComponent<CreditsManager>();
+        managers.AddComponent<MapDownloader>();
+        new GameObject("Camera").AddComponent<CameraWork>();
+        managers.AddComponent<RadioControllerNew>().radio = managers.AddComponent<AudioSource>();
+        GameObject music = new GameObject("Music");
+        music.AddComponent<MenuAudio>().music = music.AddComponent<AudioSource>();
+        GameObject scenarioMusic = new GameObject("ScenarioMusic");
+        scenarioMusic.AddComponent<ScenarioEventBehaviour>().audioSource = scenarioMusic.AddComponent<AudioSource>();
+        LocalizationFollowComponent gps = managers.AddComponent<LocalizationFollowComponent>();
+        gps.pointer = Node("GpsPointer", canvas, false);
+        gps.latTestText = Label("Lat", canvas);
+        gps.lonTestText = Label("Lon", canvas);
+
+        GameManager game = managers.AddComponent<GameManager>();
+        MapBase map = Node<MapBase>("Map", null, false);
+        map.PoliceNode = Node("Police", map.transform).transform;
+        map.ReportNode = Node("Reports", map.transform).transform;
+        map.PathsNode = Node("Paths", map.transform).transform;
+        map.OtherNode = Node("Other", map.transform).transform;
+        typeof(GameManager).GetField("map", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, map);
+
+        game.dutyUI = Node<Canvas>("DutyUI", canvas);
+        Transform duty = game.dutyUI.transform;
+        game.topPanel = Node<TopPanel>("TopPanel", duty);
+        game.topPanel.clock = Node<Clock>("Clock", game.topPanel.transform);
+        game.topPanel.clock.timeText = Label("Time", game.topPanel.clock.transform);
+        game.topPanel.clock.speedButtons = new Button[Clock.speeds.Length];
+        for (int i = 0; i < Clock.speeds.Length; i++)
+        {
+            game.topPanel.clock.speedButtons[i] = LabelledButton("Speed" + Clock.speeds[i], game.topPanel.clock.transform, "x" + Clock.speeds[i]);
+        }
+        game.infoPanel = Node<InfoPanel>("InfoPanel", duty);
+        game.infoPanel.reputationText = Label("Reputation", game.infoPanel.transform);
+        game.infoPanel.cashText = Label("Cash", game.infoPanel.transform);
+        game.newCallButton = Node<NewCallInd>("NewCall", duty, false);
+        game.newReportPanel = Node("NewReportPanel", duty).GetComponent<RectTransform>();
+        game.newReportPanel.gameObject.AddComponent<Animator>();
+        game.newReportPanel.gameObject.AddComponent<AudioSource>();
+        LabelledButton("Button", game.newReportPanel).onClick.AddListener(game.newReportGet);
+        game.finishDeployment = LabelledButton("FinishDeployment", duty, "deployment.finish");
+        game.finishDeployment.gameObject.AddComponent<Animator>();
+        game.finishDeployment.onClick.AddListener(game.startDuty);
+        managers.AddComponent<UnitsTab>().tabController = Tab("UnitsTab", duty);
+        managers.AddComponent<ReportsTab>().tabController = Tab("ReportsTab", duty);
+        game.dutySummary = Node<DutySummary>("DutySummary", canvas, false);
+        game.dutySummary.summaryText = Label("Summary", game.dutySummary.transform);
+        game.dutySummary.teamMembersParent = Node("TeamMembers", game.dutySummary.transform).transform;
+        LabelledButton("Close", game.dutySummary.transform, "summary.close").onClick.AddListener(game.dutySummary.hideSummary);
+
+        game.managementUI = Node<ManagmentManager>("Management", canvas);
+        LabelledButton("StartDeployment", game.managementUI.transform, "management.start_deployment").onClick.AddListener(game.startDeployment);
+
+        GameObject loaders = new GameObject("Loaders");
+        loaders.AddComponent<MapLoader>();
+        loaders.AddComponent<PlayerLoader>();
+    }
+
+    static TabController Tab(string name, Transform parent)
+    {
+        TabController tab = Node<TabController>(name, parent);
+        tab.container = Node("Panels", tab.transform).transform;
+        return tab;
+    }
+
+    static GameObject PoliceBasePrefab()
+    {
+        GameObject unit = Node("PoliceBase", null);
+        Node<PressGesture>("Touch", unit.transform);
+        unit.AddComponent<PoliceBase>();
+        PoliceVisual visual = unit.AddComponent<PoliceVisual>();
+        visual.icon = Node<Image>("Icon", unit.transform);
+        visual.seatsTransform = Node("Seats", unit.transform).transform;
+        unit.AddComponent<Seeker>();
+        unit.AddComponent<PoliceBehaviourComponent>();
+        return unit;
+    }
+
+    static GameObject ReportBasePrefab()
+    {
+        GameObject report = Node("ReportBase", null);
+        ReportBase reportBase = report.AddComponent<ReportBase>();
+        reportBase.searchAreaPanel = Node("SearchArea", report.transform, false).GetComponent<RectTransform>();
+        report.AddComponent<ReportVisual>().icon = Node<Image>("Icon", report.transform);
+        report.AddComponent<Animator>();
+        report.AddComponent<ReportBehaviourComponent>();
+        report.AddComponent<Seeker>();
+        report.AddComponent<GroundFollower>();
+        return report;
+    }
+
+    static GameObject ObjectBasePrefab()
+    {
+        GameObject building = Node("ObjectBase", null);
+        ObjectBase objectBase = building.AddComponent<ObjectBase>();
+        objectBase.icon = Node<SpriteRenderer>("Icon", building.transform);
+        objectBase.pin = Node("Pin", building.transform).transform;
+        building.AddComponent<ObjectInput>();
+        return building;
+    }
+
+    static GameObject ReportPanelPrefab()
+    {
+        ReportPanel panel = Node<ReportPanel>("ReportPanel", null);
+        panel.time = Label("Time", panel.transform);
+        return panel.gameObject;
+    }
+
+    static GameObject ReportWindowPrefab()
+    {
+        ReportWindow window = Node<ReportWindow>("ReportWindow", null);
+        window.talkDetailsPanel = Node<TalkDetailsPanel>("Talk", window.transform);
+        window.onSiteDetailsPanel = Node<OnSiteDetailsPanel>("OnSite", window.transform, false);
+        return window.gameObject;
+    }
+
+    static GameObject TeamMemberSummaryPrefab()
+    {
+        GameObject summary = Node("TeamMemeberSummary", null);
+        Node("teamMemberSlot", summary.transform);
+        Label("information", summary.transform);
+        return summary;
+    }
+}
