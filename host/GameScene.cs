@@ -84,7 +84,9 @@ public static class GameScene
         game.finishDeployment = LabelledButton("FinishDeployment", duty, "deployment.finish");
         game.finishDeployment.gameObject.AddComponent<Animator>();
         game.finishDeployment.onClick.AddListener(game.startDuty);
-        managers.AddComponent<UnitsTab>().tabController = Tab("UnitsTab", duty);
+        UnitsTab units = managers.AddComponent<UnitsTab>();
+        units.tabController = Tab("UnitsTab", duty);
+        LabelledButton("Reinforcement", units.tabController.transform, "units.reinforcement").onClick.AddListener(units.callReinforcement);
         managers.AddComponent<ReportsTab>().tabController = Tab("ReportsTab", duty);
         game.dutySummary = Node<DutySummary>("DutySummary", canvas, false);
         game.dutySummary.summaryText = Label("Summary", game.dutySummary.transform);
@@ -114,6 +116,8 @@ public static class GameScene
         PoliceVisual visual = unit.AddComponent<PoliceVisual>();
         visual.icon = Node<Image>("Icon", unit.transform);
         visual.seatsTransform = Node("Seats", unit.transform).transform;
+        visual.status = Label("Status", unit.transform);
+        unit.AddComponent<Collider>();
         unit.AddComponent<Seeker>();
         unit.AddComponent<PoliceBehaviourComponent>();
         return unit;
@@ -126,6 +130,7 @@ public static class GameScene
         reportBase.searchAreaPanel = Node("SearchArea", report.transform, false).GetComponent<RectTransform>();
         report.AddComponent<ReportVisual>().icon = Node<Image>("Icon", report.transform);
         report.AddComponent<Animator>();
+        Node<Collider>("Trigger", report.transform);
         report.AddComponent<ReportBehaviourComponent>();
         report.AddComponent<Seeker>();
         report.AddComponent<GroundFollower>();
@@ -138,6 +143,7 @@ public static class GameScene
         ObjectBase objectBase = building.AddComponent<ObjectBase>();
         objectBase.icon = Node<SpriteRenderer>("Icon", building.transform);
         objectBase.pin = Node("Pin", building.transform).transform;
+        Node<Collider>("Trigger", building.transform);
         building.AddComponent<ObjectInput>();
         return building;
     }

@@ -10,47 +10,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class DutyTests : EngineTest
+public class DutyTests : GameTest
 {
-    private GameManager game;
-
-    /// <summary>
-    /// The default city's game, signed in and loaded as the menu leaves it, then deployed.
-    /// </summary>
-    private GameManager Deploy(Action<LevelData> setUp = null)
-    {
-        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Maps"));
-        File.Copy(Path.Combine(Application.streamingAssetsPath, "Maps", "150921582.xml"), Path.Combine(Application.persistentDataPath, "Maps", "150921582.xml"));
-        GooglePlayGames.PlayGamesPlatform.Instance.localUser.Authenticate(signedIn => { });
-        Preferences.cityID = "150921582";
-        LevelData.isCareer = false;
-        Load("Game");
-        game = GameManager.instance;
-        setUp?.Invoke(game.levelData);
-        game.managementUI.transform.Find("StartDeployment").GetComponent<Button>().onClick.Invoke();
-        Frames(2);
-        return game;
-    }
-
-    private void StartDuty()
-    {
-        game.finishDeployment.onClick.Invoke();
-        game.reportGenerator.reportTypes.Values.ToList().ForEach(type => type.popularity = 0);
-        game.reportGenerator.updatePopularity();
-    }
-
-    private void EndDuty()
-    {
-        game.timeLeft = 0.5f;
-        game.reportList.ToList().ForEach(report => game.destroyReportWithoutStats(report.reportInstance));
-        Frames(10, 1f);
-    }
-
-    private Vector3 At(string poiType)
-    {
-        return game.mapPointToVect(game.cityData.POIs[poiType][0]);
-    }
-
     [Fact]
     public void TheDutyStartsFromDeploymentWithEachSquadAtAStationOfItsService()
     {
@@ -71,6 +32,7 @@ public class DutyTests : EngineTest
     public void ReportsComeOverTimeAndOneLeftAloneFailsWithItsIgnoreOpinion()
     {
         Deploy().finishDeployment.onClick.Invoke();
+        game.policeList.ForEach(unit => unit.behaviour.stateOff.setActive());
         Frames(1);
         ReportBase report = game.reportList.Single();
         Assert.Same(report, ReportsTab.instance.tabController.container.GetChild(0).GetComponent<ReportPanel>().related);
@@ -92,7 +54,7 @@ public class DutyTests : EngineTest
     {
         Deploy();
         StartDuty();
-        ReportBase report = game.addReport(game.reportGenerator.newReportByID("rep_fight"));
+        ReportBase report = game.addReportByID("rep_fight").eventScene.reportBase;
         game.newReportGet();
         Assert.Same(report.reportInstance, game.DisplayedReport);
 
@@ -123,7 +85,7 @@ public class DutyTests : EngineTest
         Frames(1, 0.1f, KeyCode.Z);
         Assert.Equal(0.2f, game.getTimeMultiplexer());
 
-        ReportInstance call = game.addReport(game.reportGenerator.newReportByID("rep_fight")).reportInstance;
+        ReportInstance call = game.addReportByID("rep_fight");
         call.conversation = new Conversation { rolling = true, reportInstance = call };
         game.showReportPanel(call);
         game.topPanel.clock.changeTimeRequest(2f);
@@ -135,7 +97,7 @@ public class DutyTests : EngineTest
     {
         Deploy();
         StartDuty();
-        ReportBase report = game.addReport(game.reportGenerator.newReportByID("rep_fight"));
+        ReportBase report = game.addReportByID("rep_fight").eventScene.reportBase;
         game.showReportPanel(report.reportInstance);
         game.gameEvents.RaiseOnPoliceSelect(game.policeList[1]);
 
@@ -161,7 +123,7 @@ public class DutyTests : EngineTest
     {
         Deploy(level => level.difficulty = 3f);
         StartDuty();
-        game.addReport(game.reportGenerator.newReportByID("rep_fight"));
+        game.addReportByID("rep_fight");
         game.timeLeft = 0.5f;
         Frames(2, 1f);
         Assert.True(game.dutyMode);
@@ -179,7 +141,7 @@ public class DutyTests : EngineTest
         Deploy(level => level.difficulty = 3f);
         LevelData level = game.levelData;
         StartDuty();
-        game.addReport(game.reportGenerator.newReportByID("rep_fight")).resolvedBy(game.policeList[0]);
+        game.addReportByID("rep_fight").eventScene.reportBase.resolvedBy(game.policeList[0]);
         level.statistics.overtime = true;
         int cash = level.cash;
         int salaries = level.getSalaries();

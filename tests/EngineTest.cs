@@ -32,6 +32,7 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.Reset();
+        UnityEngine.Random.InitState(911);
         GameOrientation.current = GameOrientation.ORIENTATION_MODE.PORTRAIT;
         PlayerProfileManager.profileInstance = null;
         NotificationHelper.isError = false;

@@ -1,7 +1,8 @@
-// Stand-in for the A* Pathfinding Project (Pathfinding): Seeker, Path, GraphNode and Int3. The
-// road-graph search is not here yet, so a path has no nodes.
+// Stand-in for the A* Pathfinding Project (Pathfinding): Seeker, Path, GraphNode and Int3, over
+// the graph the scene's map sets in AstarPath.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Pathfinding
@@ -55,14 +56,62 @@ namespace Pathfinding
 
     public delegate void OnPathDelegate(Path p);
 
+    /// <summary>
+    /// Searches the graph with A*: from the node nearest the start to the one nearest the end,
+    /// along connections, by straight-line distance. The path is handed on at once.
+    /// </summary>
     public class Seeker : MonoBehaviour
     {
-        // pending #8
         public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
         {
             Path found = new Path();
+            List<GraphNode> graph = AstarPath.graph;
+            if (graph.Count > 0)
+            {
+                GraphNode from = Nearest(graph, start), to = Nearest(graph, end);
+                Dictionary<GraphNode, GraphNode> cameFrom = new Dictionary<GraphNode, GraphNode>();
+                Dictionary<GraphNode, float> cost = new Dictionary<GraphNode, float> { { from, 0f } };
+                List<GraphNode> open = new List<GraphNode> { from };
+                while (open.Count > 0)
+                {
+                    GraphNode current = open.OrderBy(node => cost[node] + Distance(node, to)).First();
+                    if (current == to)
+                    {
+                        for (GraphNode step = to; step != from; step = cameFrom[step])
+                        {
+                            found.path.Insert(0, step);
+                        }
+                        found.path.Insert(0, from);
+                        break;
+                    }
+                    open.Remove(current);
+                    foreach (GraphNode next in current.connections)
+                    {
+                        float through = cost[current] + Distance(current, next);
+                        if (!cost.ContainsKey(next) || through < cost[next])
+                        {
+                            cost[next] = through;
+                            cameFrom[next] = current;
+                            if (!open.Contains(next))
+                            {
+                                open.Add(next);
+                            }
+                        }
+                    }
+                }
+            }
             callback?.Invoke(found);
             return found;
+        }
+
+        private static GraphNode Nearest(List<GraphNode> graph, Vector3 place)
+        {
+            return graph.OrderBy(node => Vector3.Distance((Vector3)node.position, new Vector3(place.x, place.y, 0))).First();
+        }
+
+        private static float Distance(GraphNode a, GraphNode b)
+        {
+            return Vector3.Distance((Vector3)a.position, (Vector3)b.position);
         }
     }
 }

@@ -140,8 +140,11 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>
+    /// A circle of the given radius around its object, on the map's plane.
+    /// </summary>
     public class Collider : Component
     {
-        // pending #8
+        public float radius = 0.5f;
     }
 }

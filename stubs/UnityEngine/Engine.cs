@@ -115,6 +115,7 @@ namespace UnityEngine
                 }
             }
             coroutines.RemoveAll(c => c.done);
+            Touches();
             foreach (Object obj in destroyQueue.ToList())
             {
                 DestroyNow(obj);
@@ -127,6 +128,38 @@ namespace UnityEngine
                 string name = sceneToLoad;
                 sceneToLoad = null;
                 LoadScene(name);
+            }
+        }
+
+        /// <summary>
+        /// Each pair of overlapping colliders tells each other's object OnTriggerStay, every frame
+        /// they overlap, as Unity's trigger messages do.
+        /// </summary>
+        private static void Touches()
+        {
+            List<Collider> colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    if (!a.destroyed && !b.destroyed && Vector2.SqrMagnitude(a.transform.position - b.transform.position) <= (a.radius + b.radius) * (a.radius + b.radius))
+                    {
+                        Touch(a, b);
+                        Touch(b, a);
+                    }
+                }
+            }
+        }
+
+        private static void Touch(Collider own, Collider other)
+        {
+            foreach (MonoBehaviour behaviour in own.gameObject.components.OfType<MonoBehaviour>().ToList())
+            {
+                if (IsRunning(behaviour))
+                {
+                    Send(behaviour, "OnTriggerStay", other);
+                }
             }
         }
 
@@ -216,16 +249,16 @@ namespace UnityEngine
         /// Calls a message method declared by the component's class or its bases, public or not.
         /// A message that returns IEnumerator starts as a coroutine. Exceptions are logged.
         /// </summary>
-        internal static void Send(Component component, string message)
+        internal static void Send(Component component, string message, Collider argument = null)
         {
-            MethodInfo method = FindMessage(component.GetType(), message);
+            MethodInfo method = FindMessage(component.GetType(), message, argument == null ? Type.EmptyTypes : new[] { typeof(Collider) });
             if (method == null)
             {
                 return;
             }
             try
             {
-                object result = method.Invoke(component, null);
+                object result = method.Invoke(component, argument == null ? null : new object[] { argument });
                 if (result is IEnumerator routine && component is MonoBehaviour owner)
                 {
                     owner.StartCoroutine(routine);
@@ -237,13 +270,13 @@ namespace UnityEngine
             }
         }
 
-        private static MethodInfo FindMessage(Type type, string message)
+        private static MethodInfo FindMessage(Type type, string message, Type[] parameters)
         {
             if (!messages.TryGetValue((type, message), out MethodInfo method))
             {
                 for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
-                    method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                    method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
                     if (method != null)
                     {
                         break;

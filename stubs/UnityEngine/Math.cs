@@ -250,6 +250,11 @@ namespace UnityEngine
             return a < b ? a : b;
         }
 
+        public static float Max(float a, float b)
+        {
+            return a > b ? a : b;
+        }
+
         public static float Pow(float f, float p)
         {
             return (float)Math.Pow(f, p);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Call911.General;
 using Call911.Managers;
@@ -15,6 +16,10 @@ namespace Call911.Behaviour
         public PoliceBase policeBase;
         public Order currentOrder;
         public ReportBase targetReport;
+        /// <summary>
+        /// How far the unit sees reports, in map units.
+        /// </summary>
+        public float visionRange = 3f;
 
         public PoliceBehaviourState stateOff;
         public PoliceBehaviourState statePatrol;
@@ -31,6 +36,30 @@ namespace Call911.Behaviour
             stateOnway = new PoliceBehaviourStateOnway(this);
             stateOnsite = new PoliceBehaviourStateOnsite(this);
             state = stateOff;
+            statePatrol.setActive();
+        }
+
+        /// <summary>
+        /// The state behaves; on duty the unit may notice the reports it sees.
+        /// </summary>
+        void Update()
+        {
+            state.behave();
+            if (GameManager.instance.dutyMode)
+            {
+                foreach (ReportBase report in GameManager.instance.reportList.ToArray())
+                {
+                    if (Vector3.Distance(report.transform.position, transform.position) <= visionRange && state.ReactToVision(report))
+                    {
+                        break;
+                    }
+                }
+            }
+        }
+
+        void OnTriggerStay(Collider other)
+        {
+            state.collidesWith(other);
         }
 
         public PoliceBehaviourState getState()
@@ -48,14 +77,52 @@ namespace Call911.Behaviour
             state = newState;
         }
 
+        /// <summary>
+        /// Drives to the report, with sirens, assigned to it.
+        /// </summary>
         public void GoToReport(ReportBase report)
         {
-            // pending #8
+            leaveTarget();
+            currentOrder = new OrderGoToReport(report, policeBase);
+            targetReport = report;
+            report.reportInstance.assigned.Add(policeBase);
+            stateOnway.setActive();
+            GetComponent<PoliceVisual>().sirens = true;
+            policeBase.Follower.GoTo(report.transform.position, null);
         }
 
+        /// <summary>
+        /// Drives to a place. With stop, the unit goes there on its way and patrols from there on
+        /// arrival; without, it keeps its state.
+        /// </summary>
         public void GoToPlace(Vector3 place, bool stop, Action onReach)
         {
-            // pending #8
+            leaveTarget();
+            currentOrder = new OrderGoToPlace(place, policeBase);
+            if (stop)
+            {
+                stateOnway.setActive();
+            }
+            policeBase.Follower.GoTo(place, () =>
+            {
+                if (stop)
+                {
+                    statePatrol.setActive();
+                }
+                if (onReach != null)
+                {
+                    onReach();
+                }
+            });
+        }
+
+        private void leaveTarget()
+        {
+            if (targetReport != null)
+            {
+                targetReport.reportInstance.assigned.Remove(policeBase);
+            }
+            targetReport = null;
         }
 
         public void SubscribeToEvents(GameEvents events)
@@ -100,17 +167,19 @@ namespace Call911.Behaviour
         }
 
         /// <summary>
-        /// Whether the unit notices a report it sees.
+        /// A report nobody handles yet is worth noticing.
         /// </summary>
         public virtual bool ReactToVision(ReportBase report)
         {
-            // pending #8
-            return false;
+            return report.reportInstance.assigned.Count == 0 && report.reportInstance.eventScene.getSquads().Count == 0;
         }
 
+        /// <summary>
+        /// Drives to a building.
+        /// </summary>
         public void goToBase(Vector3 position)
         {
-            // pending #8
+            controller.GoToPlace(position, true, null);
         }
 
         protected void goToReport(ReportBase report)

@@ -3,6 +3,7 @@ using System.Collections;
 using Pathfinding;
 using UnityEngine;
 using Call911.General;
+using Call911.Managers;
 
 namespace Call911.Follower
 {
@@ -30,8 +31,9 @@ namespace Call911.Follower
         {
             get
             {
-                // pending #8
-                return maxSpeed;
+                float deltaTime = GameManager.instance.getGameTimeDelta();
+                speed = Mathf.Min(maxSpeed, speed + acceleration * deltaTime);
+                return Mathf.Max(0f, speed) * deltaTime;
             }
         }
 
@@ -65,6 +67,7 @@ namespace Call911.Follower
         public void Abort()
         {
             failOnComplete = true;
+            speed = 0f;
             if (MovingCoroutine != null)
             {
                 StopCoroutine(MovingCoroutine);
@@ -74,19 +77,51 @@ namespace Call911.Follower
 
         protected bool IsNearTarget(Vector3 position)
         {
-            return Vector3.Distance(transform.position, position) < 0.01f;
+            return Vector2.SqrMagnitude(transform.position - position) < 1e-4f;
         }
 
-        protected virtual IEnumerator MoveTo(Vector3 target)
+        /// <summary>
+        /// Along the planned path's nodes, if any, then to the target, where the mover stops and is
+        /// told it arrived.
+        /// </summary>
+        protected IEnumerator MoveTo(Vector3 target)
         {
-            // pending #8
-            yield break;
+            Path path = (this as GroundFollower)?.myPath;
+            if (path != null)
+            {
+                foreach (GraphNode node in path.path)
+                {
+                    yield return moveToStep((Vector3)node.position);
+                }
+            }
+            yield return moveToStep(target);
+            speed = 0f;
+            MovingCoroutine = null;
+            if (OnTargetReach != null)
+            {
+                OnTargetReach();
+            }
         }
 
+        protected virtual IEnumerator moveToStep(Vector3 position)
+        {
+            while (!IsNearTarget(position))
+            {
+                transform.position = Vector3.MoveTowards(transform.position, position, EffectiveSpeed);
+                yield return null;
+            }
+        }
+
+        /// <summary>
+        /// Chases the followed mover in a straight line until it is reached or gone.
+        /// </summary>
         protected virtual IEnumerator followCourtine()
         {
-            // pending #8
-            yield break;
+            while (followedObject != null && !IsNearTarget(followedObject.transform.position))
+            {
+                transform.position = Vector3.MoveTowards(transform.position, followedObject.transform.position, EffectiveSpeed);
+                yield return null;
+            }
         }
     }
 }

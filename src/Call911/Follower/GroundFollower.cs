@@ -57,6 +57,7 @@ namespace Call911.Follower
 					PrefabsDatabase.instance.Despawn(pathObject.gameObject);
 				}
 				pathObject = GameManager.instance.cityData.GetNewNewPathLine(myPath.path.Count);
+				pathSize = myPath.path.Count;
 				// Points are written in reverse, so the last index is the first node. moveToStep
 				// keeps moving that last point along with the unit.
 				int num = myPath.path.Count - 1;
@@ -102,7 +103,7 @@ namespace Call911.Follower
 			return 0f;
 		}
 
-		private IEnumerator moveToStep(Vector3 pos)
+		protected override IEnumerator moveToStep(Vector3 pos)
 		{
 			attachedToNode = pos;
 			while (!IsNearTarget(pos))

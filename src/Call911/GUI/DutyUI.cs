@@ -143,31 +143,61 @@ namespace Call911.GUI
     public class UnitsTab : Singleton<UnitsTab>
     {
         public TabController tabController;
+        public int reinforcementPrice = 1000;
+        public string reinforcementVehicle = "v_police";
+
+        private bool placing;
+
+        /// <summary>
+        /// The reinforcement button: the next right click on the map places a reinforcement.
+        /// </summary>
+        public void callReinforcement()
+        {
+            placing = true;
+        }
 
         /// <summary>
         /// True while the player is placing a reinforcement.
         /// </summary>
         public bool checkReinforceHandler()
         {
-            // pending #8
-            return false;
+            return placing;
         }
 
         public bool canSendReinforcement(PoliceSquad squad)
         {
-            // pending #8
-            return false;
+            return GameManager.instance.levelData.cash >= reinforcementPrice;
         }
 
-        public IEnumerator startSpawnReinforcement(Action onSpawned, bool atSpawnPoint)
+        /// <summary>
+        /// A police car with two new officers, paid for, comes in at the road's end nearest to
+        /// where the camera looks; with select, it becomes the selected unit.
+        /// </summary>
+        public IEnumerator startSpawnReinforcement(Action onSpawned, bool select)
         {
-            // pending #8
-            yield break;
+            placing = false;
+            GameManager game = GameManager.instance;
+            game.levelData.addCash(-reinforcementPrice);
+            PoliceSquad squad = new PoliceSquad(game.levelData);
+            squad.assignVehicle(new PoliceVehicleInstance { ofTypeId = reinforcementVehicle });
+            squad.assignPoliceman(new Policeman(), true);
+            squad.assignPoliceman(new Policeman(), false);
+            Police.PoliceBase unit = game.CreatePoliceBase(squad, true, true);
+            Vector3 camera = CameraWork.instance.transform.position;
+            Map.NearestPoint spawn = new Map.NearestPoint(game.VectToLatLon(camera.x, camera.y), "spawnpoint");
+            unit.transform.position = game.latLonToVect(spawn.lat, spawn.lon);
+            (unit.Follower as Follower.GroundFollower).setAttached();
+            yield return null;
+            if (select)
+            {
+                game.gameEvents.RaiseOnPoliceSelect(unit);
+            }
+            onSpawned();
         }
 
         public void clearReinforcements()
         {
-            // pending #8
+            placing = false;
         }
     }
 

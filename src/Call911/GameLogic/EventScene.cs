@@ -67,11 +67,16 @@ namespace Call911.GameLogic
         }
 
         /// <summary>
-        /// Lets the elements and the members on site work for deltaTime of game time.
+        /// Lets the elements and the members on site work for deltaTime of game time. Once nothing
+        /// is left to do, the first squad on site has resolved the report.
         /// </summary>
         public void iterate(float deltaTime)
         {
             // pending #10
+            if (isResolved() && squads.Count > 0 && reportInstance.wayResolved == ReportInstance.ResolveType.NONEYET)
+            {
+                reportBase.resolvedBy(squads[0].uiElement);
+            }
         }
     }
 

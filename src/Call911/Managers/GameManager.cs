@@ -743,7 +743,7 @@ namespace Call911.Managers {
             // When every unit is off, each open report fails with its ignore opinion and
             // NOREACTION before the shift ends.
             if (!anyTeamOperative()) {
-                foreach (ReportBase rep in reportList) {
+                foreach (ReportBase rep in reportList.ToList()) {
                     rep.reportInstance.finalOpinion = rep.reportInstance.getIgnoreOpinion();
                     rep.reportInstance.wayResolved = ReportInstance.ResolveType.NOREACTION;
                     rep.failReport();

@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using Call911.GameLogic;
+using Call911.Managers;
 
 namespace Call911.Map
 {
@@ -14,8 +19,8 @@ namespace Call911.Map
     }
 
     /// <summary>
-    /// The point of a kind nearest to a place (longitude in x, latitude in y); a spawn point is
-    /// where the map's roads leave it.
+    /// The point of a kind nearest to a place (longitude in x, latitude in y): a point of interest
+    /// of that type, or for "spawnpoint" a road's end, where roads leave the map.
     /// </summary>
     public class NearestPoint
     {
@@ -24,9 +29,19 @@ namespace Call911.Map
 
         public NearestPoint(Vector2 place, string kind)
         {
-            // pending #8
-            lat = place.y;
-            lon = place.x;
+            CityData city = GameManager.instance.cityData;
+            List<MapPoint> candidates;
+            if (kind == "spawnpoint")
+            {
+                candidates = city.ways.Values.SelectMany(way => new[] { way.points[0], way.points[way.points.Count - 1] }).ToList();
+            }
+            else
+            {
+                candidates = city.POIs[kind];
+            }
+            MapPoint nearest = candidates.OrderBy(point => Math.Pow(point.lat - place.y, 2) + Math.Pow(point.lon - place.x, 2)).First();
+            lat = nearest.lat;
+            lon = nearest.lon;
         }
     }
 }

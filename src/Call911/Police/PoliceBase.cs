@@ -1,25 +1,37 @@
+using System.Collections.Generic;
+using TouchScript.Gestures;
 using UnityEngine;
 using Call911.Behaviour;
+using Call911.Follower;
 using Call911.GameLogic;
 using Call911.General;
 using Call911.GUI;
+using Call911.Managers;
 
 namespace Call911.Police
 {
     /// <summary>
-    /// A squad's unit on the map.
+    /// A squad's unit on the map; a tap on it selects it. It carries the criminals and injured it
+    /// picked up until it drops them at a building.
     /// </summary>
     public class PoliceBase : BaseLivingThing
     {
         public PoliceSquad squad;
         public PoliceBehaviourComponent behaviour;
+        public List<IOnSiteElement> criminals = new List<IOnSiteElement>();
+        public List<IOnSiteElement> injuried = new List<IOnSiteElement>();
 
-        /// <summary>
-        /// Marks this unit as the selected one.
-        /// </summary>
+        void Start()
+        {
+            GetComponentInChildren<PressGesture>(true).Pressed += (sender, pressed) => GameManager.instance.gameEvents.RaiseOnPoliceSelect(this);
+        }
+
         public void selectThis()
         {
-            // pending #8
+            foreach (PoliceBase unit in GameManager.instance.policeList)
+            {
+                unit.GetComponent<PoliceVisual>().icon.color = unit == this ? Color.white : new Color(0.6f, 0.6f, 0.6f);
+            }
         }
 
         public void GoToReport(Report.ReportBase report)
@@ -32,7 +44,7 @@ namespace Call911.Police
         /// </summary>
         public void GoToPoint(Vector3 point)
         {
-            // pending #8
+            behaviour.GoToPlace(point, true, null);
         }
 
         /// <summary>
@@ -42,66 +54,85 @@ namespace Call911.Police
         {
             if (squad.assignedToPlace != Vector2.zero)
             {
-                transform.localPosition = Managers.GameManager.instance.latLonToVect(squad.assignedToPlace.y, squad.assignedToPlace.x);
+                transform.localPosition = GameManager.instance.latLonToVect(squad.assignedToPlace.y, squad.assignedToPlace.x);
             }
             else
             {
-                Managers.GameManager.instance.assignToRandomStation(this);
+                GameManager.instance.assignToRandomStation(this);
+            }
+            GroundFollower ground = Follower as GroundFollower;
+            if (ground != null)
+            {
+                ground.setAttached();
             }
         }
 
         /// <summary>
-        /// Says something on the radio in the squad's voice.
+        /// Says something on the radio in the squad's voice; there is no sound, so it is logged.
         /// </summary>
         public void tellOnRadio(string message, int importance, bool isInEvent = false, string param = "", bool interrupt = false)
         {
-            // pending #8
+            Debug.Log("[Radio " + squad.getVoiceId() + "] " + squad.squadNo + ": " + LocalizationEditor.LEManager.Get("radio." + message) + param);
         }
 
         public void dropCriminals()
         {
-            // pending #8
+            GameManager.instance.levelData.statistics.criminalsCatched += criminals.Count;
+            criminals.Clear();
         }
 
         public void dropInjuried()
         {
-            // pending #8
+            GameManager.instance.levelData.statistics.injuriedInHospital += injuried.Count;
+            injuried.Clear();
         }
 
+        /// <summary>
+        /// The simple look shows no icon.
+        /// </summary>
         public void setVisual(VisualUtils.VISUAL_TYPES visualType)
         {
-            // pending #8
+            GetComponent<PoliceVisual>().icon.enabled = visualType == VisualUtils.VISUAL_TYPES.NORMAL;
         }
     }
 
     /// <summary>
-    /// How a unit looks: its icon, the seats it carries people in, its status and sirens.
+    /// How a unit looks: its icon, a seat per person it can carry, its status and its sirens.
     /// </summary>
     public class PoliceVisual : MonoBehaviour, IEventSubscriber
     {
         public UnityEngine.UI.Image icon;
         public Transform seatsTransform;
+        public UnityEngine.UI.Text status;
+        public bool sirens;
+
+        void Update()
+        {
+            status.text = GetComponent<PoliceBase>().behaviour.getStateName();
+        }
 
         public void addSeat(Transform seats, Color color)
         {
-            // pending #8
+            GameObject seat = new GameObject("Seat", typeof(RectTransform));
+            seat.AddComponent<UnityEngine.UI.Image>().color = color;
+            seat.transform.SetParent(seats, false);
         }
 
         public void showStatus(bool shown)
         {
-            // pending #8
+            status.gameObject.SetActive(shown);
         }
 
         public void setSyreneNone()
         {
-            // pending #8
+            sirens = false;
         }
 
-        public void SubscribeToEvents(Managers.GameEvents events)
+        public void SubscribeToEvents(GameEvents events)
         {
         }
 
-        public void UnSubscribeFromEvents(Managers.GameEvents events)
+        public void UnSubscribeFromEvents(GameEvents events)
         {
         }
     }

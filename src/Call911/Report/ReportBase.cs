@@ -16,9 +16,16 @@ namespace Call911.Report
         public ReportBehaviourComponent behaviour;
         public RectTransform searchAreaPanel;
 
+        /// <summary>
+        /// A report of a type that moves (max speed above 0) starts fleeing.
+        /// </summary>
         public void startBehaviour()
         {
             behaviour = GetComponent<ReportBehaviourComponent>();
+            if (reportInstance.ofType.maxSpeed > 0f)
+            {
+                behaviour.run();
+            }
         }
 
         /// <summary>
@@ -64,8 +71,15 @@ namespace Call911.Report
         /// </summary>
         public static Vector3 getNearestPath(Vector2 position)
         {
-            // pending #8
-            return position;
+            Pathfinding.GraphNode nearest = null;
+            foreach (Pathfinding.GraphNode node in Pathfinding.AstarPath.graph)
+            {
+                if (nearest == null || Vector2.SqrMagnitude((Vector3)node.position - (Vector3)position) < Vector2.SqrMagnitude((Vector3)nearest.position - (Vector3)position))
+                {
+                    nearest = node;
+                }
+            }
+            return nearest == null ? (Vector3)position : (Vector3)nearest.position;
         }
     }
 
