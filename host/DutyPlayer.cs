@@ -25,7 +25,7 @@ public class DutyPlayer
         {
             return;
         }
-        if (!deploying)
+        if (!deploying && !game.dutyUI.gameObject.activeSelf)
         {
             deploying = true;
             game.managementUI.transform.Find("StartDeployment").GetComponent<Button>().onClick.Invoke();

@@ -77,6 +77,7 @@ public static class GameScene
         game.infoPanel.reputationText = Label("Reputation", game.infoPanel.transform);
         game.infoPanel.cashText = Label("Cash", game.infoPanel.transform);
         game.newCallButton = Node<NewCallInd>("NewCall", duty, false);
+        LabelledButton("Answer", game.newCallButton.transform, "call.answer").onClick.AddListener(game.newCallButton.answer);
         game.newReportPanel = Node("NewReportPanel", duty).GetComponent<RectTransform>();
         game.newReportPanel.gameObject.AddComponent<Animator>();
         game.newReportPanel.gameObject.AddComponent<AudioSource>();
@@ -159,6 +160,10 @@ public static class GameScene
     {
         ReportWindow window = Node<ReportWindow>("ReportWindow", null);
         window.talkDetailsPanel = Node<TalkDetailsPanel>("Talk", window.transform);
+        window.talkDetailsPanel.gameObject.AddComponent<Animator>();
+        window.talkDetailsPanel.callerText = Label("Caller", window.talkDetailsPanel.transform);
+        window.talkDetailsPanel.answerButtons = new[] { LabelledButton("Answer1", window.talkDetailsPanel.transform), LabelledButton("Answer2", window.talkDetailsPanel.transform) };
+        window.talkDetailsPanel.closeButton = LabelledButton("Close", window.talkDetailsPanel.transform, "report.close");
         window.onSiteDetailsPanel = Node<OnSiteDetailsPanel>("OnSite", window.transform, false);
         return window.gameObject;
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Call911.General;
 
 /// <summary>
@@ -11,8 +12,7 @@ public class GameContent : Singleton<GameContent>
     /// </summary>
     public List<string> getAllGenerableOnceConversations()
     {
-        // pending #9
-        return new List<string>();
+        return Call911.Report.ConversationType.database().Values.Where(type => type.once).Select(type => type.id).ToList();
     }
 
     public bool hasDLCELM()

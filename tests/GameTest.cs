@@ -25,6 +25,7 @@ public abstract class GameTest : EngineTest
         LevelData.isCareer = false;
         Load("Game");
         game = GameManager.instance;
+        game.levelData.answerCalls = false;
         setUp?.Invoke(game.levelData);
         game.managementUI.transform.Find("StartDeployment").GetComponent<Button>().onClick.Invoke();
         Frames(2);

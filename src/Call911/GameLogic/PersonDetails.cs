@@ -20,7 +20,19 @@ namespace Call911.GameLogic
         /// </summary>
         public void randomTeammemberFace()
         {
-            // pending #9
+            if (Managers.GameManager.instance == null || Managers.GameManager.instance.levelData == null)
+            {
+                return;
+            }
+            RandomPersonDatabase.Load();
+            RandomPerson person = RandomPersonDatabase.instance.getRandomPerson();
+            if (person != null)
+            {
+                name = person.name;
+                sex = person.sex;
+                photoName = person.photoName;
+                Managers.GameManager.instance.levelData.generatedFaces.Add(person.photoName);
+            }
         }
     }
 }

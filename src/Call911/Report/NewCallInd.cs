@@ -8,10 +8,50 @@ namespace Call911.Report
     public class NewCallInd : MonoBehaviour
     {
         public Conversation ringing;
+        /// <summary>
+        /// Seconds a call rings before the caller gives up.
+        /// </summary>
+        public float ringTime = 15f;
 
+        private float ringingFor;
+
+        /// <summary>
+        /// The call rings; the game slows down and its speed is kept until the call is over.
+        /// </summary>
         public void newCall(Conversation conversation)
         {
-            // pending #9
+            if (conversation == null)
+            {
+                return;
+            }
+            ringing = conversation;
+            ringingFor = 0f;
+            gameObject.SetActive(true);
+            Managers.GameManager game = Managers.GameManager.instance;
+            game.lastTimeSpeed = game.getTimeMultiplexer();
+            game.SetTimeSpeedMx(0.2f, true);
+        }
+
+        void Update()
+        {
+            if (ringing != null && (ringingFor += Time.deltaTime) > ringTime)
+            {
+                Conversation missed = ringing;
+                missed.failed = true;
+                hideIndicator();
+                Managers.GameManager.instance.newCallFailed(missed);
+            }
+        }
+
+        /// <summary>
+        /// The operator picks up: the dialogue begins.
+        /// </summary>
+        public void answer()
+        {
+            Conversation call = ringing;
+            call.answered = true;
+            call.rolling = true;
+            Managers.GameManager.instance.newCallAnswered(call);
         }
 
         public void hideIndicator()

@@ -159,9 +159,15 @@ namespace Call911.Report
             createReportBase(GameManager.instance.latLonToVect(lat, lon), true);
         }
 
+        /// <summary>
+        /// A call about something near another report: within distance degrees of it.
+        /// </summary>
         public void setCallNextToReport(ReportBase report, float distance)
         {
-            // pending #9
+            randLocation = false;
+            lat = report.reportInstance.lat + UnityEngine.Random.Range(-distance, distance);
+            lon = report.reportInstance.lon + UnityEngine.Random.Range(-distance, distance);
+            address = setAdress(UnityEngine.Random.Range(100, 300).ToString(), GameManager.instance.cityData.getWayNameFor(lat, lon));
         }
 
         /// <summary>

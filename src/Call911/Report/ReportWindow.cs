@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Call911.Report
 {
@@ -22,20 +23,52 @@ namespace Call911.Report
     /// </summary>
     public class TalkDetailsPanel : MonoBehaviour
     {
+        public Text callerText;
+        public Button[] answerButtons;
+        public Button closeButton;
+
+        private Conversation call
+        {
+            get { return GetComponentInParent<ReportWindow>().report.conversation; }
+        }
+
+        void Start()
+        {
+            foreach (Button answer in answerButtons)
+            {
+                answer.onClick.AddListener(() => call.answer());
+            }
+            closeButton.onClick.AddListener(Managers.GameManager.instance.hideDisplayed);
+        }
+
+        void Update()
+        {
+            checkCloseButtons();
+        }
+
         /// <summary>
         /// Draws the operator back to the call that is still going on.
         /// </summary>
         public void remind()
         {
-            // pending #9
+            GetComponent<Animator>().Play("Remind");
         }
 
         /// <summary>
-        /// Shows only the answers and close buttons the call's state allows.
+        /// Shows what the caller says and the answers to it while the call goes on, and the close
+        /// button once it is over.
         /// </summary>
         public void checkCloseButtons()
         {
-            // pending #9
+            ConversationNode now = call == null ? null : call.current;
+            string[] answers = now == null ? new string[0] : now.getAnswers();
+            callerText.text = now == null ? string.Empty : now.caller;
+            for (int i = 0; i < answerButtons.Length; i++)
+            {
+                answerButtons[i].gameObject.SetActive(i < answers.Length);
+                answerButtons[i].GetComponentInChildren<Text>(true).text = i < answers.Length ? answers[i] : string.Empty;
+            }
+            closeButton.gameObject.SetActive(call == null || !call.rolling);
         }
     }
 

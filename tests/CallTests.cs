@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Linq;
+using Call911.GameLogic;
+using Call911.Report;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CallTests : GameTest
+{
+    private Conversation Ringing
+    {
+        get { return game.newCallButton.ringing; }
+    }
+
+    private void Answer()
+    {
+        game.newCallButton.transform.Find("Answer").GetComponent<Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void ACallRingsInTimeAndAnsweredItsDialogueLeadsToAReportOnTheMap()
+    {
+        Deploy(level => { level.answerCalls = true; level.callTimesMin = level.callTimesMax = 30f; });
+        StartDuty();
+        Frames(29, 1f);
+        Assert.Null(Ringing);
+        Frames(2, 1f);
+        Conversation call = Ringing;
+        Assert.NotNull(call);
+        Assert.Equal(0.2f, game.getTimeMultiplexer());
+
+        Answer();
+        TalkDetailsPanel talk = call.reportInstance.reportWindow.talkDetailsPanel;
+        Frames(1);
+        Assert.Same(call.reportInstance, game.DisplayedReport);
+        Assert.Equal(call.path[0].caller, talk.callerText.text);
+        Assert.False(talk.closeButton.gameObject.activeSelf);
+        Assert.NotEqual(0, call.reportInstance.lat);
+        while (call.rolling)
+        {
+            talk.answerButtons[0].onClick.Invoke();
+        }
+        Assert.Equal(1f, game.getTimeMultiplexer());
+        Frames(1);
+        Assert.True(talk.closeButton.gameObject.activeSelf);
+
+        Frames(25, 1f);
+        Assert.Contains(call.reportInstance.eventScene.reportBase, game.reportList);
+        call.reportInstance.eventScene.reportBase.resolvedBy(game.policeList[0]);
+        Assert.Equal(1, game.levelData.statistics.reportsDoneTotal);
+    }
+
+    [Fact]
+    public void CallsArePlacedAtTheCentreOrNextToAnotherReport()
+    {
+        Deploy();
+        StartDuty();
+        game.startCall("concert");
+        Answer();
+        MapPoint park = game.cityData.POIs["park"][0];
+        Assert.Equal(park.lat, game.DisplayedReport.lat);
+        Assert.Equal(park.lon, game.DisplayedReport.lon);
+
+        ReportBase other = game.addReportByID("rep_fight").eventScene.reportBase;
+        Conversation noise = game.levelData.scenarioConversations.loadConversationByID("mia1noise");
+        noise.reportInstance.setCallNextToReport(other, 0.002f);
+        Assert.InRange(noise.reportInstance.lat - other.reportInstance.lat, -0.002, 0.002);
+        Assert.False(noise.reportInstance.randLocation);
+    }
+
+    [Fact]
+    public void AMissedCallFailsAndTheGameSpeedReturns()
+    {
+        Deploy();
+        StartDuty();
+        game.topPanel.clock.changeTimeRequest(2f);
+        game.startCall("gen10");
+        Conversation call = Ringing;
+        Assert.Equal("gen10", call.id);
+
+        Frames(16, 1f);
+
+        Assert.Null(Ringing);
+        Assert.True(call.failed);
+        Assert.Equal(ReportInstance.ResolveType.NOREACTION, call.reportInstance.wayResolved);
+        Assert.Equal(call.reportInstance.ofType.opinionIgnored, call.reportInstance.finalOpinion);
+        Assert.Equal(2f, game.getTimeMultiplexer());
+    }
+
+    [Fact]
+    public void ACallThatRingsOnceIsNotGeneratedAgain()
+    {
+        Deploy();
+        StartDuty();
+        game.startCall("gen14");
+        Answer();
+        ScenarioConversations calls = game.levelData.scenarioConversations;
+        Assert.Contains("gen14", calls.generatedOnceCalls);
+
+        Assert.DoesNotContain("gen14", Enumerable.Range(0, 60).Select(i => calls.getConversation().id));
+    }
+
+    [Fact]
+    public void ACallFollowsTheNodesItIsGivenAndItsCallerIsSomeoneNewToTheCity()
+    {
+        Deploy();
+        RandomPersonDatabase.instance = null;
+        game.levelData.generatedFaces = Enumerable.Range(1, 15).Select(i => string.Format("face{0:00}", i)).ToList();
+
+        Conversation call = game.levelData.scenarioConversations.loadConversationByID("gen10_3", new List<string> { "injured2", "whoi" });
+
+        Assert.Equal(new[] { "injured2", "whoi" }, call.path.Select(node => node.id));
+        Assert.Equal("face16", call.caller.photoName);
+        Assert.Null(game.levelData.scenarioConversations.loadConversationByID("gen10").caller);
+    }
+}
