@@ -167,11 +167,12 @@ namespace Call911.Behaviour
         }
 
         /// <summary>
-        /// A report nobody handles yet is worth noticing.
+        /// A report nobody handles yet, with something there the squad can do, is worth noticing.
         /// </summary>
         public virtual bool ReactToVision(ReportBase report)
         {
-            return report.reportInstance.assigned.Count == 0 && report.reportInstance.eventScene.getSquads().Count == 0;
+            return report.reportInstance.assigned.Count == 0 && report.reportInstance.eventScene.getSquads().Count == 0
+                && report.reportInstance.eventScene.elements.Values.Any(element => controller.policeBase.squad.members.Any(member => member.getBehavior().getEfficiencyFor(element.getCode()) > 0f));
         }
 
         /// <summary>

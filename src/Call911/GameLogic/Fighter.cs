@@ -54,14 +54,34 @@ namespace Call911.GameLogic
             this.owner = owner;
         }
 
+        /// <summary>
+        /// Hits with the owner's marksmanship as the chance.
+        /// </summary>
         public void shootAt(Fightable target)
         {
-            // pending #10
+            target.notifyIsShotAtBy(owner);
+            if (UnityEngine.Random.value < owner.getMarksmanship())
+            {
+                target.takeDamage(owner, owner.getWeapon());
+            }
         }
 
+        /// <summary>
+        /// The weapon's damage, or 5 bare-handed; below 30 health the owner is heavily injured,
+        /// at 0 dead.
+        /// </summary>
         public void takeDamage(Fightable shooter, EquipmentInstance weapon)
         {
-            // pending #10
+            bool wasUp = healthPoints >= 30f;
+            healthPoints -= weapon == null ? 5f : weapon.ofType.weapon;
+            if (healthPoints <= 0f)
+            {
+                owner.notifyDead();
+            }
+            else if (healthPoints < 30f && wasUp)
+            {
+                owner.notifyInjuried();
+            }
         }
     }
 }

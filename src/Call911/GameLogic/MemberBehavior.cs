@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Call911.GameLogic
 {
@@ -22,6 +23,7 @@ namespace Call911.GameLogic
         public Fightable shootTarget;
 
         private readonly Dictionary<string, float> efficiency = new Dictionary<string, float>();
+        private float reload;
 
         public void setParametersPol()
         {
@@ -56,22 +58,70 @@ namespace Call911.GameLogic
 
         public void tryToResolve(EventElement element)
         {
-            // pending #10
+            workTarget = element;
+            state = MemberState.WORKING;
         }
 
         public void attackedBy(Fightable attacker)
         {
-            // pending #10
+            shootTarget = attacker;
+            state = MemberState.FIGHTING;
         }
 
+        /// <summary>
+        /// Stops working and fighting; the scene is kept for what follows.
+        /// </summary>
         public void leaveReport()
         {
-            // pending #10
+            workTarget = null;
+            shootTarget = null;
+            state = MemberState.IDLE;
         }
 
         public void tellOnRadio(string message, int importance, bool isInEvent)
         {
-            // pending #10
+            member.assignedTo.uiElement.tellOnRadio(message, importance, isInEvent);
+        }
+
+        /// <summary>
+        /// A member who can work shoots back at his attacker once a second while it fights on, or
+        /// works on the element he is best at, gaining experience.
+        /// </summary>
+        public void iterate(float deltaTime)
+        {
+            if (!member.canWork() || scene == null)
+            {
+                return;
+            }
+            if (state == MemberState.FIGHTING)
+            {
+                Criminal attacker = shootTarget as Criminal;
+                if (attacker != null && attacker.armed && scene.elements.ContainsValue(attacker))
+                {
+                    if ((reload -= deltaTime) <= 0f)
+                    {
+                        reload = 1f;
+                        if (member.getWeapon() != null)
+                        {
+                            member.shootAt(attacker);
+                        }
+                    }
+                    return;
+                }
+                leaveReport();
+            }
+            if (workTarget == null || !scene.elements.ContainsValue(workTarget))
+            {
+                workTarget = scene.elements.Values.Where(element => getEfficiencyFor(element.getCode()) > 0f).OrderByDescending(element => getEfficiencyFor(element.getCode())).FirstOrDefault();
+                if (workTarget == null)
+                {
+                    return;
+                }
+                tryToResolve(workTarget);
+            }
+            float amount = getEfficiencyFor(workTarget.getCode()) * deltaTime;
+            workTarget.workOn(member, amount);
+            member.addExperience(amount * 10f);
         }
     }
 }

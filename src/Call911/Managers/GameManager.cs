@@ -557,6 +557,7 @@ namespace Call911.Managers {
                 // on arrival.
                 NearestPoint np = new NearestPoint(VectToLatLon(p.transform.position.x, p.transform.position.y), "spawnpoint");
                 Vector3 vect = latLonToVect(np.lat, np.lon);
+                p.behaviour.stateOnway.setActive();
                 p.Follower.GoTo((vect), new Action(() => { removeReinforcement(p); }));
             }
         }

@@ -37,15 +37,11 @@ namespace Call911.Report
         }
 
         /// <summary>
-        /// The unit resolved the report, which takes its resolved opinion unless how it went gave
-        /// it one.
+        /// The unit resolved the report: its resolved opinion, less one for each death on site.
         /// </summary>
         public void resolvedBy(PoliceBase police)
         {
-            if (reportInstance.finalOpinion == 0f)
-            {
-                reportInstance.finalOpinion = reportInstance.ofType.opinionResolved;
-            }
+            reportInstance.finalOpinion = reportInstance.ofType.opinionResolved - reportInstance.eventScene.deaths;
             GameManager.instance.CollectReport(this, police);
         }
 

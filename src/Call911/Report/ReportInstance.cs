@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Call911.Assets;
 using Call911.GameLogic;
@@ -38,6 +39,7 @@ namespace Call911.Report
         /// The units sent to the report.
         /// </summary>
         public List<Police.PoliceBase> assigned = new List<Police.PoliceBase>();
+        public List<string> reportEntries = new List<string>();
 
         public ReportInstance(ReportType ofType)
         {
@@ -92,7 +94,7 @@ namespace Call911.Report
         public void makeScene(ReportBase reportBase)
         {
             eventScene = new EventScene(this) { reportBase = reportBase };
-            // pending #10
+            eventScene.fillForType(ofType.type);
         }
 
         /// <summary>
@@ -178,14 +180,29 @@ namespace Call911.Report
             return number + " " + street;
         }
 
+        /// <summary>
+        /// Every unit sent or on site leaves the report, says why on the radio and patrols again.
+        /// </summary>
         public void detachAllAsigned(string reason)
         {
-            // pending #10
+            List<Police.PoliceBase> units = assigned.Concat(eventScene.getSquads().Select(squad => squad.uiElement)).Distinct().Where(unit => unit != null).ToList();
+            foreach (Police.PoliceBase unit in units)
+            {
+                unit.squad.members.ForEach(member => member.getBehavior().leaveReport());
+                unit.behaviour.targetReport = null;
+                unit.behaviour.statePatrol.setActive();
+                unit.tellOnRadio(reason, 2);
+            }
+            assigned.Clear();
+            eventScene.getSquads().Clear();
         }
 
+        /// <summary>
+        /// A line of the report's after-action report.
+        /// </summary>
         public void addReportEntry(string entry)
         {
-            // pending #10
+            reportEntries.Add(entry);
         }
 
         public bool isRollingConversation()

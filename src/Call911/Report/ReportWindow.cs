@@ -12,9 +12,13 @@ namespace Call911.Report
         public TalkDetailsPanel talkDetailsPanel;
         public OnSiteDetailsPanel onSiteDetailsPanel;
 
+        /// <summary>
+        /// Shows what happens on site in place of the call.
+        /// </summary>
         public void showReportDetailsPanel()
         {
-            // pending #10
+            talkDetailsPanel.gameObject.SetActive(false);
+            onSiteDetailsPanel.gameObject.SetActive(true);
         }
     }
 
