@@ -35,6 +35,7 @@ public static class GameScene
         prefabs.prefabs["ReportPanel"] = ReportPanelPrefab;
         prefabs.prefabs["ReportWindow"] = ReportWindowPrefab;
         prefabs.prefabs["TeamMemeberSummary"] = TeamMemberSummaryPrefab;
+        prefabs.prefabs["SearchSector"] = SearchSectorPrefab;
         MenuScene.BuildTips(managers, canvas, null).menuButtons = new GameObject[0];
         MenuScene.BuildPopUp(managers, canvas);
         managers.AddComponent<InAppPurchaseComponent>();
@@ -166,6 +167,16 @@ public static class GameScene
         window.talkDetailsPanel.closeButton = LabelledButton("Close", window.talkDetailsPanel.transform, "report.close");
         window.onSiteDetailsPanel = Node<OnSiteDetailsPanel>("OnSite", window.transform, false);
         return window.gameObject;
+    }
+
+    static GameObject SearchSectorPrefab()
+    {
+        GameObject sector = Node("SearchSector", null);
+        sector.AddComponent<Image>();
+        sector.AddComponent<Animator>().enabled = false;
+        sector.AddComponent<SearchArea>();
+        Node<SearchCollider>("Area", sector.transform).gameObject.AddComponent<Collider>().radius = 3f;
+        return sector;
     }
 
     static GameObject TeamMemberSummaryPrefab()

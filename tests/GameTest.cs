@@ -22,6 +22,7 @@ public abstract class GameTest : EngineTest
         File.Copy(Path.Combine(Application.streamingAssetsPath, "Maps", "150921582.xml"), Path.Combine(Application.persistentDataPath, "Maps", "150921582.xml"));
         GooglePlayGames.PlayGamesPlatform.Instance.localUser.Authenticate(signedIn => { });
         Preferences.cityID = "150921582";
+        PlayerPrefs.SetInt("searchTutorialCompleted", 1);
         LevelData.isCareer = false;
         Load("Game");
         game = GameManager.instance;

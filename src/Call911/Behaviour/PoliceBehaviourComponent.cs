@@ -193,7 +193,11 @@ namespace Call911.Behaviour
         /// </summary>
         protected void isInSearchCollider(Collider other, bool reactable)
         {
-            // pending #11
+            SearchCollider sector = other.GetComponent<SearchCollider>();
+            if (sector != null)
+            {
+                sector.startSearchingArea(controller, reactable);
+            }
         }
     }
 

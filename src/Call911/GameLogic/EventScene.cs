@@ -46,6 +46,10 @@ namespace Call911.GameLogic
             {
                 addElement("fire", new FireJob(this) { work = 20f, workChange = 60f });
             }
+            else if (type == "search")
+            {
+                addElement("missing", new EventElement(this) { name = "missing", code = "SEARCH", timeToResolve = 5f });
+            }
             else if (type == "road")
             {
                 addElement("wreck", new EventElement(this) { name = "wreck", timeToResolve = 15f });
@@ -380,9 +384,22 @@ namespace Call911.GameLogic
         {
         }
 
+        /// <summary>
+        /// The searched report shows up on the map, among the new reports.
+        /// </summary>
         public void executeActionsOnEnd()
         {
-            // pending #11
+            searchedReport.gameObject.SetActive(true);
+            searchedReport.GetComponent<ReportVisual>().blink();
+            GameManager.instance.queuedReportsList.Add(searchedReport.reportInstance);
+            GameManager.instance.setReportsButton();
+        }
+
+        /// <summary>
+        /// Searching happens in the sectors, not by work on site.
+        /// </summary>
+        public override void workOn(TeamMember member, float amount)
+        {
         }
     }
 }

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Call911.General;
 using Call911.Police;
 
@@ -39,6 +40,12 @@ namespace Call911.Managers
         public bool tutorialBegan;
         public bool searchTutorialEnabled;
         public PoliceBase unitToSearch;
+        /// <summary>
+        /// Seconds the tutorial's unit stays in its first sector.
+        /// </summary>
+        public float stayTime = 3f;
+
+        private float staying;
 
         public void startTutorial()
         {
@@ -56,6 +63,22 @@ namespace Call911.Managers
         /// </summary>
         public void notifyAction(TUTORIALACTION action)
         {
+            if (action == TUTORIALACTION.SEND_UNIT_TO_SEARCH && state == TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH)
+            {
+                state = TUTORIAL_PHASE.STAY;
+                staying = 0f;
+            }
+            else if (action == TUTORIALACTION.NOTFOUND && state == TUTORIAL_PHASE.CLEAR)
+            {
+                state = TUTORIAL_PHASE.NOTFOUND;
+            }
+            else if (action == TUTORIALACTION.FOUND && state == TUTORIAL_PHASE.NOTFOUND)
+            {
+                state = TUTORIAL_PHASE.OFF;
+                searchTutorialEnabled = false;
+                Preferences.searchTutorialCompleted = true;
+                PlayerPrefs.SetInt("searchTutorialCompleted", 1);
+            }
             // pending #13
         }
 
@@ -74,24 +97,40 @@ namespace Call911.Managers
             return true;
         }
 
+        /// <summary>
+        /// The search tutorial comes once, while no tutorial runs.
+        /// </summary>
         public bool canStartSearchTutorial()
         {
-            // pending #11
-            return false;
-        }
-
-        public void startSearchTutorial()
-        {
-            // pending #11
+            return !Preferences.searchTutorialCompleted && state == TUTORIAL_PHASE.OFF;
         }
 
         /// <summary>
-        /// True while the search tutorial holds searching back.
+        /// A missing person to search for: the player sends a unit, stays in the sector, clears
+        /// it, and finds the person in the next sector searched.
+        /// </summary>
+        public void startSearchTutorial()
+        {
+            searchTutorialEnabled = true;
+            unitToSearch = null;
+            state = TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH;
+            GameManager.instance.addReportByID("rep_missing");
+        }
+
+        /// <summary>
+        /// No sector is searched until the tutorial's unit is chosen, nor once the person is found.
         /// </summary>
         public bool blockSearch()
         {
-            // pending #11
-            return false;
+            return (state == TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH && unitToSearch == null) || state == TUTORIAL_PHASE.FOUND;
+        }
+
+        void Update()
+        {
+            if (state == TUTORIAL_PHASE.STAY && (staying += Time.deltaTime) >= stayTime)
+            {
+                state = TUTORIAL_PHASE.CLEAR;
+            }
         }
     }
 }

@@ -234,9 +234,12 @@ namespace Call911.Report
             }
         }
 
+        /// <summary>
+        /// The report's icon on the map and in its panel, from its type.
+        /// </summary>
         public void refreshIcon()
         {
-            // pending #11
+            eventScene.reportBase.GetComponent<ReportVisual>().icon.sprite = ofType.iconSprite;
         }
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
+using Call911.Assets;
 using Call911.GameLogic;
 using Call911.Managers;
 
@@ -82,12 +83,34 @@ namespace Call911.Report
         }
 
         /// <summary>
-        /// Hides the report in one sector of a new search area, whose base is returned.
+        /// Hides the searched report in one sector of a new search area around it: a marker report
+        /// whose scene holds the search, whose base is returned.
         /// </summary>
         public ReportBase createSearch(ReportInstance searched)
         {
-            // pending #11
-            return null;
+            ReportBase hidden = searched.eventScene.reportBase;
+            hidden.gameObject.SetActive(false);
+            ReportInstance area = new ReportInstance(reportTypes.Values.First(type => type.type == "marker"));
+            area.address = searched.address;
+            area.conversation = searched.conversation;
+            ReportBase marker = area.createReportBase(hidden.transform.position, true);
+            area.eventScene.removeAll();
+            area.eventScene.addElement("SEARCH", new SearchElement(area.eventScene) { searchedReport = hidden });
+            marker.searchAreaPanel.gameObject.SetActive(true);
+            int holding = Random.Range(0, SECTORS.Length);
+            for (int i = 0; i < SECTORS.Length; i++)
+            {
+                GameObject sector = PrefabsDatabase.instance.Spawn("SearchSector");
+                sector.transform.SetParent(marker.searchAreaPanel, false);
+                sector.transform.localPosition = SECTORS[i] - SECTORS[holding];
+                sector.GetComponentInChildren<SearchCollider>().containsReport = i == holding;
+            }
+            return marker;
         }
+
+        /// <summary>
+        /// Where a search area's sectors lie around its centre.
+        /// </summary>
+        private static readonly Vector3[] SECTORS = { new Vector3(-4, 4, 0), new Vector3(4, 4, 0), new Vector3(-4, -4, 0), new Vector3(4, -4, 0) };
     }
 }

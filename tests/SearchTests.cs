@@ -1,0 +1,112 @@
+using System.Linq;
+using Call911.GameLogic;
+using Call911.Managers;
+using Call911.Police;
+using Call911.Report;
+using UnityEngine;
+using Xunit;
+
+public class SearchTests : GameTest
+{
+    private ReportBase area;
+
+    /// <summary>
+    /// A missing person hidden in a search area; only the first unit patrols.
+    /// </summary>
+    private SearchCollider[] Search()
+    {
+        game.policeList.Skip(1).ToList().ForEach(each => each.behaviour.stateOff.setActive());
+        area = game.addReport(game.reportGenerator.newReportByID("rep_missing"));
+        return area.searchAreaPanel.GetComponentsInChildren<SearchCollider>();
+    }
+
+    private void SearchIn(SearchCollider sector, int frames)
+    {
+        for (int i = 0; i < frames && sector.transform.parent != null && sector.transform.parent.gameObject.activeSelf; i++)
+        {
+            game.policeList[0].transform.position = sector.transform.position;
+            Frames(1, 1f);
+        }
+    }
+
+    private ReportBase Searched()
+    {
+        return ((SearchElement)area.reportInstance.eventScene.elements["SEARCH"]).searchedReport;
+    }
+
+    [Fact]
+    public void AnEmptySectorIsClearedAfterItsTimeAndTheReportsWaitMeanwhile()
+    {
+        Deploy();
+        StartDuty();
+        SearchCollider sector = Search().First(each => !each.containsReport);
+        ReportBase searched = Searched();
+        Assert.False(searched.gameObject.activeSelf);
+        Frames(1, 0f);
+        Assert.Contains(area.reportInstance, game.queuedReportsList);
+        float time = sector.remainedSearchTime;
+        float react = searched.reportInstance.timeLeftToReact;
+
+        SearchIn(sector, 1);
+
+        Assert.Equal(time - game.policeList[0].squad.getVehBuff(true), sector.remainedSearchTime, 3);
+        Assert.Equal(react, searched.reportInstance.timeLeftToReact);
+        Assert.Equal(react, area.reportInstance.timeLeftToReact);
+        Assert.True(sector.transform.parent.GetComponent<Animator>().enabled);
+        SearchIn(sector, 20);
+        Assert.False(sector.transform.parent.gameObject.activeSelf);
+        Assert.True(area.reportInstance.eventScene.elements.ContainsKey("SEARCH"));
+    }
+
+    [Fact]
+    public void TheHoldingSectorShowsTheReportAndSendsThePatrolThere()
+    {
+        Deploy();
+        StartDuty();
+        SearchCollider sector = Search().Single(each => each.containsReport);
+        ReportBase searched = Searched();
+
+        SearchIn(sector, 20);
+
+        Assert.True(searched.gameObject.activeSelf);
+        Assert.Contains(searched.reportInstance, game.queuedReportsList);
+        Assert.Same(searched, game.policeList[0].behaviour.targetReport);
+        Assert.False(area.reportInstance.eventScene.elements.ContainsKey("SEARCH"));
+        Assert.DoesNotContain(area, game.reportList);
+    }
+
+    [Fact]
+    public void TheSearchTutorialWaitsForItsUnitStaysClearsAndFindsInTheNextSector()
+    {
+        Deploy(level => Preferences.searchTutorialCompleted = false);
+        StartDuty();
+        TutorialManager tutorial = TutorialManager.instance;
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH, tutorial.state);
+        area = game.queuedReportsList.Last().eventScene.reportBase;
+        SearchCollider[] sectors = area.searchAreaPanel.GetComponentsInChildren<SearchCollider>();
+        SearchCollider first = sectors.First(each => !each.containsReport);
+        SearchCollider next = sectors.Last(each => !each.containsReport);
+        Frames(1, 0f);
+        float time = first.remainedSearchTime;
+        ReportBase searched = Searched();
+
+        SearchIn(first, 1);
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH, tutorial.state);
+        game.SelectPolice(game.policeList[0]);
+        SearchIn(first, 1);
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.STAY, tutorial.state);
+        SearchIn(first, 1);
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.STAY, tutorial.state);
+        Assert.Equal(time, first.remainedSearchTime);
+        SearchIn(first, 5);
+        Assert.False(first.transform.parent.gameObject.activeSelf);
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.NOTFOUND, tutorial.state);
+
+        SearchIn(next, 20);
+
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.OFF, tutorial.state);
+        Assert.True(searched.gameObject.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("searchTutorialCompleted"));
+        Assert.False(tutorial.canStartSearchTutorial());
+    }
+}
