@@ -46,16 +46,24 @@ public class SearchTests : GameTest
         Assert.Contains(area.reportInstance, game.queuedReportsList);
         float time = sector.remainedSearchTime;
         float react = searched.reportInstance.timeLeftToReact;
+        PoliceSquad squad = game.policeList[0].squad;
+        squad.vehicles[0].ofType.buffs = "SEARCH";
 
         SearchIn(sector, 1);
 
-        Assert.Equal(time - game.policeList[0].squad.getVehBuff(true), sector.remainedSearchTime, 3);
+        Assert.Equal(time - 1.5f, sector.remainedSearchTime, 3);
         Assert.Equal(react, searched.reportInstance.timeLeftToReact);
         Assert.Equal(react, area.reportInstance.timeLeftToReact);
         Assert.True(sector.transform.parent.GetComponent<Animator>().enabled);
         SearchIn(sector, 20);
         Assert.False(sector.transform.parent.gameObject.activeSelf);
         Assert.True(area.reportInstance.eventScene.elements.ContainsKey("SEARCH"));
+        Assert.Equal(1.05f, squad.getVehBuff(false), 3);
+        squad.vehicles[0].ofType.terrain = "air";
+        Assert.Equal(5.5f, squad.getVehBuff(true), 3);
+        squad.vehicles[0].ofType.buffs = "";
+        Assert.Equal(1f, squad.getVehBuff(true));
+        squad.vehicles[0].ofType.terrain = "ground";
     }
 
     [Fact]
