@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Call911.GameLogic;
 using Call911.Managers;
@@ -48,6 +49,8 @@ public class SearchTests : GameTest
         float react = searched.reportInstance.timeLeftToReact;
         PoliceSquad squad = game.policeList[0].squad;
         squad.vehicles[0].ofType.buffs = "SEARCH";
+        List<string> logs = new List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) => logs.Add(condition);
 
         SearchIn(sector, 1);
 
@@ -57,6 +60,7 @@ public class SearchTests : GameTest
         Assert.True(sector.transform.parent.GetComponent<Animator>().enabled);
         SearchIn(sector, 20);
         Assert.False(sector.transform.parent.gameObject.activeSelf);
+        Assert.Contains("[Radio " + squad.getVoiceId() + "] " + squad.squadNo + ": " + LocalizationEditor.LEManager.Get("radio.sectorClear"), logs);
         Assert.True(area.reportInstance.eventScene.elements.ContainsKey("SEARCH"));
         Assert.Equal(1.05f, squad.getVehBuff(false), 3);
         squad.vehicles[0].ofType.terrain = "air";
@@ -67,18 +71,21 @@ public class SearchTests : GameTest
     }
 
     [Fact]
-    public void TheHoldingSectorShowsTheReportAndSendsThePatrolThere()
+    public void TheHoldingSectorShowsTheReportAndSendsThePatrolAndTheSquadsOnSiteThere()
     {
         Deploy();
         StartDuty();
         SearchCollider sector = Search().Single(each => each.containsReport);
         ReportBase searched = Searched();
+        game.policeList[1].behaviour.stateOnsite.setActive();
+        area.reportInstance.eventScene.addSquad(game.policeList[1].squad);
 
         SearchIn(sector, 20);
 
         Assert.True(searched.gameObject.activeSelf);
         Assert.Contains(searched.reportInstance, game.queuedReportsList);
         Assert.Same(searched, game.policeList[0].behaviour.targetReport);
+        Assert.Same(searched, game.policeList[1].behaviour.targetReport);
         Assert.False(area.reportInstance.eventScene.elements.ContainsKey("SEARCH"));
         Assert.DoesNotContain(area, game.reportList);
     }

@@ -382,6 +382,7 @@ namespace Call911.GameLogic
 
         public SearchElement(EventScene scene) : base(scene)
         {
+            code = "SEARCH";
         }
 
         /// <summary>
