@@ -90,11 +90,10 @@ namespace Call911.Report
         {
             ReportBase hidden = searched.eventScene.reportBase;
             hidden.gameObject.SetActive(false);
-            ReportInstance area = new ReportInstance(reportTypes.Values.First(type => type.type == "marker"));
+            ReportInstance area = newReportByID("rep_searcharea");
             area.address = searched.address;
             area.conversation = searched.conversation;
             ReportBase marker = area.createReportBase(hidden.transform.position, true);
-            area.eventScene.removeAll();
             area.eventScene.addElement("SEARCH", new SearchElement(area.eventScene) { searchedReport = hidden });
             marker.searchAreaPanel.gameObject.SetActive(true);
             int holding = Random.Range(0, SECTORS.Length);
