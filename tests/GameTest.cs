@@ -14,23 +14,29 @@ public abstract class GameTest : EngineTest
     protected GameManager game;
 
     /// <summary>
-    /// The default city's game, signed in and loaded as the menu leaves it, then deployed.
+    /// The city's game (the default city's unless named), signed in and loaded as the menu leaves
+    /// it, then deployed.
     /// </summary>
-    protected GameManager Deploy(Action<LevelData> setUp = null)
+    protected GameManager Deploy(Action<LevelData> setUp = null, string cityId = "150921582")
     {
         Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Maps"));
-        File.Copy(Path.Combine(Application.streamingAssetsPath, "Maps", "150921582.xml"), Path.Combine(Application.persistentDataPath, "Maps", "150921582.xml"));
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "content", "911maps", "0.92.1", cityId, cityId + ".xml"), Path.Combine(Application.persistentDataPath, "Maps", cityId + ".xml"));
         GooglePlayGames.PlayGamesPlatform.Instance.localUser.Authenticate(signedIn => { });
-        Preferences.cityID = "150921582";
+        Preferences.cityID = cityId;
         PlayerPrefs.SetInt("searchTutorialCompleted", 1);
         LevelData.isCareer = false;
         Load("Game");
         game = GameManager.instance;
         game.levelData.answerCalls = false;
         setUp?.Invoke(game.levelData);
+        StartDeployment();
+        return game;
+    }
+
+    protected void StartDeployment()
+    {
         game.managementUI.transform.Find("StartDeployment").GetComponent<Button>().onClick.Invoke();
         Frames(2);
-        return game;
     }
 
     protected void StartDuty()

@@ -94,7 +94,7 @@ public class UnitTests : GameTest
         Assert.Equal(ReportBehaviourComponent.STATE_ONRUN, runner.behaviour.getStateName());
 
         Unit(0).GoToReport(runner);
-        for (int i = 0; i < 600 && Unit(0).behaviour.getStateName() == "ONWAY"; i++)
+        for (int i = 0; i < 1200 && Unit(0).behaviour.getStateName() == "ONWAY"; i++)
         {
             Frames(1, 0.25f);
         }

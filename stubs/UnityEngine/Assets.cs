@@ -37,6 +37,10 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
+        /// <summary>
+        /// Seconds of sound: a WAV file's data size over its bytes a second.
+        /// </summary>
+        public float length;
     }
 
     /// <summary>
@@ -88,7 +92,7 @@ namespace UnityEngine
             }
             if (sounds.Contains(extension))
             {
-                return new AudioClip();
+                return new AudioClip { length = extension == ".wav" && content.Length >= 44 ? BitConverter.ToInt32(content, 40) / (float)BitConverter.ToInt32(content, 28) : 0f };
             }
             return new TextAsset(content);
         }
@@ -99,16 +103,26 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
 
-        public bool isPlaying { get; private set; }
+        private bool playing;
+        private float startedAt;
+
+        /// <summary>
+        /// Until the clip has played through, or until stopped when it loops.
+        /// </summary>
+        public bool isPlaying
+        {
+            get { return playing && (loop || Time.time - startedAt < clip.length); }
+        }
 
         public void Play()
         {
-            isPlaying = clip != null;
+            playing = clip != null;
+            startedAt = Time.time;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            playing = false;
         }
     }
 

@@ -69,12 +69,22 @@ namespace Call911.GameLogic
         }
 
         /// <summary>
-        /// The scenario events of the add-ons bought and used.
+        /// The scenario events of the add-ons bought and used: the concert of Every Life Matters,
+        /// the big fire and the blizzard of Search and Rescue.
         /// </summary>
         public List<string> getPossibleEvents()
         {
-            // pending #12
-            return new List<string>();
+            List<string> events = new List<string>();
+            if (Singleton<GameContent>.instance.hasDLCELM())
+            {
+                events.Add("event_concert");
+            }
+            if (Singleton<GameContent>.instance.hasDLCSaR())
+            {
+                events.Add("event_bigfire");
+                events.Add("event_blizzard");
+            }
+            return events;
         }
 
         /// <summary>
@@ -82,7 +92,10 @@ namespace Call911.GameLogic
         /// </summary>
         public void checkScenarioEvent()
         {
-            // pending #12
+            if (scenarioEvent != null)
+            {
+                scenarioEvent.iterate();
+            }
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using LocalizationEditor;
 using Call911.Managers;
 using Call911.Report;
 
@@ -46,46 +48,114 @@ namespace Call911.GameLogic
         }
 
         /// <summary>
-        /// Warns, while the duty gets ready, that the event is coming.
+        /// Warns, while the duty gets ready, that the event is coming: once, after the loader.
         /// </summary>
         public IEnumerator closingWarning()
         {
-            // pending #12
-            yield break;
+            if (!warningBeforeStart)
+            {
+                yield break;
+            }
+            warningBeforeStart = false;
+            while (TipManager.instance.loader.activeSelf || TipManager.instance.loaderMobile.activeSelf)
+            {
+                yield return null;
+            }
+            PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.event_warning"));
         }
 
         /// <summary>
-        /// Rings the event's calls one after another, waiting between them.
+        /// Rings the event's calls one after another: each rings delay seconds of game time after
+        /// the last call is over, while the duty lasts. A first call given rings before them.
         /// </summary>
         public IEnumerator playConversations(Conversation first, float delay)
         {
-            // pending #12
-            yield break;
+            if (first != null)
+            {
+                dutyConversations.Insert(0, first);
+            }
+            GameManager game = GameManager.instance;
+            while (dutyConversations.Count > 0 && game.timeLeft > 0f)
+            {
+                while (game.newCallButton.ringing != null || game.isRollingConversation())
+                {
+                    yield return null;
+                }
+                yield return waitByGameplayTime(delay);
+                Conversation next = dutyConversations[0];
+                dutyConversations.RemoveAt(0);
+                game.newCallButton.newCall(next);
+            }
         }
 
         /// <summary>
-        /// Brings reports of the event's types around its report, with the chances spawnChance
-        /// gives.
+        /// Brings reports of the event's types around its report, within radius of it: every
+        /// interval seconds of game time, with the chance spawnChance gives for the squads on site,
+        /// while the report is on the map.
         /// </summary>
         public IEnumerator spawnAround(ReportBase centre, float radius, float interval)
         {
-            // pending #12
-            yield break;
+            ReportInstance host = centre.reportInstance;
+            while (GameManager.instance.reportList.Contains(centre) && centre.reportInstance == host)
+            {
+                yield return waitByGameplayTime(interval);
+                if (UnityEngine.Random.value < spawnChance(host, host.eventScene.getSquads().ToArray()))
+                {
+                    spawnNear(centre, radius, eventsTypes[UnityEngine.Random.Range(0, eventsTypes.Length)]);
+                }
+            }
         }
 
+        /// <summary>
+        /// A new report of the type on a road within radius of the centre.
+        /// </summary>
+        protected static ReportBase spawnNear(ReportBase centre, float radius, string typeId)
+        {
+            ReportInstance report = GameManager.instance.reportGenerator.newReportByID(typeId);
+            Vector2 place = new Vector2(centre.transform.position.x + UnityEngine.Random.Range(-radius, radius), centre.transform.position.y + UnityEngine.Random.Range(-radius, radius));
+            ReportBase reportBase = report.createReportBase(ReportBase.getNearestPath(place), false);
+            report.address = report.setAdress(UnityEngine.Random.Range(100, 300).ToString(), GameManager.instance.cityData.getWayNameFor(report.lat, report.lon));
+            return reportBase;
+        }
+
+        /// <summary>
+        /// Takes the event's report off the map, with no score.
+        /// </summary>
         public void removeEventReport(ReportInstance report)
         {
-            // pending #12
+            GameManager.instance.destroyReportWithoutStats(report);
         }
 
+        /// <summary>
+        /// The window of an event's report that has no caller: noTalk opens it on site, noActions
+        /// stops it offering answers, and noTime stops its time to react.
+        /// </summary>
         public void setEventWindow(ReportInstance report, bool noTalk, bool noActions, bool noTime)
         {
-            // pending #12
+            report.showReportWindow();
+            if (noTalk)
+            {
+                report.reportWindow.showReportDetailsPanel();
+            }
+            report.reportWindow.talkDetailsPanel.enabled = !noActions;
+            report.ignorable = report.ignorable && !noTime;
+            report.hideReportWindow();
         }
 
+        /// <summary>
+        /// A new event of the id (event_bigfire, event_blizzard or event_concert), or null.
+        /// </summary>
         public static ScenarioEvent getEventByID(string id)
         {
-            // pending #12
+            switch (id)
+            {
+                case "event_bigfire":
+                    return new ScenarioEventBigfire();
+                case "event_blizzard":
+                    return new ScenarioEventBlizzard();
+                case "event_concert":
+                    return new ScenarioEventConcert();
+            }
             return null;
         }
 
@@ -94,9 +164,12 @@ namespace Call911.GameLogic
             return GameManager.instance.levelData.scenarioEvent is ScenarioEventBlizzard;
         }
 
+        /// <summary>
+        /// Marks the report on the map with the icon (Icons/Reports/ in Resources).
+        /// </summary>
         public static void setEventIcon(ReportInstance report, iconType icon)
         {
-            // pending #12
+            report.eventScene.reportBase.GetComponent<ReportVisual>().icon.sprite = Resources.Load<Sprite>("Icons/Reports/" + icon);
         }
 
         /// <summary>
@@ -124,12 +197,26 @@ namespace Call911.GameLogic
     public partial class ScenarioEventBigfire
     {
         /// <summary>
-        /// More fires start around the big one while it grows.
+        /// More fires start near the big one while it grows: every 30 s of game time, a fire of
+        /// the event's types when the mega fire has grown since the last look.
         /// </summary>
         IEnumerator spawnMoreFires()
         {
-            // pending #12
-            yield break;
+            float lastWork = (fireRepInstance.eventScene.elements["megafire"] as FireJob).work;
+            while (isFireNOTResolved())
+            {
+                yield return waitByGameplayTime(30f);
+                if (!isFireNOTResolved())
+                {
+                    yield break;
+                }
+                float work = (fireRepInstance.eventScene.elements["megafire"] as FireJob).work;
+                if (work > lastWork)
+                {
+                    spawnNear(fireRepInstance.eventScene.reportBase, 60f, eventsTypes[UnityEngine.Random.Range(0, eventsTypes.Length)]);
+                }
+                lastWork = work;
+            }
         }
     }
 }

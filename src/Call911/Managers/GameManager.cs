@@ -121,6 +121,27 @@ namespace Call911.Managers {
             return null;
         }
 
+        /// <summary>
+        /// The duty's scenario event: the one under way until its last duty is past, else one
+        /// rolled by getEventChance and logged. It runs when its log stands on one of its duties
+        /// and its add-on is still bought and used; its deploy part is placed now.
+        /// </summary>
+        void setScenarioEvent() {
+            EventLog current = levelData.eventsLog.Find(x => x.id == levelData.scenarioEventid);
+            if (current == null || ScenarioEvent.getEventByID(current.id).duties.Last() < current.dutyNo) {
+                current = getEventChance();
+                if (current != null) {
+                    levelData.eventsLog.Add(current);
+                    levelData.scenarioEventid = current.id;
+                }
+            }
+            ScenarioEvent scenarioEvent = current == null ? null : ScenarioEvent.getEventByID(current.id);
+            if (scenarioEvent != null && scenarioEvent.duties.Contains(current.dutyNo) && levelData.getPossibleEvents().Contains(current.id)) {
+                levelData.scenarioEvent = scenarioEvent;
+                scenarioEvent.generateOnDeploy();
+            }
+        }
+
         #endregion ScenarioEvent
 
 		bool anyTeamOperative () {
@@ -495,6 +516,7 @@ namespace Call911.Managers {
                 InAppPurchaseComponent.instance.InitializePurchasing();
             map.gameObject.SetActive(true);
             levelData.statistics = new LevelStatistics();
+            setScenarioEvent();
             setForLevelData(levelData);
             deploymentMode = true;
             dutyUI.gameObject.SetActive(true);
@@ -516,6 +538,8 @@ namespace Call911.Managers {
             }
             TutorialManager.instance.notifyAction(TutorialManager.TUTORIALACTION.STARTDUTY);
             topPanel.clear();
+            if (levelData.scenarioEvent != null)
+                levelData.scenarioEvent.loadEventConversations();
             unlocalizedCalls = new List<Conversation>();
             reportGenerator.setPopularities();
 			if (levelData.answerCalls)

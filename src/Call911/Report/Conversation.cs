@@ -50,6 +50,11 @@ namespace Call911.Report
         public bool once;
         [XmlAttribute]
         public bool inCentre;
+        /// <summary>
+        /// The name the fire of its report takes on site, when the call names it (the megafire).
+        /// </summary>
+        [XmlAttribute]
+        public string fire;
         [XmlElement("node")]
         public List<ConversationNode> nodes = new List<ConversationNode>();
 
@@ -205,7 +210,12 @@ namespace Call911.Report
             ConversationType type = ConversationType.database(forceReload)[id];
             ReportInstance report = GameManager.instance.reportGenerator.newReportByID(type.report);
             report.inCentre = type.inCentre;
-            report.eventScene = new EventScene(report);
+            report.makeScene(null);
+            if (type.fire != null)
+            {
+                report.eventScene.addElement(type.fire, report.eventScene.elements["fire"]);
+                report.eventScene.elements.Remove("fire");
+            }
             RandomPersonDatabase.Load();
             Conversation call = new Conversation
             {

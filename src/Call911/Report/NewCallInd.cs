@@ -16,7 +16,8 @@ namespace Call911.Report
         private float ringingFor;
 
         /// <summary>
-        /// The call rings; the game slows down and its speed is kept until the call is over.
+        /// The call rings and goes on until it is over or missed; the game slows down and its speed
+        /// is kept until the call is over.
         /// </summary>
         public void newCall(Conversation conversation)
         {
@@ -25,6 +26,7 @@ namespace Call911.Report
                 return;
             }
             ringing = conversation;
+            conversation.rolling = true;
             ringingFor = 0f;
             gameObject.SetActive(true);
             Managers.GameManager game = Managers.GameManager.instance;
@@ -38,6 +40,7 @@ namespace Call911.Report
             {
                 Conversation missed = ringing;
                 missed.failed = true;
+                missed.rolling = false;
                 hideIndicator();
                 Managers.GameManager.instance.newCallFailed(missed);
             }
@@ -50,7 +53,6 @@ namespace Call911.Report
         {
             Conversation call = ringing;
             call.answered = true;
-            call.rolling = true;
             Managers.GameManager.instance.newCallAnswered(call);
         }
 
