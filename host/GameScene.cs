@@ -35,6 +35,7 @@ public static class GameScene
         prefabs.prefabs["ReportPanel"] = ReportPanelPrefab;
         prefabs.prefabs["ReportWindow"] = ReportWindowPrefab;
         prefabs.prefabs["TeamMemeberSummary"] = TeamMemberSummaryPrefab;
+        prefabs.prefabs["DragableTagPoliceman"] = () => Label("Name", Node<DragableTagPoliceman>("DragableTagPoliceman", null).transform).transform.parent.gameObject;
         prefabs.prefabs["SearchSector"] = SearchSectorPrefab;
         MenuScene.BuildTips(managers, canvas, null).menuButtons = new GameObject[0];
         MenuScene.BuildPopUp(managers, canvas);
@@ -43,7 +44,9 @@ public static class GameScene
         managers.AddComponent<GoogleAnalyticsV3>();
         managers.AddComponent<AchievementManager>();
         Node<TutorialManager>("Tutorial", canvas);
-        managers.AddComponent<CreditsManager>();
+        CreditsManager credits = managers.AddComponent<CreditsManager>();
+        credits.chapterTitle = Label("ChapterTitle", canvas);
+        credits.chapterTitle.gameObject.SetActive(false);
         managers.AddComponent<MapDownloader>();
         new GameObject("Camera").AddComponent<CameraWork>();
         managers.AddComponent<RadioControllerNew>().radio = managers.AddComponent<AudioSource>();
@@ -96,7 +99,16 @@ public static class GameScene
         LabelledButton("Close", game.dutySummary.transform, "summary.close").onClick.AddListener(game.dutySummary.hideSummary);
 
         game.managementUI = Node<ManagmentManager>("Management", canvas);
-        LabelledButton("StartDeployment", game.managementUI.transform, "management.start_deployment").onClick.AddListener(game.startDeployment);
+        Transform management = game.managementUI.transform;
+        LabelledButton("StartDeployment", management, "management.start_deployment").onClick.AddListener(game.startDeployment);
+        game.managementUI.cashText = Label("Cash", management);
+        game.managementUI.unassignedContainer = Node("Unassigned", management).transform;
+        LabelledButton("Save", management, "management.save").gameObject.AddComponent<SaveButton>();
+        AssignmentManager assignment = Node<AssignmentManager>("Assignment", management, false);
+        Transform assignmentCanvas = Node("Canvas", assignment.transform).transform;
+        LabelledButton("ReturnButton", assignmentCanvas, "assignment.return");
+        Label("Text", Node("InfoMessage", assignmentCanvas).transform);
+        Node("Auto", assignmentCanvas);
 
         GameObject loaders = new GameObject("Loaders");
         loaders.AddComponent<MapLoader>();

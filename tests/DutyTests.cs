@@ -177,6 +177,7 @@ public class DutyTests : GameTest
         Assert.Equal(100f, scratched.fighter.healthPoints);
         Assert.DoesNotContain(hurt, level.squads[0].members);
         Assert.Equal(TeamMemberEvent.TeamMemberEventType.INJURED, level.statistics.teamMemberEvents.Single().type);
+        Assert.Equal(hurt.appearance.name + "\nsummary.member.INJURED", game.dutySummary.teamMembersParent.GetChild(0).Find("information").GetComponent<Text>().text);
         Assert.Equal(40f, resting.fighter.healthPoints);
     }
 

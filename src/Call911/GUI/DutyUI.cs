@@ -89,7 +89,8 @@ namespace Call911.GUI
     }
 
     /// <summary>
-    /// The settlement at the end of a duty. Once closed, the city's end conditions are checked.
+    /// The settlement at the end of a duty, with what happened to the team members. Once closed,
+    /// the city's end conditions are checked.
     /// </summary>
     public class DutySummary : MonoBehaviour
     {
@@ -114,7 +115,14 @@ namespace Call911.GUI
                 Line("summary.cash", level.cash)
             });
             Debug.Log(summaryText.text);
-            // pending #13
+            foreach (Transform memberEvent in teamMembersParent)
+            {
+                Destroy(memberEvent.gameObject);
+            }
+            foreach (TeamMemberEvent memberEvent in duty.teamMemberEvents)
+            {
+                GameManager.instance.fillMemberEvents(memberEvent.member, "summary.member." + memberEvent.type);
+            }
             gameObject.SetActive(true);
         }
 
@@ -202,7 +210,8 @@ namespace Call911.GUI
     }
 
     /// <summary>
-    /// A team member's tag, dragged between squads on the management screen.
+    /// A team member's tag, dragged between squads on the management screen; a child Text shows
+    /// the name.
     /// </summary>
     public class DragableTagPoliceman : MonoBehaviour
     {

@@ -10,21 +10,22 @@ namespace Call911.GameLogic
         public List<Scenario> levelList = new List<Scenario>();
 
         /// <summary>
-        /// The number of chapters of the single city career.
+        /// The number of chapters of the single city career: one per city of the career.
         /// </summary>
         public int GetChaptersCount
         {
             get
             {
-                // pending #13
-                return 0;
+                return levelList.Count;
             }
         }
 
+        /// <summary>
+        /// The level data of the chapter, counted from 1: that of the career's city in its place.
+        /// </summary>
         public LevelData getChapterByNumber(int number)
         {
-            // pending #13
-            return null;
+            return LevelData.fromResources(levelList[number - 1].cityId);
         }
     }
 }

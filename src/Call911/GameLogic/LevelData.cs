@@ -132,15 +132,25 @@ namespace Call911.GameLogic
             }
             else
             {
-                TextAsset data = Resources.Load<TextAsset>("Levels/" + cityId) ?? Resources.Load<TextAsset>("Levels/150921582");
-                level = (LevelData)serializer.Deserialize(new StringReader(data.text));
-                level.cityId = cityId;
+                level = fromResources(cityId);
             }
             foreach (PoliceSquad squad in level.squads)
             {
                 squad.members.ForEach(member => member.assignedTo = squad);
                 squad.vehicles.ForEach(vehicle => vehicle.assignedTo = squad);
             }
+            return level;
+        }
+
+        /// <summary>
+        /// The city's level data as the game ships it in Resources (the default city's for a city
+        /// that has none).
+        /// </summary>
+        public static LevelData fromResources(string cityId)
+        {
+            TextAsset data = Resources.Load<TextAsset>("Levels/" + cityId) ?? Resources.Load<TextAsset>("Levels/150921582");
+            LevelData level = (LevelData)new XmlSerializer(typeof(LevelData)).Deserialize(new StringReader(data.text));
+            level.cityId = cityId;
             return level;
         }
 

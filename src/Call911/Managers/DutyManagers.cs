@@ -1,4 +1,7 @@
+using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
+using LocalizationEditor;
 using Call911.General;
 
 namespace Call911.Managers
@@ -51,13 +54,23 @@ namespace Call911.Managers
     }
 
     /// <summary>
-    /// The chapter titles of the career.
+    /// The chapter titles of the career: the chapter's title shows while its game loads. From the
+    /// checkpoint, the single city's game starts again from the save its checkpoint holds.
     /// </summary>
     public class CreditsManager : Singleton<CreditsManager>
     {
+        public Text chapterTitle;
+
         public void LoadChapterAnimation(int chapter, bool fromCheckpoint)
         {
-            // pending #13
+            chapterTitle.text = LEManager.Get("chapter.title") + " " + chapter;
+            chapterTitle.gameObject.SetActive(true);
+            string checkpoint = PlayerProfileManager.oneCityCheckpoint(Preferences.cityID);
+            if (fromCheckpoint && File.Exists(checkpoint))
+            {
+                File.Copy(checkpoint, PlayerProfileManager.oneCityLastSave(Preferences.cityID), true);
+            }
+            StartCoroutine(TipManager.instance.levelLoadCoroutine());
         }
     }
 

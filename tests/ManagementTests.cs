@@ -1,0 +1,179 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Call911.GameLogic;
+using Call911.GUI;
+using Call911.Managers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ManagementTests : GameTest
+{
+    /// <summary>
+    /// Back on the management screen after a duty.
+    /// </summary>
+    private LevelData AfterADuty()
+    {
+        Deploy();
+        StartDuty();
+        EndDuty();
+        return game.levelData;
+    }
+
+    private static string[] Tags()
+    {
+        return ManagmentManager.instance.unassignedContainer.Cast<Transform>().Select(tag => tag.GetComponentInChildren<Text>().text).ToArray();
+    }
+
+    [Fact]
+    public void ARecruitBoughtJoinsTheStaffPoolAndTheScreenShowsTheCash()
+    {
+        LevelData level = AfterADuty();
+        Assert.Equal(level.unassignedPoliceman.Select(member => member.appearance.name), Tags());
+        Assert.Equal(level.cash.ToString(), ManagmentManager.instance.cashText.text);
+
+        TeamMember recruit = level.recruitablePoliceman[0];
+        recruit.buyThisType();
+
+        Assert.Same(recruit, level.unassignedPoliceman.Last());
+        Assert.DoesNotContain(recruit, level.recruitablePoliceman);
+        Assert.Equal(recruit.appearance.name, Tags().Last());
+
+        StartDeployment();
+        game.startDuty();
+        Frames(1);
+        Assert.Empty(Tags());
+    }
+
+    [Fact]
+    public void ASquadTakesOneVehicleOfItsTypeAndItsDriverGivesItsVoice()
+    {
+        LevelData level = new LevelData { squads = { new PoliceSquad { squadNo = 1 }, new PoliceSquad { squadNo = 2 } } };
+        PoliceSquad squad = new PoliceSquad(level);
+        Assert.Equal(3, squad.squadNo);
+
+        PoliceVehicleInstance car = new PoliceVehicleInstance { ofTypeId = "v_police" };
+        Assert.True(squad.assignVehicle(car));
+        Assert.Same(squad, car.assignedTo);
+        Assert.False(squad.assignVehicle(new PoliceVehicleInstance { ofTypeId = "v_police" }));
+        Assert.False(squad.assignVehicle(new PoliceVehicleInstance { ofTypeId = "v_firetruck" }));
+
+        Policeman driver = new Policeman();
+        driver.appearance.sex = "W";
+        Assert.True(squad.assignPoliceman(driver, true));
+        Assert.Same(squad, driver.assignedTo);
+        Assert.Equal("voice3", squad.getVoiceId());
+        Policeman second = new Policeman();
+        second.appearance.sex = "M";
+        squad.assignPoliceman(second, false);
+        Assert.Equal("voice3", squad.getVoiceId());
+        squad.assignPoliceman(second, true);
+        Assert.Contains(squad.getVoiceId(), new[] { "voice1", "voice2" });
+    }
+
+    [Fact]
+    public void SalariesRiseWithRankAndOnTheHardDifficulties()
+    {
+        LevelData level = Deploy().levelData;
+        TeamMember member = level.squads[0].members[0];
+        member.salary = 200;
+        member.appearance.rank = 3;
+
+        level.difficulty = 1f;
+        Assert.Equal(300, member.getSalary());
+        level.difficulty = 3f;
+        Assert.Equal(400, member.getSalary());
+        level.difficulty = 4f;
+        Assert.Equal(500, member.getSalary());
+    }
+
+    [Fact]
+    public void CancellingABuildingPurchaseRemovesTheBuilding()
+    {
+        LevelData level = AfterADuty();
+        InfrastructureInst building = level.infrastructure[0];
+        ManagmentManager.instance.getInfra = building;
+        AssignmentManager window = ManagmentManager.instance.GetComponentInChildren<AssignmentManager>(true);
+        window.gameObject.SetActive(true);
+        Frames(1);
+
+        window.transform.Find("Canvas/ReturnButton").GetComponent<Button>().onClick.Invoke();
+
+        Assert.DoesNotContain(building, level.infrastructure);
+        Assert.False(window.transform.Find("Canvas/Auto").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ASavedLevelLoadsWithItsSquadsStaffAndStatistics()
+    {
+        LevelData level = AfterADuty();
+        ManagmentManager.instance.transform.Find("Save").GetComponent<Button>().onClick.Invoke();
+
+        LevelData loaded = LevelData.load(level.cityId);
+
+        Assert.Equal(level.squads.Select(squad => squad.squadNo), loaded.squads.Select(squad => squad.squadNo));
+        Assert.Equal(level.squads.SelectMany(squad => squad.members).Select(member => member.GetType()), loaded.squads.SelectMany(squad => squad.members).Select(member => member.GetType()));
+        Assert.Contains(loaded.squads.SelectMany(squad => squad.members), member => member is Medic);
+        Assert.Same(loaded.squads[0], loaded.squads[0].members[0].assignedTo);
+        Assert.Equal(level.unassignedPoliceman.Select(member => member.appearance.name), loaded.unassignedPoliceman.Select(member => member.appearance.name));
+        Assert.Equal(1, loaded.globalStatistics.dutiesDone);
+        Assert.Equal(level.cash, loaded.cash);
+    }
+
+    [Fact]
+    public void AnOldSaveGetsEndConditionsAndItsCitysScenarioCalls()
+    {
+        LevelData old = LevelData.fromResources("158368533");
+        old.endConditions = null;
+        string save = PlayerProfileManager.oneCityLastSave("150921582");
+        Directory.CreateDirectory(Path.GetDirectoryName(save));
+        using (StreamWriter writer = new StreamWriter(save))
+        {
+            new XmlSerializer(typeof(LevelData)).Serialize(writer, old);
+        }
+        LevelData.careerMode = CareerModes.DAILYROUTINE;
+        try
+        {
+            LevelData level = Deploy().levelData;
+
+            Assert.Equal(500f, level.endConditions.reputationBorder);
+            Assert.Equal(new[] { "wa3", "wa1", "steve", "wa2" }, level.scenarioConversations.conversationsSpec.Select(spec => spec.id));
+            Assert.Equal(35f, level.callTimesMax);
+            Assert.Contains(level.eventsLog, log => log.id == "event_wa");
+        }
+        finally
+        {
+            LevelData.careerMode = CareerModes.CHAPTER;
+        }
+    }
+
+    [Fact]
+    public void ASingleCityShortOfEfficiencyDeletesItsLastSaveAndRestartsFromTheCheckpoint()
+    {
+        LevelData level = AfterADuty();
+        level.SaveXML();
+        string save = PlayerProfileManager.oneCityLastSave("150921582");
+        Assert.True(File.Exists(save));
+        LevelData.careerMode = CareerModes.SINGLECITY;
+        try
+        {
+            level.endCityAfterDuties = 1;
+            level.endConditions.efficiency = 50;
+            level.globalStatistics.maxReputationToGet = 10f;
+            level.globalStatistics.reputation = 2f;
+            game.checkIfSuccess(() => Assert.Fail("not won"));
+
+            PopUpManager.instance.buttons[0].onClick.Invoke();
+            Assert.False(File.Exists(save));
+            Assert.True(CreditsManager.instance.chapterTitle.gameObject.activeSelf);
+            GameManager before = game;
+            Frames(3);
+            Assert.NotSame(before, GameManager.instance);
+        }
+        finally
+        {
+            LevelData.careerMode = CareerModes.CHAPTER;
+        }
+    }
+}
