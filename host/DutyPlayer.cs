@@ -1,5 +1,6 @@
 // A player's taps for one duty, with no one at the screen: from the menu it picks the first city;
-// in the game it starts the deployment, finishes it, and when the duty's settlement shows, quits.
+// in the game it starts the deployment, finishes it, skips the tutorial, and when the duty's
+// settlement shows, quits.
 using Call911.Managers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,6 +35,11 @@ public class DutyPlayer
         {
             onDuty = true;
             game.finishDeployment.onClick.Invoke();
+        }
+        else if (onDuty && game.dutyMode && TutorialManager.instance.state != TutorialManager.TUTORIAL_PHASE.OFF)
+        {
+            game.QuitDuty();
+            PopUpManager.instance.buttons[0].onClick.Invoke();
         }
         else if (onDuty && game.dutySummary.gameObject.activeSelf)
         {

@@ -43,7 +43,8 @@ public static class GameScene
         managers.AddComponent<GameContent>();
         managers.AddComponent<GoogleAnalyticsV3>();
         managers.AddComponent<AchievementManager>();
-        Node<TutorialManager>("Tutorial", canvas);
+        TutorialManager tutorial = Node<TutorialManager>("Tutorial", canvas);
+        tutorial.stepText = Label("Step", tutorial.transform);
         CreditsManager credits = managers.AddComponent<CreditsManager>();
         credits.chapterTitle = Label("ChapterTitle", canvas);
         credits.chapterTitle.gameObject.SetActive(false);

@@ -14,22 +14,35 @@ public abstract class GameTest : EngineTest
     protected GameManager game;
 
     /// <summary>
-    /// The city's game (the default city's unless named), signed in and loaded as the menu leaves
-    /// it, then deployed.
+    /// The city's game (the default city's unless named), loaded and then deployed.
     /// </summary>
     protected GameManager Deploy(Action<LevelData> setUp = null, string cityId = "150921582")
+    {
+        LoadGame(cityId);
+        setUp?.Invoke(game.levelData);
+        StartDeployment();
+        return game;
+    }
+
+    /// <summary>
+    /// The city's game, signed in and loaded as the menu leaves it; the main tutorial comes only
+    /// for a new player.
+    /// </summary>
+    protected GameManager LoadGame(string cityId = "150921582", bool newPlayer = false)
     {
         Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Maps"));
         File.Copy(Path.Combine(AppContext.BaseDirectory, "content", "911maps", "0.92.1", cityId, cityId + ".xml"), Path.Combine(Application.persistentDataPath, "Maps", cityId + ".xml"));
         GooglePlayGames.PlayGamesPlatform.Instance.localUser.Authenticate(signedIn => { });
         Preferences.cityID = cityId;
         PlayerPrefs.SetInt("searchTutorialCompleted", 1);
+        if (!newPlayer)
+        {
+            PlayerPrefs.SetInt("showTutorial", 0);
+        }
         LevelData.isCareer = false;
         Load("Game");
         game = GameManager.instance;
         game.levelData.answerCalls = false;
-        setUp?.Invoke(game.levelData);
-        StartDeployment();
         return game;
     }
 

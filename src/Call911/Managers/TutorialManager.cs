@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.UI;
+using LocalizationEditor;
 using Call911.General;
 using Call911.Police;
 
@@ -26,9 +28,21 @@ namespace Call911.Managers
             FOUND
         }
 
+        /// <summary>
+        /// The main tutorial goes from STARTDUTY to ENDDUTY, each phase waiting for the action of its
+        /// name; the search tutorial goes from SEND_UNIT_TO_SEARCH to FOUND.
+        /// </summary>
         public enum TUTORIAL_PHASE
         {
             OFF,
+            STARTDUTY,
+            SELECT,
+            NEWREPORT,
+            NEWREPORTCLICK,
+            REPORTRESOLVED,
+            ANSWERCALL,
+            CONVRESOLVED,
+            ENDDUTY,
             SEND_UNIT_TO_SEARCH,
             STAY,
             CLEAR,
@@ -44,18 +58,39 @@ namespace Call911.Managers
         /// Seconds the tutorial's unit stays in its first sector.
         /// </summary>
         public float stayTime = 3f;
+        /// <summary>
+        /// What the main tutorial's step asks (tutorial.PHASE in the string table).
+        /// </summary>
+        public Text stepText;
 
         private float staying;
 
+        /// <summary>
+        /// The main tutorial, for a new player: deploy and start the duty, select a unit, open the
+        /// next report and resolve it, answer a call and resolve its report, and end the duty.
+        /// </summary>
         public void startTutorial()
         {
-            // pending #13
+            tutorialBegan = true;
+            gameObject.SetActive(true);
+            setPhase(TUTORIAL_PHASE.STARTDUTY);
         }
 
+        /// <summary>
+        /// Skipped or done, the main tutorial is not shown again.
+        /// </summary>
         public void turnOffTutorial()
         {
-            // pending #13
-            state = TUTORIAL_PHASE.OFF;
+            setPhase(TUTORIAL_PHASE.OFF);
+            searchTutorialEnabled = false;
+            Preferences.showTutorial = false;
+            PlayerPrefs.SetInt("showTutorial", 0);
+        }
+
+        private void setPhase(TUTORIAL_PHASE phase)
+        {
+            state = phase;
+            stepText.text = phase == TUTORIAL_PHASE.OFF ? string.Empty : LEManager.Get("tutorial." + phase);
         }
 
         /// <summary>
@@ -63,7 +98,16 @@ namespace Call911.Managers
         /// </summary>
         public void notifyAction(TUTORIALACTION action)
         {
-            if (action == TUTORIALACTION.SEND_UNIT_TO_SEARCH && state == TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH)
+            if (state >= TUTORIAL_PHASE.STARTDUTY && state <= TUTORIAL_PHASE.ENDDUTY && action.ToString() == state.ToString())
+            {
+                if (state == TUTORIAL_PHASE.ENDDUTY)
+                {
+                    turnOffTutorial();
+                    return;
+                }
+                setPhase(state + 1);
+            }
+            else if (action == TUTORIALACTION.SEND_UNIT_TO_SEARCH && state == TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH)
             {
                 state = TUTORIAL_PHASE.STAY;
                 staying = 0f;
@@ -79,22 +123,24 @@ namespace Call911.Managers
                 Preferences.searchTutorialCompleted = true;
                 PlayerPrefs.SetInt("searchTutorialCompleted", 1);
             }
-            // pending #13
         }
 
         /// <summary>
-        /// True while a step is shown and the duty waits for it.
+        /// True while a step of the main tutorial is shown and the duty waits for it: no other
+        /// report or call comes, and the duty does not end. Waiting for the next report, the duty
+        /// goes on.
         /// </summary>
         public bool isRolling()
         {
-            // pending #13
-            return false;
+            return state > TUTORIAL_PHASE.STARTDUTY && state < TUTORIAL_PHASE.ENDDUTY && state != TUTORIAL_PHASE.NEWREPORT;
         }
 
+        /// <summary>
+        /// In the main tutorial, the duty starts only from its first step.
+        /// </summary>
         public bool canStartDuty()
         {
-            // pending #13
-            return true;
+            return !tutorialBegan || state == TUTORIAL_PHASE.STARTDUTY;
         }
 
         /// <summary>
@@ -125,8 +171,16 @@ namespace Call911.Managers
             return (state == TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH && unitToSearch == null) || state == TUTORIAL_PHASE.FOUND;
         }
 
+        /// <summary>
+        /// While the main tutorial waits for a call to be answered, its call rings, again once
+        /// missed.
+        /// </summary>
         void Update()
         {
+            if (state == TUTORIAL_PHASE.ANSWERCALL && GameManager.instance.newCallButton.ringing == null)
+            {
+                GameManager.instance.newCallButton.newCall(GameManager.instance.levelData.scenarioConversations.getConversation());
+            }
             if (state == TUTORIAL_PHASE.STAY && (staying += Time.deltaTime) >= stayTime)
             {
                 state = TUTORIAL_PHASE.CLEAR;
