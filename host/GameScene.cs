@@ -50,6 +50,7 @@ public static class GameScene
         credits.chapterTitle.gameObject.SetActive(false);
         managers.AddComponent<MapDownloader>();
         new GameObject("Camera").AddComponent<CameraWork>();
+        new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
         managers.AddComponent<RadioControllerNew>().radio = managers.AddComponent<AudioSource>();
         GameObject music = new GameObject("Music");
         music.AddComponent<MenuAudio>().music = music.AddComponent<AudioSource>();
@@ -86,6 +87,7 @@ public static class GameScene
         game.newReportPanel = Node("NewReportPanel", duty).GetComponent<RectTransform>();
         game.newReportPanel.gameObject.AddComponent<Animator>();
         game.newReportPanel.gameObject.AddComponent<AudioSource>();
+        game.newReportPanel.gameObject.AddComponent<NewReportPanelComponent>();
         LabelledButton("Button", game.newReportPanel).onClick.AddListener(game.newReportGet);
         game.finishDeployment = LabelledButton("FinishDeployment", duty, "deployment.finish");
         game.finishDeployment.gameObject.AddComponent<Animator>();
@@ -158,8 +160,7 @@ public static class GameScene
         ObjectBase objectBase = building.AddComponent<ObjectBase>();
         objectBase.icon = Node<SpriteRenderer>("Icon", building.transform);
         objectBase.pin = Node("Pin", building.transform).transform;
-        Node<Collider>("Trigger", building.transform);
-        building.AddComponent<ObjectInput>();
+        Node<Collider>("Trigger", building.transform).gameObject.AddComponent<ObjectInput>();
         return building;
     }
 

@@ -212,4 +212,33 @@ public class DutyTests : GameTest
         Assert.Equal(2, won);
         Assert.Equal("popup.message.failedCity", PopUpManager.instance.messageText.text);
     }
+
+    [Fact]
+    public void TheGpsPointerFollowsThePlayerWithinHalfADegreeOfTheCityAndHidesOffDuty()
+    {
+        Input.location.isEnabledByUser = true;
+        Input.location.lastData = new LocationInfo { latitude = 21.335f, longitude = -158.58f };
+        try
+        {
+            Deploy();
+            Frames(2);
+            GameObject pointer = LocalizationFollowComponent.instance.pointer;
+            Vector3 player = game.latLonToVect(21.335f, -158.58f);
+            Assert.True(pointer.activeSelf);
+            Assert.Equal(new Vector2(player.x, player.y), pointer.GetComponent<RectTransform>().anchoredPosition);
+
+            Input.location.lastData = new LocationInfo { latitude = 21.335f, longitude = -158.6f };
+            StartDuty();
+            Frames(11, 1f);
+            Assert.Equal(new Vector2(player.x, player.y), pointer.GetComponent<RectTransform>().anchoredPosition);
+
+            EndDuty();
+            Frames(11, 1f);
+            Assert.False(pointer.activeSelf);
+        }
+        finally
+        {
+            Input.location.isEnabledByUser = false;
+        }
+    }
 }

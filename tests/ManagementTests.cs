@@ -176,4 +176,46 @@ public class ManagementTests : GameTest
             LevelData.careerMode = CareerModes.CHAPTER;
         }
     }
+
+    [Fact]
+    public void DoubleClickingABuildingSendsTheSelectedUnitThereAndOffDutyMakesItTheSquadsPlace()
+    {
+        Deploy();
+        ObjectBase building = game.infastructureList[0];
+        Call911.Police.PoliceBase unit = game.policeList[0];
+        game.gameEvents.RaiseOnPoliceSelect(unit);
+        Engine.mousePoint = building.transform.position;
+        Engine.Step(0.25f, null, new[] { 0 });
+        Assert.Null(unit.behaviour.currentOrder);
+        Engine.Step(0.25f, null, new[] { 0 });
+        Assert.Equal(building.transform.position, unit.behaviour.currentOrder.getTargetPlace());
+        Assert.Equal(game.mapPointToVect(building.infrastructure.mp), (Vector3)unit.squad.assignedToPlace);
+    }
+
+    [Fact]
+    public void AWonSingleCityDutyStocksTheShopWithTheNextChaptersEquipmentAndVehicles()
+    {
+        LevelData.careerMode = CareerModes.SINGLECITY;
+        try
+        {
+            LevelData level = Deploy(loaded =>
+            {
+                PlayerProfileManager.profileInstance = new PlayerProfile();
+                PlayerProfileManager.profileInstance.campaign.levelList = PlayerProfileManager.profileInstance.CreateScenario();
+                loaded.buyableEquipent.Remove("e_vest");
+                loaded.buyableVehicle.Clear();
+                loaded.endCityAfterDuties = 1;
+                loaded.endConditions.efficiency = 0;
+            }).levelData;
+            StartDuty();
+            EndDuty();
+
+            Assert.Equal(new[] { "e_pistol", "e_vest" }, level.buyableEquipent);
+            Assert.Equal(new[] { "v_police", "v_ambulance", "v_firetruck" }, level.buyableVehicle);
+        }
+        finally
+        {
+            LevelData.careerMode = CareerModes.CHAPTER;
+        }
+    }
 }

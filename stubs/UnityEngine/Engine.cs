@@ -1,6 +1,7 @@
 // The host's part of the Unity engine stand-in: it steps frames (Start, Update, coroutines,
-// end-of-frame destroys and scene loads), sets the keys and mouse buttons pressed in a frame, and
-// loads the scenes that the host registered by name. Game code never calls it.
+// end-of-frame destroys and scene loads), sets the keys and mouse buttons pressed in a frame and
+// the map point under the mouse, and loads the scenes that the host registered by name. Game code
+// never calls it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,6 +28,12 @@ namespace UnityEngine
         /// Set by Application.Quit; the host's loop ends when it is.
         /// </summary>
         public static bool quitRequested;
+
+        /// <summary>
+        /// The world point under the mouse, if any: the colliders over it are told OnMouseOver
+        /// every frame, as Unity tells them.
+        /// </summary>
+        public static Vector2? mousePoint;
 
         public static void RegisterScene(string name, Action build)
         {
@@ -93,6 +100,7 @@ namespace UnityEngine
                     Send(behaviour, "Start");
                 }
             }
+            MouseOver();
             foreach (MonoBehaviour behaviour in live)
             {
                 if (behaviour.started && IsRunning(behaviour))
@@ -152,6 +160,27 @@ namespace UnityEngine
             }
         }
 
+        private static void MouseOver()
+        {
+            if (mousePoint == null)
+            {
+                return;
+            }
+            foreach (Collider collider in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList())
+            {
+                if (Vector2.SqrMagnitude((Vector2)collider.transform.position - mousePoint.Value) <= collider.radius * collider.radius)
+                {
+                    foreach (MonoBehaviour behaviour in collider.gameObject.components.OfType<MonoBehaviour>().ToList())
+                    {
+                        if (IsRunning(behaviour))
+                        {
+                            Send(behaviour, "OnMouseOver");
+                        }
+                    }
+                }
+            }
+        }
+
         private static void Touch(Collider own, Collider other)
         {
             foreach (MonoBehaviour behaviour in own.gameObject.components.OfType<MonoBehaviour>().ToList())
@@ -176,6 +205,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             sceneToLoad = null;
             quitRequested = false;
+            mousePoint = null;
         }
 
         private static List<MonoBehaviour> LiveBehaviours()

@@ -35,11 +35,16 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>
-    /// There is no pointer over the UI: clicks reach the world.
+    /// There is no pointer over the UI: clicks reach the world. The one enabled last is current.
     /// </summary>
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current;
+
+        void OnEnable()
+        {
+            current = this;
+        }
 
         public bool IsPointerOverGameObject()
         {
