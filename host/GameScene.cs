@@ -113,6 +113,10 @@ public static class GameScene
         Label("Text", Node("InfoMessage", assignmentCanvas).transform);
         Node("Auto", assignmentCanvas);
 
+        GameObject headquarters = new GameObject("PlayerBase");
+        headquarters.AddComponent<Call911.Player.PlayerBase>();
+        headquarters.AddComponent<Call911.Player.PlayerResources>();
+
         GameObject loaders = new GameObject("Loaders");
         loaders.AddComponent<MapLoader>();
         loaders.AddComponent<PlayerLoader>();

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using LocalizationEditor;
+using Call911.GameLogic;
 using Call911.General;
 using Call911.Managers;
 
@@ -95,6 +96,32 @@ public class ExternalAssetsManager : Singleton<ExternalAssetsManager>
 
 		turnOffLoader();
 		isOnLoad = false;
+		showAfterGame();
+	}
+
+	/// <summary>
+	/// Back from a won city, the career's next city is unlocked and the career shown; sent to the
+	/// add-ons, the extensions window opens.
+	/// </summary>
+	void showAfterGame()
+	{
+		if (ScenarioManager.canShowUnlockedCity)
+		{
+			ScenarioManager.canShowUnlockedCity = false;
+			List<Scenario> cities = PlayerProfileManager.profileInstance.campaign.levelList;
+			int won = cities.FindIndex(city => city.cityId == Preferences.cityID);
+			if (won >= 0 && won + 1 < cities.Count)
+			{
+				cities[won + 1].locked = false;
+				PlayerProfileManager.profileInstance.Save();
+			}
+			GUIMenuManager.instance.careerWindow.SetActive(true);
+		}
+		if (ScenarioManager.canShowExtensions)
+		{
+			ScenarioManager.canShowExtensions = false;
+			GUIMenuManager.instance.showExtensionsWindow();
+		}
 	}
 
 	public bool checkNetworkReachability()

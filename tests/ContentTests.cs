@@ -195,4 +195,21 @@ public class ContentTests : EngineTest
         GameCenterHelper.IncrementAchievementBy("achiv_intern", 15);
         Assert.True(AchievementManager.instance.allAchievements["achiv_intern"].unlocked);
     }
+
+    [Fact]
+    public void BackFromAWonCityTheMenuUnlocksTheNextCityAndOpensTheCareerOrTheExtensions()
+    {
+        Preferences.cityID = "150921582";
+        ScenarioManager.canShowUnlockedCity = true;
+        StartMenu();
+        Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
+        Assert.True(GUIMenuManager.instance.careerWindow.activeSelf);
+        Assert.False(ScenarioManager.canShowUnlockedCity);
+
+        ScenarioManager.canShowExtensions = true;
+        StartMenu();
+        Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
+        Assert.True(GUIMenuManager.instance.extensionsWindow.activeSelf);
+        Assert.False(GUIMenuManager.instance.careerWindow.activeSelf);
+    }
 }

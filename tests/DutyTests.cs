@@ -168,6 +168,7 @@ public class DutyTests : GameTest
         TeamMember resting = level.unassignedPoliceman[0];
         scratched.fighter.healthPoints = 95f;
         hurt.fighter.healthPoints = 40f;
+        hurt.equipment1 = new EquipmentInstance { ofTypeId = "e_vest" };
         resting.fighter.healthPoints = 30f;
         StartDuty();
 
@@ -176,6 +177,8 @@ public class DutyTests : GameTest
         Assert.InRange(level.recruitablePoliceman.Count, 10, 13);
         Assert.Equal(100f, scratched.fighter.healthPoints);
         Assert.DoesNotContain(hurt, level.squads[0].members);
+        Assert.Contains(hurt, level.unassignedPoliceman);
+        Assert.Null(hurt.equipment1);
         Assert.Equal(TeamMemberEvent.TeamMemberEventType.INJURED, level.statistics.teamMemberEvents.Single().type);
         Assert.Equal(hurt.appearance.name + "\nsummary.member.INJURED", game.dutySummary.teamMembersParent.GetChild(0).Find("information").GetComponent<Text>().text);
         Assert.Equal(40f, resting.fighter.healthPoints);

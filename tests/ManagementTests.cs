@@ -218,4 +218,19 @@ public class ManagementTests : GameTest
             LevelData.careerMode = CareerModes.CHAPTER;
         }
     }
+
+    [Fact]
+    public void LeavingTheManagementScreenForTheMenuSavesTheLevel()
+    {
+        LevelData level = AfterADuty();
+        game.dutySummary.hideSummary();
+        Frames(1, 0.25f, KeyCode.Escape);
+        Assert.Equal("popup.message.quitToMenu", PopUpManager.instance.messageText.text);
+
+        PopUpManager.instance.buttons[0].onClick.Invoke();
+        Frames(3);
+
+        Assert.Equal(1, LevelData.load(level.cityId).globalStatistics.dutiesDone);
+        Assert.NotNull(GUIMenuManager.instance);
+    }
 }
