@@ -93,7 +93,11 @@ public class SearchTests : GameTest
     [Fact]
     public void TheSearchTutorialWaitsForItsUnitStaysClearsAndFindsInTheNextSector()
     {
-        Deploy(level => Preferences.searchTutorialCompleted = false);
+        Deploy();
+        StartDuty();
+        EndDuty();
+        Preferences.searchTutorialCompleted = false;
+        StartDeployment();
         StartDuty();
         TutorialManager tutorial = TutorialManager.instance;
         Assert.Equal(TutorialManager.TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH, tutorial.state);

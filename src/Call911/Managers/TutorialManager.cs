@@ -157,6 +157,7 @@ namespace Call911.Managers
         /// </summary>
         public void startSearchTutorial()
         {
+            gameObject.SetActive(true);
             searchTutorialEnabled = true;
             unitToSearch = null;
             state = TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH;
