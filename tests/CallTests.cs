@@ -13,11 +13,6 @@ public class CallTests : GameTest
         get { return game.newCallButton.ringing; }
     }
 
-    private void Answer()
-    {
-        game.newCallButton.transform.Find("Answer").GetComponent<Button>().onClick.Invoke();
-    }
-
     [Fact]
     public void ACallRingsInTimeAndAnsweredItsDialogueLeadsToAReportOnTheMap()
     {

@@ -54,17 +54,6 @@ public class EventTests : GameTest, IDisposable
         Assert.True(condition());
     }
 
-    private void Answer()
-    {
-        Conversation call = Ringing;
-        game.newCallButton.transform.Find("Answer").GetComponent<Button>().onClick.Invoke();
-        Frames(1);
-        while (call.rolling)
-        {
-            call.reportInstance.reportWindow.talkDetailsPanel.answerButtons[0].onClick.Invoke();
-        }
-    }
-
     [Fact]
     public void TheBigFireRingsTheFireworksCallAgainWhenMissedThenBurnsSpreadingFiresUntilSupportIsCalled()
     {
@@ -86,7 +75,7 @@ public class EventTests : GameTest, IDisposable
         Assert.Equal("det1fireworks", Ringing.id);
 
         ReportInstance fire = Ringing.reportInstance;
-        Answer();
+        AnswerThrough();
         FramesUntil(() => !fire.ignorable);
         FireJob megafire = Assert.IsType<FireJob>(fire.eventScene.elements["megafire"]);
         Assert.InRange(megafire.work, 1000f, 1100f);

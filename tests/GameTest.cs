@@ -66,6 +66,25 @@ public abstract class GameTest : EngineTest
         Frames(10, 1f);
     }
 
+    protected void Answer()
+    {
+        game.newCallButton.transform.Find("Answer").GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>
+    /// Answers the ringing call and talks it to its end with the first answers.
+    /// </summary>
+    protected void AnswerThrough()
+    {
+        Call911.Report.Conversation call = game.newCallButton.ringing;
+        Answer();
+        Frames(1);
+        while (call.rolling)
+        {
+            call.reportInstance.reportWindow.talkDetailsPanel.answerButtons[0].onClick.Invoke();
+        }
+    }
+
     protected Vector3 At(string poiType)
     {
         return game.mapPointToVect(game.cityData.POIs[poiType][0]);

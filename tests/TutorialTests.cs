@@ -46,12 +46,7 @@ public class TutorialTests : GameTest
         Assert.NotNull(call);
         Assert.NotSame(missed, call);
 
-        game.newCallButton.answer();
-        Frames(1);
-        while (call.rolling)
-        {
-            call.reportInstance.reportWindow.talkDetailsPanel.answerButtons[0].onClick.Invoke();
-        }
+        AnswerThrough();
         Assert.Equal(TutorialManager.TUTORIAL_PHASE.CONVRESOLVED, Phase);
         Frames(25, 1f);
         call.reportInstance.eventScene.reportBase.resolvedBy(game.policeList[0]);

@@ -145,7 +145,7 @@ namespace UnityEngine
         /// </summary>
         private static void Touches()
         {
-            List<Collider> colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
+            List<Collider> colliders = LiveColliders();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -153,8 +153,8 @@ namespace UnityEngine
                     Collider a = colliders[i], b = colliders[j];
                     if (!a.destroyed && !b.destroyed && Vector2.SqrMagnitude(a.transform.position - b.transform.position) <= (a.radius + b.radius) * (a.radius + b.radius))
                     {
-                        Touch(a, b);
-                        Touch(b, a);
+                        Tell(a, "OnTriggerStay", b);
+                        Tell(b, "OnTriggerStay", a);
                     }
                 }
             }
@@ -166,28 +166,30 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (Collider collider in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList())
+            foreach (Collider collider in LiveColliders())
             {
                 if (Vector2.SqrMagnitude((Vector2)collider.transform.position - mousePoint.Value) <= collider.radius * collider.radius)
                 {
-                    foreach (MonoBehaviour behaviour in collider.gameObject.components.OfType<MonoBehaviour>().ToList())
-                    {
-                        if (IsRunning(behaviour))
-                        {
-                            Send(behaviour, "OnMouseOver");
-                        }
-                    }
+                    Tell(collider, "OnMouseOver");
                 }
             }
         }
 
-        private static void Touch(Collider own, Collider other)
+        private static List<Collider> LiveColliders()
+        {
+            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
+        }
+
+        /// <summary>
+        /// The message to the running behaviours of the collider's object.
+        /// </summary>
+        private static void Tell(Collider own, string message, Collider argument = null)
         {
             foreach (MonoBehaviour behaviour in own.gameObject.components.OfType<MonoBehaviour>().ToList())
             {
                 if (IsRunning(behaviour))
                 {
-                    Send(behaviour, "OnTriggerStay", other);
+                    Send(behaviour, message, argument);
                 }
             }
         }

@@ -101,17 +101,17 @@ namespace Call911.GameLogic
                 yield return waitByGameplayTime(interval);
                 if (UnityEngine.Random.value < spawnChance(host, host.eventScene.getSquads().ToArray()))
                 {
-                    spawnNear(centre, radius, eventsTypes[UnityEngine.Random.Range(0, eventsTypes.Length)]);
+                    spawnNear(centre, radius);
                 }
             }
         }
 
         /// <summary>
-        /// A new report of the type on a road within radius of the centre.
+        /// A new report of one of the event's types on a road within radius of the centre.
         /// </summary>
-        protected static ReportBase spawnNear(ReportBase centre, float radius, string typeId)
+        protected ReportBase spawnNear(ReportBase centre, float radius)
         {
-            ReportInstance report = GameManager.instance.reportGenerator.newReportByID(typeId);
+            ReportInstance report = GameManager.instance.reportGenerator.newReportByID(eventsTypes[UnityEngine.Random.Range(0, eventsTypes.Length)]);
             Vector2 place = new Vector2(centre.transform.position.x + UnityEngine.Random.Range(-radius, radius), centre.transform.position.y + UnityEngine.Random.Range(-radius, radius));
             ReportBase reportBase = report.createReportBase(ReportBase.getNearestPath(place), false);
             report.address = report.setAdress(UnityEngine.Random.Range(100, 300).ToString(), GameManager.instance.cityData.getWayNameFor(report.lat, report.lon));
@@ -213,7 +213,7 @@ namespace Call911.GameLogic
                 float work = (fireRepInstance.eventScene.elements["megafire"] as FireJob).work;
                 if (work > lastWork)
                 {
-                    spawnNear(fireRepInstance.eventScene.reportBase, 60f, eventsTypes[UnityEngine.Random.Range(0, eventsTypes.Length)]);
+                    spawnNear(fireRepInstance.eventScene.reportBase, 60f);
                 }
                 lastWork = work;
             }
