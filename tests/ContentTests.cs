@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Call911.Managers;
-using Stores;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
@@ -25,10 +24,8 @@ public class ContentTests : EngineTest
 
     private static void UseBothAddOns(bool use)
     {
-        BillingService.SetBoughtForTest("every_life_matters", use);
-        BillingService.SetBoughtForTest("search_and_rescue", use);
-        PlayerPrefs.SetInt("isEveryLifeMattersDlc", use ? 1 : 0);
-        PlayerPrefs.SetInt("isSearchAndRescueDlc", use ? 1 : 0);
+        UseAddOn("every_life_matters", "isEveryLifeMattersDlc", use);
+        UseAddOn("search_and_rescue", "isSearchAndRescueDlc", use);
     }
 
     [Fact]

@@ -50,6 +50,15 @@ public abstract class EngineTest : IDisposable
         }
     }
 
+    /// <summary>
+    /// The add-on bought and switched on, or neither, as the extensions window leaves it.
+    /// </summary>
+    protected static void UseAddOn(string product, string preference, bool use = true)
+    {
+        Stores.BillingService.SetBoughtForTest(product, use);
+        PlayerPrefs.SetInt(preference, use ? 1 : 0);
+    }
+
     protected static void Frames(int count, float deltaTime = 0.25f, params KeyCode[] keys)
     {
         for (int i = 0; i < count; i++)

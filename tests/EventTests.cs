@@ -17,15 +17,6 @@ public class EventTests : GameTest, IDisposable
         get { return game.newCallButton.ringing; }
     }
 
-    /// <summary>
-    /// The add-on bought and switched on, as the extensions window leaves it.
-    /// </summary>
-    private static void UseAddOn(string product, string preference)
-    {
-        BillingService.SetBoughtForTest(product, true);
-        PlayerPrefs.SetInt(preference, 1);
-    }
-
     public new void Dispose()
     {
         BillingService.SetBoughtForTest("every_life_matters", false);
