@@ -39,6 +39,7 @@ public static class GameScene
         prefabs.prefabs["SearchSector"] = SearchSectorPrefab;
         MenuScene.BuildTips(managers, canvas, null).menuButtons = new GameObject[0];
         MenuScene.BuildPopUp(managers, canvas);
+        MenuScene.BuildOrientation(managers, canvas);
         managers.AddComponent<InAppPurchaseComponent>();
         managers.AddComponent<GameContent>();
         managers.AddComponent<GoogleAnalyticsV3>();

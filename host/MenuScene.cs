@@ -81,13 +81,17 @@ public static class MenuScene
         }
         tips.menuButtons = new[] { menuButtons };
 
-        managers.AddComponent<MobileMenuManager>().layoutsList = new[] { menu.careerWindow, menu.careerWindowMobile, menu.freeGameWindow, menu.freeGameMobileWindow, menu.extensionsWindow, achievements.achievementsWindow, achievements.achievementsWindowMobile };
+        MobileMenuManager mobileMenu = managers.AddComponent<MobileMenuManager>();
+        mobileMenu.layoutsList = new[] { menu.careerWindow, menu.careerWindowMobile, menu.freeGameWindow, menu.freeGameMobileWindow, menu.extensionsWindow, achievements.achievementsWindow, achievements.achievementsWindowMobile };
+        LabelledButton("Close", menuButtons.transform, "menu.close").onClick.AddListener(mobileMenu.closeAll);
 
         MobileDebuggerComponent debugger = managers.AddComponent<MobileDebuggerComponent>();
         DebuggerInfoComponent info = Node<DebuggerInfoComponent>("Debugger", canvas, false);
         info.soundVolumeText = Label("SoundVolume", info.transform);
         info.musicVolumeText = Label("MusicVolume", info.transform);
         debugger.debugger = new[] { info.gameObject };
+        Node<InputField>("Code", info.transform).onEndEdit.AddListener(code => debugger.checkDebuggerCode(code));
+        BuildOrientation(managers, info.transform, Pair(menu.careerWindow, menu.careerWindowMobile), Pair(menu.freeGameWindow, menu.freeGameMobileWindow), Pair(achievements.achievementsWindow, achievements.achievementsWindowMobile));
         MultipleClickInput taps = version.gameObject.AddComponent<MultipleClickInput>();
         taps.numOfClicks = 5;
         taps.maxClickDeltaTime = 0.5f;
@@ -120,7 +124,27 @@ public static class MenuScene
         tips.abortButtonMobile = LabelledButton("Abort", tips.tipMobile.transform, "popup.button.Abort", false);
         tips.closeTipButton = LabelledButton("CloseTip", tips.tip.transform, "popup.button.Close", false);
         tips.closeTipButtonMobile = LabelledButton("CloseTip", tips.tipMobile.transform, "popup.button.Close", false);
+        LayoutsSwitchComponent layouts = managers.AddComponent<LayoutsSwitchComponent>();
+        layouts.isAutoCheckEnabled = false;
+        layouts.layoutsContainer = new[] { Pair(tips.tip, tips.tipMobile), Pair(tips.loader, tips.loaderMobile) };
         return tips;
+    }
+
+    /// <summary>
+    /// The device's orientation followed, with the scene's own landscape/portrait pairs; the mode
+    /// is shown on infoParent.
+    /// </summary>
+    public static void BuildOrientation(GameObject managers, Transform infoParent, params Layout[] layouts)
+    {
+        ScreenOrientationComponent orientation = managers.AddComponent<ScreenOrientationComponent>();
+        orientation.layoutsContainer = layouts;
+        orientation.portrait = new PortraitMode();
+        orientation.infoText = Label("Orientation", infoParent);
+    }
+
+    static Layout Pair(GameObject landscape, GameObject portrait)
+    {
+        return new Layout { landscape = landscape, portrait = portrait };
     }
 
     public static void BuildPopUp(GameObject managers, Transform canvas)
@@ -155,7 +179,7 @@ public static class MenuScene
         window.freemiumVersionUI = Node("FreemiumVersion", window.transform);
         window.controllerUI = Node<PanelShapeComponent>("Controller", window.transform);
         window.restorePurchasesButton = LabelledButton("RestorePurchases", window.controllerUI.transform, "extensions.restore");
-        window.premiumMode = Product("PremiumMode", window.controllerUI.transform);
+        window.premiumMode = Product("PremiumMode", window.controllerUI.transform, false);
         window.firstResponseDLC = Product("FirstResponse", window.controllerUI.transform);
         window.specialResourcesDLC = Product("SpecialResources", window.controllerUI.transform);
         window.everyLifeMattersDLC = Product("EveryLifeMatters", window.controllerUI.transform);
@@ -163,10 +187,13 @@ public static class MenuScene
         return window.gameObject;
     }
 
-    static PaidProductUI Product(string name, Transform parent)
+    static PaidProductUI Product(string name, Transform parent, bool buyable = true)
     {
         PaidProductUI product = Node<PaidProductUI>(name, parent);
-        product.buyButton = LabelledButton("Buy", product.transform, "extensions.buy");
+        if (buyable)
+        {
+            product.buyButton = LabelledButton("Buy", product.transform, "extensions.buy");
+        }
         product.showDescriptionButton = LabelledButton("Info", product.transform, "extensions.info");
         product.descriptionPanel = Node("Description", product.transform, false);
         product.activeToggle = Node<Toggle>("Use", product.transform);

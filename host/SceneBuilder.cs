@@ -17,10 +17,17 @@ public static class SceneBuilder
         return Node(name, parent, active).AddComponent<T>();
     }
 
+    /// <summary>
+    /// A text; one given a text shows it localized, with the text as its key.
+    /// </summary>
     public static Text Label(string name, Transform parent, string text = "")
     {
         Text label = Node<Text>(name, parent);
         label.text = text;
+        if (text != "")
+        {
+            label.gameObject.AddComponent<LocalizationEditor.LELocalize>().localized_string_key = text;
+        }
         return label;
     }
 

@@ -129,7 +129,7 @@ public class AchievementManager : Singleton<AchievementManager> {
         
         b.title.GetComponent<LELocalize>().localized_string_key = item.id + "_name";
         b.description.GetComponent<LELocalize>().localized_string_key = item.id + "_desc";
-        if (item.unlocked == true)
+        if (PlayerProfileManager.profileInstance.getAchivBId(item.id).unlocked == true)
         {
             b.imageBadge.gameObject.SetActive(true);
             b.lightEffects.SetActive(true);

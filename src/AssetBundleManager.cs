@@ -105,8 +105,10 @@ public class AssetBundleManager : MonoBehaviour
             {
                 isLoaded = false;
                 Debug.Log("[Asset Bundle] error: " + www.error);
-                // A bundle that fails to load is removed, so the next try downloads it again.
-                deleteLocalAssetBundle();
+                // A bundle that fails to load is removed, so the next try downloads it again; one
+                // whose wait only ended on a sign-in failure is kept.
+                if (!AchievementManager.instance.isAuthenticationError)
+                    deleteLocalAssetBundle();
             }
             www.Dispose();
             // Cleared on both paths so a later call can retry.

@@ -11,7 +11,7 @@ public class AuthenticationHelper
 {
 	/// <summary>
 	/// Retry path: signs out so authentication starts fresh, clears the error flag and hides the
-	/// popup, then reloads external assets.
+	/// popup, reloads external assets and signs in again.
 	/// </summary>
 	public static void TryAgain()
 	{
@@ -21,6 +21,7 @@ public class AuthenticationHelper
 		AchievementManager.instance.isAuthenticationError = false;
 		PopUpManager.instance.hidePopUp();
 		ExternalAssetsManager.instance.load();
+		AchievementManager.instance.load();
 	}
 
 	/// <summary>

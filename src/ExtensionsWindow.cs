@@ -75,6 +75,11 @@ public class ExtensionsWindow : MonoBehaviour
             searchAndRescueDLC.showDescriptionButton.onClick.AddListener(searchAndRescueDLC_SwitchPanel);
         }
 
+        if (premiumMode.showDescriptionButton)
+        {
+            premiumMode.showDescriptionButton.onClick.AddListener(premiumMode_SwitchPanel);
+        }
+
 
         // Use DLC
         if (firstResponseDLC.activeToggle)

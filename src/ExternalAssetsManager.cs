@@ -100,8 +100,9 @@ public class ExternalAssetsManager : Singleton<ExternalAssetsManager>
 	}
 
 	/// <summary>
-	/// Back from a won city, the career's next city is unlocked and the career shown; sent to the
-	/// add-ons, the extensions window opens.
+	/// Back from a won city, the career's next city is unlocked and the career shown, with the rate
+	/// us popup while it is enabled; sent to the add-ons, the extensions window opens, and otherwise
+	/// the add-ons' promo is offered while it is enabled.
 	/// </summary>
 	void showAfterGame()
 	{
@@ -116,12 +117,16 @@ public class ExternalAssetsManager : Singleton<ExternalAssetsManager>
 				PlayerProfileManager.profileInstance.Save();
 			}
 			GUIMenuManager.instance.careerWindow.SetActive(true);
+			if (PreferencesEdit.instance.isRateUsEnabled)
+				RateUsComponent.instance.displayPopUp();
 		}
 		if (ScenarioManager.canShowExtensions)
 		{
 			ScenarioManager.canShowExtensions = false;
 			GUIMenuManager.instance.showExtensionsWindow();
 		}
+		else if (PreferencesEdit.instance.isPromoNotification)
+			PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.promo"), PromoNotificationHelper.GoToExtensionsWindow, null);
 	}
 
 	public bool checkNetworkReachability()

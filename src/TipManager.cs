@@ -109,6 +109,10 @@ public class TipManager : Singleton<TipManager>
 
     void abort()
     {
+        if (MapDownloader.instance.isRunning)
+        {
+            MapDownloader.instance.abortDownload();
+        }
         loader.SetActive(false);
         loaderMobile.SetActive(false);
         abortButton.gameObject.SetActive(false);

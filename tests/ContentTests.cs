@@ -110,7 +110,7 @@ public class ContentTests : EngineTest
 
         StartMenu();
         Assert.False(AssetBundleManager.instance.isLoaded);
-        Assert.Equal("popup.message.loading_error", PopUpManager.instance.messageText.text);
+        Assert.Equal("The game content could not be loaded.", PopUpManager.instance.messageText.text);
         Assert.Null(PlayerProfileManager.profileInstance);
 
         PopUpManager.instance.buttons[1].onClick.Invoke();
@@ -135,9 +135,25 @@ public class ContentTests : EngineTest
 
         AuthenticationHelper.authenticationResult(false);
         popUps.buttons[1].onClick.Invoke();
+        Assert.True(Social.localUser.authenticated);
         Assert.False(AchievementManager.instance.isAuthenticationError);
         Assert.False(popUps.popUp.activeSelf);
         Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+    }
+
+    [Fact]
+    public void ASignInFailureDuringLoadingKeepsTheCallsBundle()
+    {
+        string bundle = Path.Combine(Application.persistentDataPath, "Bundles", "calls");
+        Directory.CreateDirectory(Path.GetDirectoryName(bundle));
+        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "content", "911mobile", "bundles", "android", "calls"), bundle);
+
+        Engine.LoadScene("Menu");
+        AchievementManager.instance.isAuthenticationError = true;
+        Frames(1);
+
+        Assert.False(AssetBundleManager.instance.isLoaded);
+        Assert.True(File.Exists(bundle));
     }
 
     [Fact]
@@ -151,6 +167,8 @@ public class ContentTests : EngineTest
         Assert.False(PlayerProfileManager.profileInstance.getAchivBId("achiv_valor").unlocked);
         achievements.checkAchievementState("achiv_valor", 1);
         achievements.checkAchievementState("achiv_heart");
+        StartMenu();
+        achievements = AchievementManager.instance;
         Assert.Contains("<id>achiv_valor</id>\n      <valueCondition>3</valueCondition>\n      <currentValue>3</currentValue>", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerProfile.xml")).Replace("\r", ""));
 
         achievements.achievementButton.onClick.Invoke();
@@ -201,6 +219,7 @@ public class ContentTests : EngineTest
         StartMenu();
         Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
         Assert.True(GUIMenuManager.instance.careerWindow.activeSelf);
+        Assert.True(RateUsComponent.instance.popUp.activeSelf);
         Assert.False(ScenarioManager.canShowUnlockedCity);
 
         ScenarioManager.canShowExtensions = true;

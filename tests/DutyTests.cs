@@ -108,7 +108,7 @@ public class DutyTests : GameTest
         Assert.Null(game.SelectedPoliceTeam);
         Frames(1, 0.1f, KeyCode.Escape);
         Assert.True(game.IsGamePaused());
-        Assert.Equal("popup.message.quitDuty", PopUpManager.instance.messageText.text);
+        Assert.Equal("Quit the duty and go to the menu?", PopUpManager.instance.messageText.text);
         PopUpManager.instance.buttons[1].onClick.Invoke();
         Assert.False(game.IsGamePaused());
 
@@ -180,7 +180,7 @@ public class DutyTests : GameTest
         Assert.Contains(hurt, level.unassignedPoliceman);
         Assert.Null(hurt.equipment1);
         Assert.Equal(TeamMemberEvent.TeamMemberEventType.INJURED, level.statistics.teamMemberEvents.Single().type);
-        Assert.Equal(hurt.appearance.name + "\nsummary.member.INJURED", game.dutySummary.teamMembersParent.GetChild(0).Find("information").GetComponent<Text>().text);
+        Assert.Equal(hurt.appearance.name + "\nInjured. Needs rest before the next duty.", game.dutySummary.teamMembersParent.GetChild(0).Find("information").GetComponent<Text>().text);
         Assert.Equal(40f, resting.fighter.healthPoints);
     }
 
@@ -193,7 +193,7 @@ public class DutyTests : GameTest
         level.statistics.reputation = -1f;
         EndDuty();
         game.dutySummary.hideSummary();
-        Assert.Equal("popup.message.failedCity", PopUpManager.instance.messageText.text);
+        Assert.Equal("You failed. Try again?", PopUpManager.instance.messageText.text);
 
         int won = 0;
         level.statistics.reputation = 5f;
@@ -213,7 +213,7 @@ public class DutyTests : GameTest
         LevelData.careerMode = CareerModes.CHAPTER;
 
         Assert.Equal(2, won);
-        Assert.Equal("popup.message.failedCity", PopUpManager.instance.messageText.text);
+        Assert.Equal("You failed. Try again?", PopUpManager.instance.messageText.text);
     }
 
     [Fact]

@@ -34,11 +34,15 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
         UnityEngine.Random.InitState(911);
         GameOrientation.current = GameOrientation.ORIENTATION_MODE.PORTRAIT;
+        Screen.orientation = ScreenOrientation.Portrait;
+        Input.deviceOrientation = DeviceOrientation.Portrait;
+        AndroidJavaClass.accelerometerRotation = 1;
         PlayerProfileManager.profileInstance = null;
         NotificationHelper.isError = false;
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(folder, "persistent"));
         Environment.SetEnvironmentVariable("UNITY_TEMPORARY_CACHE_PATH", Path.Combine(folder, "cache"));
+        PlayerPrefs.SetInt("isPromoNotification", 0);
     }
 
     public void Dispose()

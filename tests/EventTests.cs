@@ -112,7 +112,7 @@ public class EventTests : GameTest, IDisposable
             ReportBase snow = game.reportList.Single(report => report.reportInstance.ofType.id == "rep_squadblock");
             Assert.False(snow.reportInstance.ignorable);
             Assert.Contains(game.policeList, unit => unit.behaviour.targetReport == snow);
-            Assert.Equal("popup.message.stuckinsnow", PopUpManager.instance.messageText.text);
+            Assert.Equal("A unit is stuck in the snow. Send another unit to help it.", PopUpManager.instance.messageText.text);
             Assert.Equal(0f, game.getTimeMultiplexer());
 
             PopUpManager.instance.buttons[0].onClick.Invoke();
@@ -133,7 +133,7 @@ public class EventTests : GameTest, IDisposable
         Deploy(Under("event_concert"));
         ScenarioEventConcert concert = Assert.IsType<ScenarioEventConcert>(game.levelData.scenarioEvent);
         Frames(2);
-        Assert.Equal("popup.message.event_warning", PopUpManager.instance.messageText.text);
+        Assert.Equal("A special event is on today. Be ready for extra calls.", PopUpManager.instance.messageText.text);
         ReportBase venue = game.reportList.Single();
         Assert.InRange(Vector3.Distance(game.mapPointToVect(game.cityData.POIs["park"][0]), venue.transform.position), 0f, 0.5f);
         Assert.False(venue.reportInstance.ignorable);

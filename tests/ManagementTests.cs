@@ -167,6 +167,7 @@ public class ManagementTests : GameTest
             PopUpManager.instance.buttons[0].onClick.Invoke();
             Assert.False(File.Exists(save));
             Assert.True(CreditsManager.instance.chapterTitle.gameObject.activeSelf);
+            Assert.StartsWith("Chapter ", CreditsManager.instance.chapterTitle.text);
             GameManager before = game;
             Frames(3);
             Assert.NotSame(before, GameManager.instance);
@@ -225,7 +226,7 @@ public class ManagementTests : GameTest
         LevelData level = AfterADuty();
         game.dutySummary.hideSummary();
         Frames(1, 0.25f, KeyCode.Escape);
-        Assert.Equal("popup.message.quitToMenu", PopUpManager.instance.messageText.text);
+        Assert.Equal("Save and go back to the menu?", PopUpManager.instance.messageText.text);
 
         PopUpManager.instance.buttons[0].onClick.Invoke();
         Frames(3);

@@ -55,7 +55,7 @@ public class MapTests : EngineTest
     {
         StartMenu();
         Search("Kapolel");
-        Assert.Equal("popup.message.whatDidYouMean", PopUpManager.instance.messageText.text);
+        Assert.Equal("Did you mean:", PopUpManager.instance.messageText.text);
         Assert.Equal(new[] { "Kapolei" }, ListedCities());
 
         PopUpManager.instance.citiesContainer.GetChild(0).GetComponent<Button>().onClick.Invoke();
@@ -68,7 +68,7 @@ public class MapTests : EngineTest
     {
         StartMenu();
         Search("Ewa Beach");
-        Assert.Equal("popup.message.no_citiesSearchTowns", PopUpManager.instance.messageText.text);
+        Assert.Equal("No city found. Search towns too?", PopUpManager.instance.messageText.text);
 
         PopUpManager.instance.buttons[0].onClick.Invoke();
         Assert.True(Preferences.searchTowns);
@@ -76,13 +76,13 @@ public class MapTests : EngineTest
         Downloaded("9000005BCG.jpg");
 
         Search("Nowhere");
-        Assert.Equal("popup.message.no_citiesFound", PopUpManager.instance.messageText.text);
+        Assert.Equal("No city found with that name.", PopUpManager.instance.messageText.text);
         Preferences.searchTowns = false;
     }
 
     [Theory]
-    [InlineData("Venice", "popup.message.unplayableCity")]
-    [InlineData("", "popup.message.no_connection")]
+    [InlineData("Venice", "This city can't be played. Choose another.")]
+    [InlineData("", "No internet connection. Check it and try again.")]
     public void ServiceErrorsShowTheirPopups(string cityName, string message)
     {
         StartMenu();
@@ -100,7 +100,7 @@ public class MapTests : EngineTest
         try
         {
             Search("Kapolei");
-            Assert.Equal("popup.message.no_connection", PopUpManager.instance.messageText.text);
+            Assert.Equal("No internet connection. Check it and try again.", PopUpManager.instance.messageText.text);
             Assert.Equal(MapDownloader.serviceAddrBack, MapDownloader.serviceAddr);
             MapDownloader.instance.switchServer();
             Assert.Equal(MapDownloader.serviceAddrDef, MapDownloader.serviceAddr);
@@ -189,6 +189,22 @@ public class MapTests : EngineTest
     }
 
     [Fact]
+    public void AbortStopsTheRunningDownload()
+    {
+        MapDownloader maps = StartMenu();
+        TipManager.instance.closeTipButtonMobile.onClick.Invoke();
+        maps.isRunning = true;
+
+        maps.StartCoroutine(maps.GetCity("150921582", "Kapolei"));
+        TipManager.instance.abortButtonMobile.onClick.Invoke();
+        Frames(20, 0.1f);
+
+        Assert.False(maps.isRunning);
+        Assert.False(File.Exists(Path.Combine(TempMaps, "150921582.xml")));
+        Assert.True(TipManager.instance.menuButtons[0].activeSelf);
+    }
+
+    [Fact]
     public void OfflineTheDownloaderSaysSoUnlessQuiet()
     {
         MapDownloader maps = StartMenu();
@@ -200,7 +216,7 @@ public class MapTests : EngineTest
             Assert.False(PopUpManager.instance.popUp.activeSelf);
             maps.quietDownloading = false;
             Assert.False(maps.checkNetworkReachability());
-            Assert.Equal("popup.message.no_connection", PopUpManager.instance.messageText.text);
+            Assert.Equal("No internet connection. Check it and try again.", PopUpManager.instance.messageText.text);
         }
         finally
         {

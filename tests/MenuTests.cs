@@ -36,7 +36,7 @@ public class MenuTests : EngineTest
         Assert.False(Preferences.searchTowns);
         Assert.Equal("reportConversation5", Preferences.conversationsDB);
         Assert.False(PreferencesEdit.instance.isRateUsEnabled);
-        Assert.True(PreferencesEdit.instance.isPromoNotification);
+        Assert.False(PreferencesEdit.instance.isPromoNotification);
         Assert.True(PreferencesEdit.instance.isSearchAndRescueDLC);
         Assert.False(PreferencesEdit.instance.isEveryLifeMattersDLC);
     }
@@ -63,6 +63,9 @@ public class MenuTests : EngineTest
         Assert.True(elm.descriptionPanel.activeSelf);
         elm.showDescriptionButton.onClick.Invoke();
         Assert.False(elm.descriptionPanel.activeSelf);
+        Assert.Null(extensions.premiumMode.buyButton);
+        extensions.premiumMode.showDescriptionButton.onClick.Invoke();
+        Assert.True(extensions.premiumMode.descriptionPanel.activeSelf);
 
         BillingService.SetBoughtForTest("every_life_matters", true);
         try
@@ -125,8 +128,10 @@ public class MenuTests : EngineTest
         Assert.True(debugger.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("showDebugger"));
         Assert.Equal("1", debugger.GetComponent<DebuggerInfoComponent>().soundVolumeText.text);
-        Assert.False(MobileDebuggerComponent.instance.checkDebuggerCode("HideDebugger"));
-        Assert.True(MobileDebuggerComponent.instance.checkDebuggerCode("hidedebugger"));
+        InputField code = debugger.transform.Find("Code").GetComponent<InputField>();
+        code.onEndEdit.Invoke("HideDebugger");
+        Assert.True(debugger.activeSelf);
+        code.onEndEdit.Invoke("hidedebugger");
         Assert.False(debugger.activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("showDebugger"));
     }
@@ -136,6 +141,7 @@ public class MenuTests : EngineTest
     {
         Load("Menu");
         GUIMenuManager menu = GUIMenuManager.instance;
+        Assert.Equal("Free game", Label(MenuButton("FreeGame")).text);
 
         MenuButton("Career").onClick.Invoke();
         MenuButton("FreeGame").onClick.Invoke();
@@ -148,6 +154,12 @@ public class MenuTests : EngineTest
         Assert.False(menu.careerWindowMobile.activeSelf);
         Assert.False(menu.freeGameMobileWindow.activeSelf);
 
+        MenuButton("Career").onClick.Invoke();
+        MenuButton("FreeGame").onClick.Invoke();
+        MenuButton("Close").onClick.Invoke();
+        Assert.False(menu.careerWindowMobile.activeSelf);
+        Assert.False(menu.freeGameMobileWindow.activeSelf);
+
         MenuButton("SizeBIG").onClick.Invoke();
         Assert.Equal((int)ScaleHelper.SCALE.BIG, PlayerPrefs.GetInt("scaleMode"));
     }
@@ -155,10 +167,13 @@ public class MenuTests : EngineTest
     [Fact]
     public void APromoLeadsToTheExtensionsWindowAndStopsPromos()
     {
+        PlayerPrefs.SetInt("isPromoNotification", 1);
         Load("Menu");
+        Until(() => !ExternalAssetsManager.instance.IsOnLoad);
         MenuButton("Career").onClick.Invoke();
 
-        PromoNotificationHelper.GoToExtensionsWindow();
+        Assert.Equal("New cities and events wait in the extensions. Have a look?", PopUpManager.instance.messageText.text);
+        PopUpManager.instance.buttons[0].onClick.Invoke();
 
         Assert.False(GUIMenuManager.instance.careerWindowMobile.activeSelf);
         Assert.True(GUIMenuManager.instance.extensionsWindow.activeSelf);
@@ -190,7 +205,7 @@ public class MenuTests : EngineTest
         NotificationHelper.displayErrorPopup("popup.message.loading_error");
         Assert.True(popUps.popUp.activeSelf);
         Assert.True(popUps.alertPanel.activeSelf);
-        Assert.Equal("popup.message.loading_error", popUps.messageText.text);
+        Assert.Equal("The game content could not be loaded.", popUps.messageText.text);
         Assert.Equal(new[] { false, true, true }, popUps.buttons.Select(button => button.gameObject.activeSelf));
         Assert.False(popUps.cancelButton.gameObject.activeSelf);
         Assert.True(NotificationHelper.isError);
@@ -218,7 +233,7 @@ public class MenuTests : EngineTest
 
         Assert.Equal("Loading", tips.loaderMobile.GetComponentInChildren<Text>().text);
         Assert.True(tips.tipMobile.activeSelf);
-        Assert.StartsWith("tip.", tips.iPhone.GetComponentInChildren<Text>().text);
+        Assert.Matches("^[A-Z][a-z]", tips.iPhone.GetComponentInChildren<Text>().text);
         Assert.True(tips.abortButtonMobile.gameObject.activeSelf);
         Assert.False(tips.menuButtons[0].activeSelf);
 

@@ -75,6 +75,30 @@ public class OrientationTests : EngineTest
     }
 
     [Fact]
+    public void WithTheLockOffTurningTheDeviceSwitchesTheMenusLayoutsWhileAutoRotateIsOn()
+    {
+        PlayerPrefs.SetInt("lockOrientation", 0);
+        AndroidJavaClass.accelerometerRotation = 0;
+        Load("Menu");
+        Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+        TipManager.instance.menuButtons[0].transform.Find("Career").GetComponent<Button>().onClick.Invoke();
+        GameObject career = Call911.Managers.GUIMenuManager.instance.careerWindow;
+
+        Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
+        Frames(3);
+        Assert.False(career.activeSelf);
+        Assert.True(TipManager.instance.tipMobile.activeSelf);
+
+        AndroidJavaClass.accelerometerRotation = 1;
+        Frames(3);
+        Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
+        Assert.True(career.activeSelf);
+        Assert.False(Call911.Managers.GUIMenuManager.instance.careerWindowMobile.activeSelf);
+        Assert.True(TipManager.instance.tip.activeSelf);
+        Assert.False(TipManager.instance.tipMobile.activeSelf);
+    }
+
+    [Fact]
     public void TheSharedObjectsMoveUnderTheSwitchThatIsEnabled()
     {
         GameObject shared = new GameObject("Shared");

@@ -18,7 +18,7 @@ public class TutorialTests : GameTest
         LoadGame(newPlayer: true);
         TutorialManager tutorial = TutorialManager.instance;
         Assert.Equal(TutorialManager.TUTORIAL_PHASE.STARTDUTY, Phase);
-        Assert.Equal("tutorial.STARTDUTY", tutorial.stepText.text);
+        Assert.Equal("Place your units, then press Finish deployment.", tutorial.stepText.text);
         StartDeployment();
         StartDuty();
         Assert.Equal(TutorialManager.TUTORIAL_PHASE.SELECT, Phase);
@@ -67,7 +67,7 @@ public class TutorialTests : GameTest
         StartDuty();
 
         game.QuitDuty();
-        Assert.Equal("tutorial.SURESKIP", PopUpManager.instance.messageText.text);
+        Assert.Equal("Skip the tutorial? It won't be shown again.", PopUpManager.instance.messageText.text);
         PopUpManager.instance.buttons[0].onClick.Invoke();
 
         Assert.Equal(TutorialManager.TUTORIAL_PHASE.OFF, Phase);

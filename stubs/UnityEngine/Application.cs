@@ -342,13 +342,20 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The Android bridge of a device that isn't here: every call answers the type's default.
+    /// The Android bridge of a device that isn't here: an object stands for the activity and its
+    /// content resolver, the system setting getInt answers is accelerometerRotation, and every
+    /// other call answers the type's default.
     /// </summary>
     public class AndroidJavaObject : IDisposable
     {
         public T Call<T>(string methodName, params object[] args)
         {
-            return default(T);
+            return Answer<T>();
+        }
+
+        internal static T Answer<T>()
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T);
         }
 
         public void Dispose()
@@ -358,18 +365,24 @@ namespace UnityEngine
 
     public class AndroidJavaClass : AndroidJavaObject
     {
+        /// <summary>
+        /// The device's auto-rotate setting (Settings.System's accelerometer_rotation): 1 on, 0
+        /// off. Set by the host, as Input.deviceOrientation is.
+        /// </summary>
+        public static int accelerometerRotation = 1;
+
         public AndroidJavaClass(string className)
         {
         }
 
         public T GetStatic<T>(string fieldName)
         {
-            return default(T);
+            return Answer<T>();
         }
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            return default(T);
+            return methodName == "getInt" ? (T)(object)accelerometerRotation : Answer<T>();
         }
     }
 }

@@ -203,6 +203,19 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>
+    /// A text field: what is typed stands in text, and onEndEdit sends it when editing ends.
+    /// </summary>
+    public class InputField : Selectable
+    {
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
+        public string text = "";
+        public SubmitEvent onEndEdit = new SubmitEvent();
+    }
+
     public class ScrollRect : UIBehaviour
     {
         public Vector2 velocity;
