@@ -169,6 +169,8 @@ public static class MenuScene
     {
         SingleGameWindow window = Node<SingleGameWindow>(name, canvas, false);
         window.searchTownsToggle = Node<Toggle>("SearchTowns", window.transform);
+        window.cityNameField = Node<InputField>("CityName", window.transform);
+        LabelledButton("Search", window.transform, "menu.singlegame.search").onClick.AddListener(window.searchCity);
         return window.gameObject;
     }
 

@@ -483,8 +483,9 @@ public partial class MapDownloader : Singleton<MapDownloader>
 			}
 			yield break;
 		}
-		StartCoroutine (WaitForImage (cityId));
-		
+		yield return StartCoroutine (WaitForImage (cityId));
+		turnOffLoader ();
+		Singleton<GUIMenuManager>.instance.addCity (cityId);
 	}
 	
 	public IEnumerator WaitForImage(string cityID, string postfix = "BCG.png"){

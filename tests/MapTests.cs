@@ -40,6 +40,50 @@ public class MapTests : EngineTest
         return PopUpManager.instance.citiesContainer.GetComponentsInChildren<Text>(true).Select(text => text.text).ToArray();
     }
 
+    /// <summary>
+    /// The name typed into the free game window's field and searched with its button.
+    /// </summary>
+    private static void SearchFromTheWindow(string cityName, bool answered = true)
+    {
+        Transform window = GUIMenuManager.instance.freeGameMobileWindow.transform;
+        window.Find("CityName").GetComponent<InputField>().text = cityName;
+        window.Find("Search").GetComponent<Button>().onClick.Invoke();
+        Until(() => PopUpManager.instance.popUp.activeSelf || !answered);
+    }
+
+    [Fact]
+    public void ACitySearchedInTheFreeGameWindowIsDownloadedListedAndPlayed()
+    {
+        StartMenu();
+        TipManager.instance.closeTipButtonMobile.onClick.Invoke();
+        SearchFromTheWindow("Waipahi");
+        Assert.Equal(new[] { "Waipahu" }, ListedCities());
+
+        PopUpManager.instance.citiesContainer.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Until(() => GUIMenuManager.instance.citiesList.childCount == 2);
+        Assert.False(TipManager.instance.loaderMobile.activeSelf);
+        TipManager.instance.closeTipButtonMobile.onClick.Invoke();
+        Assert.True(TipManager.instance.menuButtons[0].activeSelf);
+
+        GUIMenuManager.instance.citiesList.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Until(() => GameManager.instance != null);
+        Assert.Equal("9000003 fullMap", GameManager.instance.cityData.name);
+    }
+
+    [Fact]
+    public void AnEmptySearchFromTheWindowGivesTheMenuBack()
+    {
+        StartMenu();
+        TipManager.instance.closeTipButtonMobile.onClick.Invoke();
+        SearchFromTheWindow("");
+
+        PopUpManager.instance.buttons[0].onClick.Invoke();
+        Assert.True(TipManager.instance.closeTipButtonMobile.gameObject.activeSelf);
+        TipManager.instance.closeTipButtonMobile.onClick.Invoke();
+        Assert.True(TipManager.instance.menuButtons[0].activeSelf);
+        Assert.False(MapDownloader.instance.isRunning);
+    }
+
     [Fact]
     public void SeveralMatchesAreListedWithPopulationCountryAndRegion()
     {
@@ -193,14 +237,14 @@ public class MapTests : EngineTest
     {
         MapDownloader maps = StartMenu();
         TipManager.instance.closeTipButtonMobile.onClick.Invoke();
-        maps.isRunning = true;
+        SearchFromTheWindow("Waipahu", false);
 
-        maps.StartCoroutine(maps.GetCity("150921582", "Kapolei"));
         TipManager.instance.abortButtonMobile.onClick.Invoke();
+        System.Threading.Thread.Sleep(1000);
         Frames(20, 0.1f);
 
         Assert.False(maps.isRunning);
-        Assert.False(File.Exists(Path.Combine(TempMaps, "150921582.xml")));
+        Assert.Equal(1, GUIMenuManager.instance.citiesList.childCount);
         Assert.True(TipManager.instance.menuButtons[0].activeSelf);
     }
 

@@ -56,18 +56,25 @@ namespace Call911.Managers
         }
 
         /// <summary>
-        /// One button per map in persistent data; a click plays that city.
+        /// One button per map in persistent data.
         /// </summary>
         public void GetCities()
         {
             foreach (string map in Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Maps"), "*.xml"))
             {
-                string cityId = Path.GetFileNameWithoutExtension(map);
-                GameObject city = PrefabsDatabase.instance.Spawn("CityPrefab");
-                city.GetComponentInChildren<Text>().text = cityId;
-                city.GetComponent<Button>().onClick.AddListener(() => playCity(cityId));
-                city.transform.SetParent(citiesList, false);
+                addCity(Path.GetFileNameWithoutExtension(map));
             }
+        }
+
+        /// <summary>
+        /// The city's button in the list; a click plays that city.
+        /// </summary>
+        public void addCity(string cityId)
+        {
+            GameObject city = PrefabsDatabase.instance.Spawn("CityPrefab");
+            city.GetComponentInChildren<Text>().text = cityId;
+            city.GetComponent<Button>().onClick.AddListener(() => playCity(cityId));
+            city.transform.SetParent(citiesList, false);
         }
 
         void playCity(string cityId)
