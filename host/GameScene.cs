@@ -6,6 +6,7 @@ using Assets.Scripts.GameLogic;
 using Call911.Assets;
 using Call911.Behaviour;
 using Call911.Follower;
+using Call911.GameLogic;
 using Call911.GUI;
 using Call911.Loaders;
 using Call911.Managers;
@@ -31,7 +32,8 @@ public static class GameScene
         prefabs.prefabs["ReportBase"] = ReportBasePrefab;
         prefabs.prefabs["ObjectBase"] = ObjectBasePrefab;
         prefabs.prefabs["PathLine"] = MenuScene.PathLine;
-        prefabs.prefabs["UnitPanel"] = () => Node<PanelsTreeItemInd>("UnitPanel", null).gameObject;
+        prefabs.prefabs["UnitPanel"] = () => Node<PanelsTreeItemInd>("UnitPanel", null).gameObject.AddComponent<Button>().gameObject;
+        prefabs.prefabs["OnSiteElement"] = OnSiteElementPrefab;
         prefabs.prefabs["ReportPanel"] = ReportPanelPrefab;
         prefabs.prefabs["ReportWindow"] = ReportWindowPrefab;
         prefabs.prefabs["TeamMemeberSummary"] = TeamMemberSummaryPrefab;
@@ -68,6 +70,7 @@ public static class GameScene
         map.ReportNode = Node("Reports", map.transform).transform;
         map.PathsNode = Node("Paths", map.transform).transform;
         map.OtherNode = Node("Other", map.transform).transform;
+        map.gameObject.AddComponent<CityImput>();
         typeof(GameManager).GetField("map", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, map);
 
         game.dutyUI = Node<Canvas>("DutyUI", canvas);
@@ -172,6 +175,7 @@ public static class GameScene
     static GameObject ReportPanelPrefab()
     {
         ReportPanel panel = Node<ReportPanel>("ReportPanel", null);
+        panel.gameObject.AddComponent<Button>();
         panel.time = Label("Time", panel.transform);
         return panel.gameObject;
     }
@@ -185,7 +189,15 @@ public static class GameScene
         window.talkDetailsPanel.answerButtons = new[] { LabelledButton("Answer1", window.talkDetailsPanel.transform), LabelledButton("Answer2", window.talkDetailsPanel.transform) };
         window.talkDetailsPanel.closeButton = LabelledButton("Close", window.talkDetailsPanel.transform, "report.close");
         window.onSiteDetailsPanel = Node<OnSiteDetailsPanel>("OnSite", window.transform, false);
+        LabelledButton("Close", window.transform, "report.close").onClick.AddListener(GameManager.instance.hideDisplayed);
         return window.gameObject;
+    }
+
+    static GameObject OnSiteElementPrefab()
+    {
+        OnSiteElementUI icon = Node<OnSiteElementUI>("OnSiteElement", null);
+        icon.text = Label("Text", icon.transform);
+        return icon.gameObject;
     }
 
     static GameObject SearchSectorPrefab()

@@ -85,6 +85,24 @@ public abstract class GameTest : EngineTest
         }
     }
 
+    /// <summary>
+    /// A tap (button 0) or right click (button 1) on the map at the point.
+    /// </summary>
+    protected static void Click(Vector3 point, int button = 0)
+    {
+        Engine.mousePoint = point;
+        Engine.Step(0.1f, null, new[] { button });
+        Engine.mousePoint = null;
+    }
+
+    /// <summary>
+    /// The panel of the unit or report in its tab.
+    /// </summary>
+    protected static void PressPanel(Call911.Report.TabController tab, Component related)
+    {
+        tab.container.GetComponentsInChildren<Call911.Report.PanelsTreeItemInd>().First(panel => panel.related == related).GetComponent<Button>().onClick.Invoke();
+    }
+
     protected Vector3 At(string poiType)
     {
         return game.mapPointToVect(game.cityData.POIs[poiType][0]);

@@ -187,7 +187,6 @@ public class ManagementTests : GameTest
         game.gameEvents.RaiseOnPoliceSelect(unit);
         Engine.mousePoint = building.transform.position;
         Engine.Step(0.25f, null, new[] { 0 });
-        Assert.Null(unit.behaviour.currentOrder);
         Engine.Step(0.25f, null, new[] { 0 });
         Assert.Equal(building.transform.position, unit.behaviour.currentOrder.getTargetPlace());
         Assert.Equal(game.mapPointToVect(building.infrastructure.mp), (Vector3)unit.squad.assignedToPlace);
@@ -211,8 +210,8 @@ public class ManagementTests : GameTest
             StartDuty();
             EndDuty();
 
-            Assert.Equal(new[] { "e_pistol", "e_vest" }, level.buyableEquipent);
-            Assert.Equal(new[] { "v_police", "v_ambulance", "v_firetruck" }, level.buyableVehicle);
+            Assert.Equal(new[] { "e_pistol", "e_firesuit", "e_firemask", "e_searchvest", "e_vest" }, level.buyableEquipent);
+            Assert.Equal(new[] { "v_police", "v_ambulance", "v_firetruck", "v_helicopter" }, level.buyableVehicle);
         }
         finally
         {

@@ -63,11 +63,10 @@ public class SearchTests : GameTest
         Assert.Contains("[Radio " + squad.getVoiceId() + "] " + squad.squadNo + ": " + LocalizationEditor.LEManager.Get("radio.sectorClear"), logs);
         Assert.True(area.reportInstance.eventScene.elements.ContainsKey("SEARCH"));
         Assert.Equal(1.05f, squad.getVehBuff(false), 3);
-        squad.vehicles[0].ofType.terrain = "air";
-        Assert.Equal(5.5f, squad.getVehBuff(true), 3);
         squad.vehicles[0].ofType.buffs = "";
         Assert.Equal(1f, squad.getVehBuff(true));
-        squad.vehicles[0].ofType.terrain = "ground";
+        squad.vehicles[0].ofTypeId = "v_helicopter";
+        Assert.Equal(5.5f, squad.getVehBuff(true), 3);
     }
 
     [Fact]

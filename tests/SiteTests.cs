@@ -62,8 +62,10 @@ public class SiteTests : GameTest
 
         EventScene other = game.addReportByID("rep_parkonfire").eventScene;
         other.addSquad(game.policeList[0].squad);
+        game.policeList[2].GoToReport(other.reportBase);
         Frames(1, 1f);
         Assert.Empty(other.getSquads());
+        Assert.Equal(new[] { game.policeList[2] }, other.reportInstance.assigned);
     }
 
     [Fact]

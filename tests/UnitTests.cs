@@ -25,11 +25,15 @@ public class UnitTests : GameTest
         StartDuty();
         Unit(1).GetComponentInChildren<PressGesture>().Press();
         Assert.Same(Unit(1), game.SelectedPoliceTeam);
+        PressPanel(UnitsTab.instance.tabController, Unit(0));
+        Assert.Same(Unit(0), game.SelectedPoliceTeam);
+        Frames(1, 0.1f, KeyCode.Tab);
+        Assert.Same(Unit(1), game.SelectedPoliceTeam);
         Frames(1, 0.1f, KeyCode.Tab);
         Assert.Same(Unit(2), game.SelectedPoliceTeam);
         Vector3 target = At("fire_station");
 
-        game.mapPointSelected(target);
+        Click(target);
 
         List<Pathfinding.GraphNode> path = Unit(2).GetComponent<GroundFollower>().myPath.path;
         Assert.True(path.Count > 2);
@@ -47,21 +51,53 @@ public class UnitTests : GameTest
     }
 
     [Fact]
-    public void AnAirUnitFliesInAStraightLine()
+    public void AHelicopterFliesInAStraightLine()
+    {
+        Deploy(level => level.squads[0].vehicles[0].ofTypeId = "v_helicopter");
+        StartDuty();
+        Vector3 start = Unit(0).transform.position;
+        Unit(0).GetComponentInChildren<PressGesture>().Press();
+
+        Click(start + new Vector3(30, 40, 0));
+        Frames(4, 0.5f);
+
+        Vector3 flown = Unit(0).transform.position - start;
+        Assert.IsType<AirFollower>(Unit(0).Follower);
+        Assert.Equal(flown.x * 4, flown.y * 3, 2);
+        Assert.InRange(flown.x, 0.1f, 29f);
+    }
+
+    [Fact]
+    public void AnAmbulanceSentToAReportsPlaceWorksOnItShownOnSiteAndLeavesItWhenOrderedAway()
     {
         Deploy();
         StartDuty();
-        GameObject helicopter = new GameObject("Helicopter");
-        AirFollower flight = helicopter.AddComponent<AirFollower>();
-        flight.maxSpeed = 1f;
-        flight.acceleration = 10f;
-        flight.GoTo(new Vector3(30, 40, 0), null);
+        ReportBase report = game.addReportByID("rep_broken").eventScene.reportBase;
+        PressPanel(UnitsTab.instance.tabController, Unit(2));
 
-        Frames(20, 0.5f);
+        Click(report.transform.position);
+        for (int i = 0; i < 400 && Unit(2).behaviour.getStateName() == "ONWAY"; i++)
+        {
+            Frames(1, 0.5f);
+        }
+        Assert.Equal("ONSITE", Unit(2).behaviour.getStateName());
+        PressPanel(ReportsTab.instance.tabController, report);
+        Frames(1);
 
-        Vector3 position = helicopter.transform.position;
-        Assert.Equal(position.x * 4, position.y * 3, 2);
-        Assert.InRange(position.x, 1f, 29f);
+        OnSiteDetailsPanel onSite = report.reportInstance.reportWindow.onSiteDetailsPanel;
+        Assert.True(onSite.gameObject.activeSelf);
+        TeamMember medic = Unit(2).squad.members[0];
+        OnSiteElementUI icon = medic.fighter.fightIcon;
+        Assert.Same(onSite.transform, icon.transform.parent);
+        Assert.Equal(medic.getText(), icon.text.text);
+        Assert.StartsWith(medic.appearance.name.ToUpper(), icon.text.text);
+        Assert.Contains("Now handling: injured", icon.text.text);
+        Assert.Same(report.reportInstance.eventScene.elements["injured"].iconObject, icon.target);
+
+        Click(At("hospital"));
+        Assert.Empty(report.reportInstance.eventScene.getSquads());
+        report.reportInstance.detachAllAsigned("resolved");
+        Assert.Equal("ONWAY", Unit(2).behaviour.getStateName());
     }
 
     [Fact]
@@ -92,6 +128,8 @@ public class UnitTests : GameTest
         StartDuty();
         ReportBase runner = game.addReportByID("rep_pickpocket").eventScene.reportBase;
         Assert.Equal(ReportBehaviourComponent.STATE_ONRUN, runner.behaviour.getStateName());
+        Vector3 start = (Vector3)runner.GetComponent<GroundFollower>().myPath.path[0].position;
+        Assert.True(Vector3.Distance(start, runner.transform.position) < start.magnitude);
 
         Unit(0).GoToReport(runner);
         for (int i = 0; i < 1200 && Unit(0).behaviour.getStateName() == "ONWAY"; i++)
@@ -131,10 +169,15 @@ public class UnitTests : GameTest
         ReportBase open = game.addReportByID("rep_fight").eventScene.reportBase;
         open.reportInstance.assigned.Add(Unit(0));
         Vector3 target = At("hospital");
-        UnitsTab.instance.callReinforcement();
-        CityImput.rightClickNum = 1;
+        UnitsTab.instance.tabController.transform.Find("Reinforcement").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        game.levelData.cash = UnitsTab.instance.reinforcementPrice - 1;
+        Click(target, 1);
+        Frames(2);
+        Assert.Equal(4, game.policeList.Count);
+        game.levelData.cash = cash;
 
-        game.mapPointSelected(target);
+        Frames(5);
+        Click(target, 1);
         Frames(2);
         PoliceBase reinforcement = game.policeList.Last();
         Assert.True(reinforcement.squad.reinforcements);
@@ -147,7 +190,8 @@ public class UnitTests : GameTest
         Assert.Equal(target, reinforcement.transform.position);
 
         game.policeList.Take(4).ToList().ForEach(unit => unit.behaviour.stateOff.setActive());
-        game.takeBackReinforcement(reinforcement);
+        PressPanel(UnitsTab.instance.tabController, reinforcement);
+        PopUpManager.instance.buttons[0].onClick.Invoke();
         Frames(400, 0.5f);
 
         Assert.False(reinforcement.gameObject.activeSelf);

@@ -247,6 +247,15 @@ namespace UnityEngine
         public static DeviceOrientation deviceOrientation = DeviceOrientation.Portrait;
         public static readonly LocationService location = new LocationService();
 
+        /// <summary>
+        /// The screen shows the map one to one: the mouse is at the map point the host's
+        /// Engine.mousePoint gives.
+        /// </summary>
+        public static Vector3 mousePosition
+        {
+            get { return Engine.mousePoint ?? Vector2.zero; }
+        }
+
         public static bool GetKeyDown(KeyCode key)
         {
             return Engine.keysDown.Contains(key);

@@ -113,7 +113,8 @@ namespace Call911.GameLogic
         /// <summary>
         /// Lets the elements change and the members on site fight or work for deltaTime of game
         /// time. Once nothing is left to do, the first squad on site has resolved the report; when
-        /// no member there can do what is left, the squads leave unable.
+        /// no member there can do what is left, the squads on site leave unable, and those on their
+        /// way go on.
         /// </summary>
         public void iterate(float deltaTime)
         {
@@ -134,7 +135,7 @@ namespace Call911.GameLogic
             }
             else if (squads.Count > 0 && !squads.SelectMany(squad => squad.members).Any(member => member.canWork() && elements.Values.Any(element => member.getBehavior().getEfficiencyFor(element.getCode()) > 0f)))
             {
-                reportInstance.detachAllAsigned("unable");
+                squads.ToList().ForEach(squad => reportInstance.detach(squad.uiElement, "unable"));
             }
         }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Call911.GameLogic
 {
@@ -7,5 +8,10 @@ namespace Call911.GameLogic
     /// </summary>
     public class OnSiteElementUI : MonoBehaviour
     {
+        public Text text;
+        /// <summary>
+        /// A member's icon: the icon of what the member fights or works on, if anything.
+        /// </summary>
+        public OnSiteElementUI target;
     }
 }

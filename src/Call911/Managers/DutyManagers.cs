@@ -89,13 +89,31 @@ namespace Call911.Managers
     }
 
     /// <summary>
-    /// The player's input on the city map.
+    /// The player's input on the city map: a tap or a click at the map point under the mouse is
+    /// an order for the selected unit, or places the reinforcement called. Only the first of
+    /// clicks in a row orders, so a double click on a building is left to the building.
     /// </summary>
     public class CityImput : MonoBehaviour
     {
         /// <summary>
-        /// Right clicks in a row on the map; one places a reinforcement.
+        /// Clicks in a row on the map, each within half a second of the one before; the first
+        /// places a reinforcement.
         /// </summary>
         public static int rightClickNum;
+
+        private float previousClickTime = -1f;
+
+        void Update()
+        {
+            if ((Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1)) && !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+            {
+                rightClickNum = previousClickTime >= 0f && Time.time - previousClickTime < 0.5f ? rightClickNum + 1 : 1;
+                previousClickTime = Time.time;
+                if (rightClickNum == 1)
+                {
+                    GameManager.instance.mapPointSelected(Input.mousePosition);
+                }
+            }
+        }
     }
 }

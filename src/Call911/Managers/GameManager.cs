@@ -1162,6 +1162,7 @@ namespace Call911.Managers {
             // Links the scene back to the new base, including when the scene existed before.
             newestReport.eventScene.reportBase = rb;
             rb.Follower.maxSpeed = newestReport.ofType.maxSpeed / SPEED_DIVIDOR;
+            go.GetComponent<GroundFollower>().setAttached();
             rb.startBehaviour();
             if (rb) {
                 reportList.Add(rb);
@@ -1169,7 +1170,6 @@ namespace Call911.Managers {
                     ReportsTab.instance.tabController.addPanels("ReportPanel", rb);
                 }
             }
-            go.GetComponent<GroundFollower>().setAttached();
             CameraWork.instance.setObjectScale(rb.transform);
             return rb;
         }

@@ -40,11 +40,19 @@ namespace Call911.Police
         }
 
         /// <summary>
-        /// Sends the unit to a point of the map.
+        /// Sends the unit to a point of the map; sent to a report's place, it takes the report on.
         /// </summary>
         public void GoToPoint(Vector3 point)
         {
-            behaviour.GoToPlace(point, true, null);
+            Report.ReportBase report = GameManager.instance.reportList.Find(each => each.gameObject.activeSelf && Vector3.Distance(each.transform.position, point) < 1f);
+            if (report != null)
+            {
+                behaviour.GoToReport(report);
+            }
+            else
+            {
+                behaviour.GoToPlace(point, true, null);
+            }
         }
 
         /// <summary>

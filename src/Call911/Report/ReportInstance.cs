@@ -185,16 +185,20 @@ namespace Call911.Report
         /// </summary>
         public void detachAllAsigned(string reason)
         {
-            List<Police.PoliceBase> units = assigned.Concat(eventScene.getSquads().Select(squad => squad.uiElement)).Distinct().Where(unit => unit != null).ToList();
-            foreach (Police.PoliceBase unit in units)
-            {
-                unit.squad.members.ForEach(member => member.getBehavior().leaveReport());
-                unit.behaviour.targetReport = null;
-                unit.behaviour.statePatrol.setActive();
-                unit.tellOnRadio(reason, 2);
-            }
-            assigned.Clear();
-            eventScene.getSquads().Clear();
+            assigned.Concat(eventScene.getSquads().Select(squad => squad.uiElement)).Distinct().Where(unit => unit != null).ToList().ForEach(unit => detach(unit, reason));
+        }
+
+        /// <summary>
+        /// The unit leaves the report, back on patrol, saying why on the radio.
+        /// </summary>
+        public void detach(Police.PoliceBase unit, string reason)
+        {
+            unit.squad.members.ForEach(member => member.getBehavior().leaveReport());
+            unit.behaviour.targetReport = null;
+            unit.behaviour.statePatrol.setActive();
+            unit.tellOnRadio(reason, 2);
+            assigned.Remove(unit);
+            eventScene.getSquads().Remove(unit.squad);
         }
 
         /// <summary>
@@ -224,6 +228,11 @@ namespace Call911.Report
                 reportWindow.report = this;
             }
             reportWindow.gameObject.SetActive(true);
+            // With no call going on, the window shows what happens on site.
+            if (!isRollingConversation())
+            {
+                reportWindow.showReportDetailsPanel();
+            }
         }
 
         public void hideReportWindow()

@@ -1,5 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using Call911.Assets;
+using Call911.GameLogic;
 
 namespace Call911.Report
 {
@@ -77,9 +81,39 @@ namespace Call911.Report
     }
 
     /// <summary>
-    /// The report's elements on site and the team members working on them.
+    /// The report's elements on site and the team members working on them: an icon for each, a
+    /// member's with the member's text and the icon of what the member fights or works on.
     /// </summary>
     public class OnSiteDetailsPanel : MonoBehaviour
     {
+        void Update()
+        {
+            EventScene scene = GetComponentInParent<ReportWindow>().report.eventScene;
+            List<TeamMember> members = scene.getSquads().SelectMany(squad => squad.members).ToList();
+            List<OnSiteElementUI> shown = scene.elements.Values.Select(element => element.iconObject = icon(element.iconObject, element.getName())).ToList();
+            shown.AddRange(members.Select(member => member.fighter.fightIcon = icon(member.fighter.fightIcon, member.getText())));
+            foreach (TeamMember member in members)
+            {
+                member.fighter.fightIcon.target = member.getFightingElem() ?? member.getRelatedElem();
+            }
+            foreach (OnSiteElementUI old in GetComponentsInChildren<OnSiteElementUI>(true).Except(shown))
+            {
+                Destroy(old.gameObject);
+            }
+        }
+
+        /// <summary>
+        /// The icon in this panel, made when there is none yet, showing the text.
+        /// </summary>
+        private OnSiteElementUI icon(OnSiteElementUI icon, string text)
+        {
+            if (!icon || icon.transform.parent != transform)
+            {
+                icon = PrefabsDatabase.instance.Spawn("OnSiteElement").GetComponent<OnSiteElementUI>();
+                icon.transform.SetParent(transform, false);
+            }
+            icon.text.text = text;
+            return icon;
+        }
     }
 }

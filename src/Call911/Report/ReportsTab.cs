@@ -3,6 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Call911.Assets;
 using Call911.General;
+using Call911.Managers;
+using Call911.Police;
+using LocalizationEditor;
 
 namespace Call911.Report
 {
@@ -48,6 +51,24 @@ namespace Call911.Report
     public class PanelsTreeItemInd : MonoBehaviour
     {
         public Component related;
+
+        void Start()
+        {
+            GetComponent<Button>().onClick.AddListener(pressed);
+        }
+
+        /// <summary>
+        /// A unit's panel selects its unit; a reinforcement's also offers to send it back.
+        /// </summary>
+        protected virtual void pressed()
+        {
+            PoliceBase unit = (PoliceBase)related;
+            GameManager.instance.gameEvents.RaiseOnPoliceSelect(unit);
+            if (unit.squad.reinforcements)
+            {
+                PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.takeBackReinforcement"), () => GameManager.instance.takeBackReinforcement(unit), null);
+            }
+        }
     }
 
     /// <summary>
@@ -68,6 +89,14 @@ namespace Call911.Report
             {
                 time.text = ((int)related.reportInstance.timeLeftToReact).ToString();
             }
+        }
+
+        /// <summary>
+        /// Opens the report.
+        /// </summary>
+        protected override void pressed()
+        {
+            GameManager.instance.showReportPanel(related.reportInstance);
         }
     }
 
