@@ -185,6 +185,7 @@ public static class GameScene
         ReportWindow window = Node<ReportWindow>("ReportWindow", null);
         window.talkDetailsPanel = Node<TalkDetailsPanel>("Talk", window.transform);
         window.talkDetailsPanel.gameObject.AddComponent<Animator>();
+        window.talkDetailsPanel.gameObject.AddComponent<AudioSource>();
         window.talkDetailsPanel.callerText = Label("Caller", window.talkDetailsPanel.transform);
         window.talkDetailsPanel.answerButtons = new[] { LabelledButton("Answer1", window.talkDetailsPanel.transform), LabelledButton("Answer2", window.talkDetailsPanel.transform) };
         window.talkDetailsPanel.closeButton = LabelledButton("Close", window.talkDetailsPanel.transform, "report.close");

@@ -47,6 +47,64 @@ public class CallTests : GameTest
     }
 
     [Fact]
+    public void AnAnsweredMissingPersonCallBecomesASearchAreaThatAUnitSearches()
+    {
+        Deploy();
+        StartDuty();
+        game.startCall("gensearch");
+        AnswerThrough();
+        Frames(25, 1f);
+
+        ReportBase area = game.reportList.Single(report => report.reportInstance.ofType.type == "marker");
+        Assert.Same(game.DisplayedReport.conversation, area.reportInstance.conversation);
+        SearchCollider sector = area.searchAreaPanel.GetComponentsInChildren<SearchCollider>()[0];
+        float time = sector.remainedSearchTime;
+        PressPanel(Call911.GUI.UnitsTab.instance.tabController, game.policeList[0]);
+        Click(sector.transform.position);
+        for (int i = 0; i < 200 && sector.remainedSearchTime == time; i++)
+        {
+            Frames(1, 1f);
+        }
+        Assert.True(sector.remainedSearchTime < time);
+    }
+
+    [Fact]
+    public void AnsweredTheCallerSpeaksInTheVoiceTheCallsBundleHolds()
+    {
+        PlayerPrefs.SetInt("showTutorial", 0);
+        Load("Menu");
+        Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+        Call911.Managers.GUIMenuManager.instance.citiesList.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Until(() => Call911.Managers.GameManager.instance != null);
+        game = Call911.Managers.GameManager.instance;
+        StartDeployment();
+        StartDuty();
+
+        game.startCall("wa1");
+        Answer();
+
+        AudioSource voice = game.DisplayedReport.reportWindow.talkDetailsPanel.GetComponent<AudioSource>();
+        Assert.True(voice.isPlaying);
+        Assert.Equal("call_1", voice.clip.name);
+    }
+
+    [Fact]
+    public void TenDutiesInARowStillGiveNamedCallersAndRecruits()
+    {
+        Deploy();
+        for (int duty = 0; duty < 10; duty++)
+        {
+            StartDuty();
+            Frames(120, 5f);
+            EndDuty();
+            game.dutySummary.hideSummary();
+            StartDeployment();
+        }
+        Assert.NotNull(game.levelData.scenarioConversations.getConversation().caller);
+        Assert.All(game.levelData.recruitablePoliceman, recruit => Assert.NotEqual("", recruit.appearance.name));
+    }
+
+    [Fact]
     public void CallsArePlacedAtTheCentreOrNextToAnotherReport()
     {
         Deploy();
@@ -73,6 +131,9 @@ public class CallTests : GameTest
         game.startCall("gen10");
         Conversation call = Ringing;
         Assert.Equal("gen10", call.id);
+        Frames(1, 0.1f, KeyCode.X);
+        Frames(1, 0.1f, KeyCode.P);
+        Assert.Equal(0.2f, game.getTimeMultiplexer());
 
         Frames(16, 1f);
 
@@ -101,7 +162,7 @@ public class CallTests : GameTest
     {
         Deploy();
         RandomPersonDatabase.instance = null;
-        game.levelData.generatedFaces = Enumerable.Range(1, 15).Select(i => string.Format("face{0:00}", i)).ToList();
+        game.levelData.generatedFaces = Enumerable.Range(1, 100).Where(i => i != 16).Select(i => string.Format("face{0:00}", i)).ToList();
 
         Conversation call = game.levelData.scenarioConversations.loadConversationByID("gen10_3", new List<string> { "injured2", "whoi" });
 

@@ -38,6 +38,7 @@ public abstract class EngineTest : IDisposable
         Input.deviceOrientation = DeviceOrientation.Portrait;
         AndroidJavaClass.accelerometerRotation = 1;
         PlayerProfileManager.profileInstance = null;
+        RandomPersonDatabase.instance = null;
         NotificationHelper.isError = false;
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(folder, "persistent"));

@@ -55,6 +55,11 @@ namespace Call911.Report
         /// </summary>
         [XmlAttribute]
         public string fire;
+        /// <summary>
+        /// The caller's voice clip in the calls bundle, when the call has one.
+        /// </summary>
+        [XmlAttribute]
+        public string audio;
         [XmlElement("node")]
         public List<ConversationNode> nodes = new List<ConversationNode>();
 
@@ -76,6 +81,7 @@ namespace Call911.Report
     public class Conversation
     {
         public string id;
+        public string audio;
         public RandomPerson caller;
         public ReportInstance reportInstance;
         public List<ConversationNode> path = new List<ConversationNode>();
@@ -108,7 +114,7 @@ namespace Call911.Report
 
         /// <summary>
         /// Counts down the time left to trace an answered call; once traced, its report shows on
-        /// the map.
+        /// the map, a missing person's as a search area.
         /// </summary>
         public void iterate()
         {
@@ -117,6 +123,10 @@ namespace Call911.Report
             {
                 GameManager.instance.unlocalizedCalls.Remove(this);
                 reportInstance.createReportBase(GameManager.instance.latLonToVect(reportInstance.lat, reportInstance.lon), true);
+                if (reportInstance.ofType.type == "search")
+                {
+                    GameManager.instance.reportGenerator.createSearch(reportInstance);
+                }
             }
         }
     }
@@ -220,6 +230,7 @@ namespace Call911.Report
             Conversation call = new Conversation
             {
                 id = id,
+                audio = type.audio,
                 reportInstance = report,
                 caller = RandomPersonDatabase.instance.getRandomPerson(),
                 path = nodes == null ? type.nodes.ToList() : nodes.Select(node => type.nodes.First(known => known.id == node)).ToList()

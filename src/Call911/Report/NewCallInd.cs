@@ -36,6 +36,11 @@ namespace Call911.Report
 
         void Update()
         {
+            // Whatever keys are pressed, the speed stays as the call set it while it rings.
+            if (ringing != null && Managers.GameManager.instance.getTimeMultiplexer() != 0.2f)
+            {
+                Managers.GameManager.instance.SetTimeSpeedMx(0.2f, true);
+            }
             if (ringing != null && (ringingFor += Time.deltaTime) > ringTime)
             {
                 Conversation missed = ringing;
@@ -47,13 +52,20 @@ namespace Call911.Report
         }
 
         /// <summary>
-        /// The operator picks up: the dialogue begins.
+        /// The operator picks up: the dialogue begins, in the caller's voice from the calls bundle
+        /// where the call has one.
         /// </summary>
         public void answer()
         {
             Conversation call = ringing;
             call.answered = true;
             Managers.GameManager.instance.newCallAnswered(call);
+            if (call.audio != null && AssetBundleManager.instance && AssetBundleManager.instance.isLoaded)
+            {
+                AudioSource voice = call.reportInstance.reportWindow.talkDetailsPanel.GetComponent<AudioSource>();
+                voice.clip = AssetBundleManager.instance.assetBundle.LoadAsset<AudioClip>(call.audio);
+                voice.Play();
+            }
         }
 
         public void hideIndicator()
