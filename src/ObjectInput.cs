@@ -58,11 +58,11 @@ public class ObjectInput : BaseComponent<ObjectInput>, IInitializable
 				if (GameManager.instance.SelectedPoliceTeam != null)
 				{
 					GameManager.instance.SelectedPoliceTeam.behaviour.getState().goToBase(base.transform.position);
-					// Outside duty mode, the double click also records this object's map point as
-					// the squad's assigned place.
+					// Outside duty mode, the double click also records this object's lon/lat as the
+					// squad's assigned place.
 					if (!GameManager.instance.dutyMode)
 					{
-						GameManager.instance.SelectedPoliceTeam.squad.assignedToPlace = GameManager.instance.mapPointToVect(GetComponentInParent<ObjectBase>().infrastructure.mp);
+						GameManager.instance.SelectedPoliceTeam.squad.assignedToPlace = new Vector2((float)GetComponentInParent<ObjectBase>().infrastructure.lon, (float)GetComponentInParent<ObjectBase>().infrastructure.lat);
 					}
 				}
 			}

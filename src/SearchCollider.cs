@@ -62,6 +62,7 @@ public class SearchCollider : MonoBehaviour
 		// search vehicle drains 1.5 s per second, so 6 s takes 4.
 		if ((this.remainedSearchTime -= GameManager.instance.getGameTimeDelta () * controller.policeBase.squad.getVehBuff (patrolling)) < 0) {
 			if (this.containsReport) {
+				TutorialManager.instance.notifyAction (TutorialManager.TUTORIALACTION.FOUND);
 				this.finishSearching (controller, patrolling);
 			} else {
 				if (TutorialManager.instance.state == TutorialManager.TUTORIAL_PHASE.NOTFOUND) {

@@ -188,8 +188,16 @@ public class ManagementTests : GameTest
         Engine.mousePoint = building.transform.position;
         Engine.Step(0.25f, null, new[] { 0 });
         Engine.Step(0.25f, null, new[] { 0 });
-        Assert.Equal(building.transform.position, unit.behaviour.currentOrder.getTargetPlace());
-        Assert.Equal(game.mapPointToVect(building.infrastructure.mp), (Vector3)unit.squad.assignedToPlace);
+        Vector3 place = building.transform.position;
+        Assert.Equal(place, unit.behaviour.currentOrder.getTargetPlace());
+
+        Frames(1, 0.25f, KeyCode.Escape);
+        PopUpManager.instance.buttons[0].onClick.Invoke();
+        Frames(3);
+        Load("Game");
+        game = GameManager.instance;
+        StartDeployment();
+        Assert.InRange(Vector3.Distance(place, game.policeList[0].transform.position), 0f, 0.5f);
     }
 
     [Fact]
@@ -212,6 +220,9 @@ public class ManagementTests : GameTest
 
             Assert.Equal(new[] { "e_pistol", "e_firesuit", "e_firemask", "e_searchvest", "e_vest" }, level.buyableEquipent);
             Assert.Equal(new[] { "v_police", "v_ambulance", "v_firetruck", "v_helicopter" }, level.buyableVehicle);
+            Assert.Equal(1, level.globalStatistics.chapter);
+            Assert.Equal(1, LevelData.load(level.cityId).globalStatistics.chapter);
+            Assert.True(File.Exists(PlayerProfileManager.oneCityCheckpoint(level.cityId)));
         }
         finally
         {

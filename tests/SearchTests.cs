@@ -89,8 +89,10 @@ public class SearchTests : GameTest
         Assert.DoesNotContain(area, game.reportList);
     }
 
-    [Fact]
-    public void TheSearchTutorialWaitsForItsUnitStaysClearsAndFindsInTheNextSector()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheSearchTutorialWaitsForItsUnitStaysClearsAndFindsInTheNextSector(bool nextHoldsTheReport)
     {
         Deploy();
         StartDuty();
@@ -103,7 +105,7 @@ public class SearchTests : GameTest
         area = game.queuedReportsList.Last().eventScene.reportBase;
         SearchCollider[] sectors = area.searchAreaPanel.GetComponentsInChildren<SearchCollider>();
         SearchCollider first = sectors.First(each => !each.containsReport);
-        SearchCollider next = sectors.Last(each => !each.containsReport);
+        SearchCollider next = sectors.Last(each => each.containsReport == nextHoldsTheReport);
         Frames(1, 0f);
         float time = first.remainedSearchTime;
         ReportBase searched = Searched();

@@ -60,6 +60,31 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
+    public void AReportOverBeforeItIsOpenedAndACallReportThatFailsLeadTheTutorialOn()
+    {
+        LoadGame(newPlayer: true);
+        StartDeployment();
+        StartDuty();
+        game.gameEvents.RaiseOnPoliceSelect(game.policeList[0]);
+        game.reportGenerator.reportTypes["rep_fight"].popularity = 1f;
+        game.reportGenerator.updatePopularity();
+        Frames(1);
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.NEWREPORTCLICK, Phase);
+
+        game.reportList.Single().resolvedBy(game.policeList[0]);
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.ANSWERCALL, Phase);
+        Frames(1);
+        Conversation call = game.newCallButton.ringing;
+        AnswerThrough();
+        Frames(25, 1f);
+        call.reportInstance.timeLeftToReact = 0f;
+        Frames(1);
+
+        Assert.Equal(ReportInstance.ResolveType.NOREACTION, call.reportInstance.wayResolved);
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.ENDDUTY, Phase);
+    }
+
+    [Fact]
     public void TheTutorialIsSkippedFromTheQuitPopupAndTheDutyGoesOn()
     {
         LoadGame(newPlayer: true);

@@ -315,6 +315,10 @@ namespace Call911.Managers {
                                     levelData.buyableVehicle.Add(buyableV);
                                 }
                             }
+                            // The next chapter begins: the game as it stands is its checkpoint.
+                            levelData.globalStatistics.chapter++;
+                            levelData.SaveXML();
+                            File.Copy(PlayerProfileManager.oneCityLastSave(levelData.cityId), PlayerProfileManager.oneCityCheckpoint(levelData.cityId), true);
                         }
                     }
                 }

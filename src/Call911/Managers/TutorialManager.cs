@@ -107,6 +107,11 @@ namespace Call911.Managers
                 }
                 setPhase(state + 1);
             }
+            else if (action == TUTORIALACTION.REPORTRESOLVED && state == TUTORIAL_PHASE.NEWREPORTCLICK)
+            {
+                // The report was over before the player opened it.
+                setPhase(TUTORIAL_PHASE.ANSWERCALL);
+            }
             else if (action == TUTORIALACTION.SEND_UNIT_TO_SEARCH && state == TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH)
             {
                 state = TUTORIAL_PHASE.STAY;

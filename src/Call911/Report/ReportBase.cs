@@ -29,10 +29,15 @@ namespace Call911.Report
         }
 
         /// <summary>
-        /// The report fails and leaves the map.
+        /// The report fails and leaves the map; for the tutorial it is over, as a resolved one.
         /// </summary>
         public void failReport()
         {
+            TutorialManager.instance.notifyAction(TutorialManager.TUTORIALACTION.REPORTRESOLVED);
+            if (reportInstance.conversation != null)
+            {
+                TutorialManager.instance.notifyAction(TutorialManager.TUTORIALACTION.CONVRESOLVED);
+            }
             GameManager.instance.FailReport(reportInstance);
         }
 
