@@ -107,6 +107,7 @@ public class ContentTests : EngineTest
     {
         Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Bundles"));
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "Bundles", "calls"), "not a bundle");
+        GooglePlayGames.PlayGamesPlatform.Instance.localUser.Authenticate(signedIn => { });
 
         StartMenu();
         Assert.False(AssetBundleManager.instance.isLoaded);

@@ -200,6 +200,71 @@ public class ManagementTests : GameTest
         Assert.InRange(Vector3.Distance(place, game.policeList[0].transform.position), 0f, 0.5f);
     }
 
+    /// <summary>
+    /// The menu, loaded, with its Career window open.
+    /// </summary>
+    private static Transform CareerCities()
+    {
+        PlayerPrefs.SetInt("showTutorial", 0);
+        Load("Menu");
+        Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+        TipManager.instance.menuButtons[0].transform.Find("Career").GetComponent<Button>().onClick.Invoke();
+        return GUIMenuManager.instance.cityWindowMobile.ActiveContainer;
+    }
+
+    private void PlayCareerCity(Transform cities, int index)
+    {
+        cities.GetChild(index).GetComponent<Button>().onClick.Invoke();
+        Until(() => GameManager.instance != null);
+        game = GameManager.instance;
+    }
+
+    [Fact]
+    public void ACareerCityPickedInTheCareerWindowIsPlayedToItsWinAndTheNextIsUnlocked()
+    {
+        Transform cities = CareerCities();
+        Assert.Equal(6, cities.childCount);
+        Assert.False(cities.GetChild(1).GetComponent<Button>().interactable);
+        cities.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Frames(2);
+        Assert.Null(GameManager.instance);
+
+        PlayCareerCity(cities, 0);
+        Assert.True(LevelData.isCareer);
+        Assert.Equal(CareerModes.CHAPTER, LevelData.careerMode);
+        game.levelData.endCityAfterDuties = 1;
+        game.levelData.answerCalls = false;
+        StartDeployment();
+        StartDuty();
+        EndDuty();
+        game.dutySummary.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
+
+        Until(() => GUIMenuManager.instance != null && !ScenarioManager.canShowUnlockedCity);
+        Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
+    }
+
+    [Fact]
+    public void ACareerCityWithoutItsMapIsDownloadedFirst()
+    {
+        UseAddOn("every_life_matters", "isEveryLifeMattersDlc");
+        try
+        {
+            PlayerProfileManager.profileInstance = null;
+            Transform cities = CareerCities();
+            GUIMenuManager.instance.cityWindowMobile.clearCampaignScreen();
+            PlayerProfileManager.profileInstance.campaign.levelList[1].locked = false;
+            GUIMenuManager.instance.careerWindowMobile.SetActive(false);
+            Frames(1);
+            GUIMenuManager.instance.careerWindowMobile.SetActive(true);
+            PlayCareerCity(cities, 1);
+            Assert.Equal("campaign_miami fullMap", game.cityData.name);
+        }
+        finally
+        {
+            UseAddOn("every_life_matters", "isEveryLifeMattersDlc", false);
+        }
+    }
+
     [Fact]
     public void AWonSingleCityDutyStocksTheShopWithTheNextChaptersEquipmentAndVehicles()
     {

@@ -223,6 +223,8 @@ public class MapTests : EngineTest
         MapDownloader maps = StartMenu();
         File.WriteAllText(Path.Combine(TempMaps, "partial.xml"), "<osm>");
         GUIMenuManager.instance.careerWindowMobile.SetActive(true);
+        GUIMenuManager.instance.cityWindowMobile.clearCampaignScreen();
+        Frames(1);
         maps.finishedCoroutines.Add("xml");
 
         maps.abortDownload();

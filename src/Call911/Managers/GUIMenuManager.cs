@@ -77,7 +77,7 @@ namespace Call911.Managers
             city.transform.SetParent(citiesList, false);
         }
 
-        void playCity(string cityId)
+        public void playCity(string cityId)
         {
             Preferences.cityID = cityId;
             PlayerPrefs.SetString("cityID", cityId);
