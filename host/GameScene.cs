@@ -39,6 +39,8 @@ public static class GameScene
         prefabs.prefabs["TeamMemeberSummary"] = TeamMemberSummaryPrefab;
         prefabs.prefabs["DragableTagPoliceman"] = () => Label("Name", Node<DragableTagPoliceman>("DragableTagPoliceman", null).transform).transform.parent.gameObject;
         prefabs.prefabs["SearchSector"] = SearchSectorPrefab;
+        prefabs.prefabs["SquadPanel"] = SquadPanelPrefab;
+        prefabs.prefabs["ShopItem"] = () => Label("Text", Node<ShopItem>("ShopItem", null).transform).transform.parent.gameObject;
         MenuScene.BuildTips(managers, canvas, null).menuButtons = new GameObject[0];
         MenuScene.BuildPopUp(managers, canvas);
         MenuScene.BuildOrientation(managers, canvas);
@@ -110,10 +112,12 @@ public static class GameScene
         LabelledButton("StartDeployment", management, "management.start_deployment").onClick.AddListener(game.startDeployment);
         game.managementUI.cashText = Label("Cash", management);
         game.managementUI.unassignedContainer = Node("Unassigned", management).transform;
+        game.managementUI.squadsContainer = Node("Squads", management).transform;
+        game.managementUI.shopContainer = Node("Shop", management).transform;
         LabelledButton("Save", management, "management.save").gameObject.AddComponent<SaveButton>();
         AssignmentManager assignment = Node<AssignmentManager>("Assignment", management, false);
         Transform assignmentCanvas = Node("Canvas", assignment.transform).transform;
-        LabelledButton("ReturnButton", assignmentCanvas, "assignment.return");
+        LabelledButton("ReturnButton", assignmentCanvas, "assignment.return").onClick.AddListener(() => assignment.gameObject.SetActive(false));
         Label("Text", Node("InfoMessage", assignmentCanvas).transform);
         Node("Auto", assignmentCanvas);
 
@@ -192,6 +196,14 @@ public static class GameScene
         window.onSiteDetailsPanel = Node<OnSiteDetailsPanel>("OnSite", window.transform, false);
         LabelledButton("Close", window.transform, "report.close").onClick.AddListener(GameManager.instance.hideDisplayed);
         return window.gameObject;
+    }
+
+    static GameObject SquadPanelPrefab()
+    {
+        SquadPanel panel = Node<SquadPanel>("SquadPanel", null);
+        panel.vehicleText = Label("Vehicle", panel.transform);
+        panel.membersContainer = Node("Members", panel.transform).transform;
+        return panel.gameObject;
     }
 
     static GameObject OnSiteElementPrefab()

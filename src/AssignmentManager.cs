@@ -14,12 +14,14 @@ public class AssignmentManager : BaseWindow {
     }
 
     /// <summary>
-    /// Cancels the pending purchase by removing the current infrastructure from the level data. It
-    /// then clears the info text and hides the Auto panel.
+    /// Cancels the pending purchase by removing the current infrastructure from the level data and
+    /// the map, with its price paid back. It then clears the info text and hides the Auto panel.
     /// </summary>
     public void doNotBuyThis()
     {
         GameManager.instance.levelData.infrastructure.Remove(ManagmentManager.instance.getInfra);
+        GameManager.instance.levelData.addCash(ManagmentManager.instance.getInfra.price);
+        GameManager.instance.destroyObjectBase(GameManager.instance.infastructureList.Find(building => building.infrastructure == ManagmentManager.instance.getInfra));
 
         transform.Find("Canvas/InfoMessage/Text").GetComponent<Text>().text = string.Empty;
         auto = transform.Find("Canvas/Auto");

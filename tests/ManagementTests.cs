@@ -5,6 +5,7 @@ using Call911.GameLogic;
 using Call911.GUI;
 using Call911.Managers;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -24,6 +25,103 @@ public class ManagementTests : GameTest
     private static string[] Tags()
     {
         return ManagmentManager.instance.unassignedContainer.Cast<Transform>().Select(tag => tag.GetComponentInChildren<Text>().text).ToArray();
+    }
+
+    /// <summary>
+    /// A drag of the tag or offer that ends over onto (nothing: the map under the mouse).
+    /// </summary>
+    private static void Drag(Component what, Component onto)
+    {
+        PointerEventData pointer = new PointerEventData(null) { pointerEnter = onto ? onto.gameObject : null };
+        what.GetComponent<IBeginDragHandler>().OnBeginDrag(pointer);
+        what.GetComponent<IDragHandler>().OnDrag(pointer);
+        what.GetComponent<IEndDragHandler>().OnEndDrag(pointer);
+        Frames(1);
+    }
+
+    private static ShopItem Offer(string name)
+    {
+        return ManagmentManager.instance.shopContainer.GetComponentsInChildren<ShopItem>().First(offer => offer.GetComponentInChildren<Text>().text.StartsWith(name + " "));
+    }
+
+    private static DragableTagPoliceman TagOf(TeamMember member)
+    {
+        return ManagmentManager.instance.GetComponentsInChildren<DragableTagPoliceman>().Single(tag => tag.member == member);
+    }
+
+    [Fact]
+    public void TheScreenShowsTheLevelWhenTheGameStartsAndMakesWayForTheDeployment()
+    {
+        LevelData level = LoadGame().levelData;
+        ManagmentManager screen = ManagmentManager.instance;
+        Assert.Equal("20000", screen.cashText.text);
+        Assert.Equal(level.squads.Count, screen.squadsContainer.childCount);
+        Assert.Equal("1 Police car", level.squads[0].squadLabel.vehicleText.text);
+        Assert.Equal(new[] { "John Carter", "Maria Lopez" }, level.squads[0].squadLabel.membersContainer.GetComponentsInChildren<Text>().Select(name => name.text));
+        Assert.Equal(level.recruitablePoliceman.Count + 4 + 5 + 1, screen.shopContainer.childCount);
+
+        StartDeployment();
+        Assert.False(screen.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void MembersAreDraggedOutOfASquadIntoThePoolAndIntoASquadWithASeatLeft()
+    {
+        LevelData level = LoadGame().levelData;
+        PoliceSquad squad = level.squads[0];
+        TeamMember driver = squad.members[0];
+        TeamMember second = squad.members[1];
+
+        Drag(TagOf(driver), ManagmentManager.instance.unassignedContainer);
+        Assert.Equal(new[] { second }, squad.members);
+        Assert.Contains(driver, level.unassignedPoliceman);
+        Assert.Null(driver.equipment1);
+        Drag(TagOf(level.unassignedPoliceman[0]), squad.squadLabel);
+        Assert.Equal(2, squad.members.Count);
+        Drag(TagOf(driver), squad.squadLabel);
+        Assert.Equal(2, squad.members.Count);
+        Assert.Contains(driver, level.unassignedPoliceman);
+
+        Drag(TagOf(second), ManagmentManager.instance.unassignedContainer);
+        Drag(TagOf(squad.members[0]), ManagmentManager.instance.unassignedContainer);
+        Drag(TagOf(second), squad.squadLabel);
+        Drag(TagOf(driver), TagOf(second));
+        Assert.Equal(new[] { second, driver }, squad.members);
+    }
+
+    [Fact]
+    public void OffersAreBoughtWithTheLevelsCashOntoWhereTheyAreDroppedAndABuildingCanBeReturned()
+    {
+        LevelData level = LoadGame().levelData;
+        level.cash = 100000;
+        TeamMember recruit = level.recruitablePoliceman[0];
+
+        Drag(Offer(recruit.appearance.name), null);
+        Assert.Contains(recruit, level.unassignedPoliceman);
+        Drag(Offer("Fire mask"), TagOf(recruit));
+        Assert.Equal("e_firemask", recruit.equipment1.ofTypeId);
+        Drag(Offer("Police helicopter"), level.squads[0].squadLabel);
+        Assert.Equal("v_helicopter", level.squads[0].vehicles.Single().ofTypeId);
+        Assert.Equal(100000 - recruit.price - 600 - 30000, level.cash);
+        Assert.Equal(level.cash.ToString(), ManagmentManager.instance.cashText.text);
+
+        int buildings = level.infrastructure.Count;
+        Engine.mousePoint = At("hospital");
+        Drag(Offer("Police station"), null);
+        AssignmentManager window = ManagmentManager.instance.GetComponentInChildren<AssignmentManager>(true);
+        Assert.True(window.gameObject.activeSelf);
+        Assert.Equal(buildings + 1, game.infastructureList.Count);
+        Assert.InRange(Vector3.Distance(At("hospital"), game.infastructureList.Last().transform.position), 0f, 0.5f);
+        window.transform.Find("Canvas/ReturnButton").GetComponent<Button>().onClick.Invoke();
+        Frames(1);
+        Assert.Equal(buildings, level.infrastructure.Count);
+        Assert.Equal(buildings, game.infastructureList.Count);
+        Assert.False(window.gameObject.activeSelf);
+
+        level.cash = 100;
+        Drag(Offer("Police car"), level.squads[0].squadLabel);
+        Assert.Equal("v_helicopter", level.squads[0].vehicles.Single().ofTypeId);
+        Assert.Equal("Not enough cash.", PopUpManager.instance.messageText.text);
     }
 
     [Fact]
@@ -86,22 +184,6 @@ public class ManagementTests : GameTest
         Assert.Equal(400, member.getSalary());
         level.difficulty = 4f;
         Assert.Equal(500, member.getSalary());
-    }
-
-    [Fact]
-    public void CancellingABuildingPurchaseRemovesTheBuilding()
-    {
-        LevelData level = AfterADuty();
-        InfrastructureInst building = level.infrastructure[0];
-        ManagmentManager.instance.getInfra = building;
-        AssignmentManager window = ManagmentManager.instance.GetComponentInChildren<AssignmentManager>(true);
-        window.gameObject.SetActive(true);
-        Frames(1);
-
-        window.transform.Find("Canvas/ReturnButton").GetComponent<Button>().onClick.Invoke();
-
-        Assert.DoesNotContain(building, level.infrastructure);
-        Assert.False(window.transform.Find("Canvas/Auto").gameObject.activeSelf);
     }
 
     [Fact]

@@ -351,6 +351,21 @@ namespace UnityEngine
             return children[index];
         }
 
+        /// <summary>
+        /// True for the parent itself too, as in Unity.
+        /// </summary>
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.parentTransform)
+            {
+                if (t == parent)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Call911.GameLogic;
 using Call911.General;
@@ -210,12 +211,47 @@ namespace Call911.GUI
     }
 
     /// <summary>
+    /// Something dragged on the management screen: what happens depends on where the drag ends.
+    /// </summary>
+    public abstract class Dragable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+        }
+
+        public abstract void OnEndDrag(PointerEventData eventData);
+    }
+
+    /// <summary>
     /// A team member's tag, dragged between squads on the management screen; a child Text shows
     /// the name.
     /// </summary>
-    public class DragableTagPoliceman : MonoBehaviour
+    public class DragableTagPoliceman : Dragable
     {
         public TeamMember member;
+
+        public override void OnEndDrag(PointerEventData eventData)
+        {
+            ManagmentManager.instance.dropMember(this, eventData.pointerEnter);
+        }
+    }
+
+    /// <summary>
+    /// An offer of the management screen's shop, dragged to where it goes; a child Text shows it
+    /// and its price.
+    /// </summary>
+    public class ShopItem : Dragable
+    {
+        public GameLogicObject item;
+
+        public override void OnEndDrag(PointerEventData eventData)
+        {
+            ManagmentManager.instance.buy(item, eventData.pointerEnter);
+        }
     }
 
     /// <summary>

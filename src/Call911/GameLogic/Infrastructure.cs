@@ -51,5 +51,10 @@ namespace Call911.GameLogic
         {
             get { return new MapPoint { lat = lat, lon = lon }; }
         }
+
+        public override string getName()
+        {
+            return LocalizationEditor.LEManager.Get(ofType.name);
+        }
     }
 }

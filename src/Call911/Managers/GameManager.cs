@@ -474,6 +474,8 @@ namespace Call911.Managers {
 
             dutyUI.gameObject.SetActive(false);
             managementUI.gameObject.SetActive(true);
+            managementUI.fillScreen(levelData);
+            managementUI.setCashButton(levelData.cash);
             reportGenerator = new ReportsGenerator();
             if (Preferences.showTutorial) {
                 TutorialManager.instance.startTutorial();
@@ -519,6 +521,7 @@ namespace Call911.Managers {
             if (InAppPurchaseComponent.instance)
                 InAppPurchaseComponent.instance.InitializePurchasing();
             map.gameObject.SetActive(true);
+            managementUI.gameObject.SetActive(false);
             levelData.statistics = new LevelStatistics();
             setScenarioEvent();
             setForLevelData(levelData);
@@ -1143,7 +1146,7 @@ namespace Call911.Managers {
 
         public void destroyObjectBase(ObjectBase obj) {
             infastructureList.Remove(obj);
-            Destroy(obj);
+            Destroy(obj.gameObject);
         }
 
         public ReportBase createReportBase(ReportInstance newestReport) {

@@ -62,6 +62,10 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public float clickTime;
+        /// <summary>
+        /// The object under the pointer, where a drag ends.
+        /// </summary>
+        public GameObject pointerEnter;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
