@@ -120,9 +120,7 @@ namespace Call911.Behaviour
         {
             if (targetReport != null)
             {
-                targetReport.reportInstance.assigned.Remove(policeBase);
-                targetReport.reportInstance.eventScene.getSquads().Remove(policeBase.squad);
-                policeBase.squad.members.ForEach(member => member.getBehavior().leaveReport());
+                targetReport.reportInstance.leave(policeBase);
             }
             targetReport = null;
         }

@@ -193,10 +193,19 @@ namespace Call911.Report
         /// </summary>
         public void detach(Police.PoliceBase unit, string reason)
         {
-            unit.squad.members.ForEach(member => member.getBehavior().leaveReport());
+            leave(unit);
             unit.behaviour.targetReport = null;
             unit.behaviour.statePatrol.setActive();
             unit.tellOnRadio(reason, 2);
+        }
+
+        /// <summary>
+        /// The unit is no longer sent to the report nor on its site, and its members stop their
+        /// work there.
+        /// </summary>
+        public void leave(Police.PoliceBase unit)
+        {
+            unit.squad.members.ForEach(member => member.getBehavior().leaveReport());
             assigned.Remove(unit);
             eventScene.getSquads().Remove(unit.squad);
         }
