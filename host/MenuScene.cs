@@ -162,6 +162,10 @@ public static class MenuScene
     {
         CityWindow cities = careerWindow.AddComponent<CityWindow>();
         cities.ActiveContainer = Node("Cities", careerWindow.transform).transform;
+        foreach (Call911.GameLogic.CareerModes mode in Enum.GetValues(typeof(Call911.GameLogic.CareerModes)))
+        {
+            LabelledButton(mode.ToString(), careerWindow.transform, "menu.career." + mode).onClick.AddListener(() => cities.setCareerMode((int)mode));
+        }
         return cities;
     }
 

@@ -16,9 +16,12 @@ public class AssignmentManager : BaseWindow {
     /// <summary>
     /// Cancels the pending purchase by removing the current infrastructure from the level data and
     /// the map, with its price paid back. It then clears the info text and hides the Auto panel.
+    /// With nothing pending it does nothing.
     /// </summary>
     public void doNotBuyThis()
     {
+        if (ManagmentManager.instance.getInfra == null)
+            return;
         GameManager.instance.levelData.infrastructure.Remove(ManagmentManager.instance.getInfra);
         GameManager.instance.levelData.addCash(ManagmentManager.instance.getInfra.price);
         GameManager.instance.destroyObjectBase(GameManager.instance.infastructureList.Find(building => building.infrastructure == ManagmentManager.instance.getInfra));

@@ -8,11 +8,13 @@ using Call911.Managers;
 
 /// <summary>
 /// The career's city list: an entry per city of the campaign, a locked one not playable. A city
-/// picked is played as a chapter of the career, its map downloaded first when it isn't kept.
+/// picked is played in the career mode chosen (its chapters unless another is chosen), its map
+/// downloaded first when it isn't kept.
 /// </summary>
 public class CityWindow : MonoBehaviour
 {
     public Transform ActiveContainer;
+    public CareerModes careerMode;
 
     /// <summary>
     /// The list is built when the window opens empty, as clearCampaignScreen leaves it.
@@ -47,6 +49,14 @@ public class CityWindow : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The career mode (a CareerModes value) the cities picked next are played in.
+    /// </summary>
+    public void setCareerMode(int mode)
+    {
+        careerMode = (CareerModes)mode;
+    }
+
     IEnumerator play(Scenario city)
     {
         string downloaded = Application.temporaryCachePath + "/Maps/" + city.cityId + ".xml";
@@ -62,7 +72,7 @@ public class CityWindow : MonoBehaviour
             }
         }
         LevelData.isCareer = true;
-        LevelData.careerMode = CareerModes.CHAPTER;
+        LevelData.careerMode = careerMode;
         GUIMenuManager.instance.playCity(city.cityId);
     }
 }

@@ -38,6 +38,7 @@ public abstract class EngineTest : IDisposable
         Input.deviceOrientation = DeviceOrientation.Portrait;
         AndroidJavaClass.accelerometerRotation = 1;
         PlayerProfileManager.profileInstance = null;
+        Call911.GameLogic.LevelData.careerMode = Call911.GameLogic.CareerModes.CHAPTER;
         RandomPersonDatabase.instance = null;
         NotificationHelper.isError = false;
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();

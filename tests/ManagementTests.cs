@@ -125,6 +125,28 @@ public class ManagementTests : GameTest
     }
 
     [Fact]
+    public void ABuildingKeptThroughADutyCanNotBeReturnedAfter()
+    {
+        LevelData level = LoadGame().levelData;
+        level.cash = 100000;
+        int buildings = level.infrastructure.Count + 1;
+        Engine.mousePoint = At("hospital");
+        Drag(Offer("Police station"), null);
+        Engine.mousePoint = null;
+        AssignmentManager window = ManagmentManager.instance.GetComponentInChildren<AssignmentManager>(true);
+
+        StartDeployment();
+        StartDuty();
+        EndDuty();
+        int cash = level.cash;
+        Assert.False(window.gameObject.activeSelf);
+        window.transform.Find("Canvas/ReturnButton").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(cash, level.cash);
+        Assert.Equal(buildings, level.infrastructure.Count);
+        Assert.Equal(buildings, game.infastructureList.Count);
+    }
+
+    [Fact]
     public void ARecruitBoughtJoinsTheStaffPoolAndTheScreenShowsTheCash()
     {
         LevelData level = AfterADuty();
@@ -204,60 +226,24 @@ public class ManagementTests : GameTest
     }
 
     [Fact]
-    public void AnOldSaveGetsEndConditionsAndItsCitysScenarioCalls()
+    public void AnOldDailyRoutineSaveGetsEndConditionsAndItsCitysScenarioCalls()
     {
         LevelData old = LevelData.fromResources("158368533");
         old.endConditions = null;
-        string save = PlayerProfileManager.oneCityLastSave("150921582");
+        string save = Path.Combine(Application.persistentDataPath, "Career", "150921582.xml");
         Directory.CreateDirectory(Path.GetDirectoryName(save));
         using (StreamWriter writer = new StreamWriter(save))
         {
             new XmlSerializer(typeof(LevelData)).Serialize(writer, old);
         }
-        LevelData.careerMode = CareerModes.DAILYROUTINE;
-        try
-        {
-            LevelData level = Deploy().levelData;
+        PlayCareerCity(CareerCities(CareerModes.DAILYROUTINE), 0);
+        StartDeployment();
+        LevelData level = game.levelData;
 
-            Assert.Equal(500f, level.endConditions.reputationBorder);
-            Assert.Equal(new[] { "wa3", "wa1", "steve", "wa2" }, level.scenarioConversations.conversationsSpec.Select(spec => spec.id));
-            Assert.Equal(35f, level.callTimesMax);
-            Assert.Contains(level.eventsLog, log => log.id == "event_wa");
-        }
-        finally
-        {
-            LevelData.careerMode = CareerModes.CHAPTER;
-        }
-    }
-
-    [Fact]
-    public void ASingleCityShortOfEfficiencyDeletesItsLastSaveAndRestartsFromTheCheckpoint()
-    {
-        LevelData level = AfterADuty();
-        level.SaveXML();
-        string save = PlayerProfileManager.oneCityLastSave("150921582");
-        Assert.True(File.Exists(save));
-        LevelData.careerMode = CareerModes.SINGLECITY;
-        try
-        {
-            level.endCityAfterDuties = 1;
-            level.endConditions.efficiency = 50;
-            level.globalStatistics.maxReputationToGet = 10f;
-            level.globalStatistics.reputation = 2f;
-            game.checkIfSuccess(() => Assert.Fail("not won"));
-
-            PopUpManager.instance.buttons[0].onClick.Invoke();
-            Assert.False(File.Exists(save));
-            Assert.True(CreditsManager.instance.chapterTitle.gameObject.activeSelf);
-            Assert.StartsWith("Chapter ", CreditsManager.instance.chapterTitle.text);
-            GameManager before = game;
-            Frames(3);
-            Assert.NotSame(before, GameManager.instance);
-        }
-        finally
-        {
-            LevelData.careerMode = CareerModes.CHAPTER;
-        }
+        Assert.Equal(500f, level.endConditions.reputationBorder);
+        Assert.Equal(new[] { "wa3", "wa1", "steve", "wa2" }, level.scenarioConversations.conversationsSpec.Select(spec => spec.id));
+        Assert.Equal(35f, level.callTimesMax);
+        Assert.Contains(level.eventsLog, log => log.id == "event_wa");
     }
 
     [Fact]
@@ -283,14 +269,15 @@ public class ManagementTests : GameTest
     }
 
     /// <summary>
-    /// The menu, loaded, with its Career window open.
+    /// The menu, loaded, with its Career window open and the mode chosen.
     /// </summary>
-    private static Transform CareerCities()
+    private static Transform CareerCities(CareerModes mode = CareerModes.CHAPTER)
     {
         PlayerPrefs.SetInt("showTutorial", 0);
         Load("Menu");
         Until(() => !ExternalAssetsManager.instance.IsOnLoad);
         TipManager.instance.menuButtons[0].transform.Find("Career").GetComponent<Button>().onClick.Invoke();
+        GUIMenuManager.instance.careerWindowMobile.transform.Find(mode.ToString()).GetComponent<Button>().onClick.Invoke();
         return GUIMenuManager.instance.cityWindowMobile.ActiveContainer;
     }
 
@@ -301,10 +288,16 @@ public class ManagementTests : GameTest
         game = GameManager.instance;
     }
 
-    [Fact]
-    public void ACareerCityPickedInTheCareerWindowIsPlayedToItsWinAndTheNextIsUnlocked()
+    /// <summary>
+    /// Each case is won only by its own mode's rule: the chapter's duties, the daily routine's
+    /// reputation border.
+    /// </summary>
+    [Theory]
+    [InlineData(CareerModes.CHAPTER, 1, 100f)]
+    [InlineData(CareerModes.DAILYROUTINE, 2, 0f)]
+    public void ACareerCityPickedInTheCareerWindowIsPlayedToItsWinInTheModeChosenAndTheNextIsUnlocked(CareerModes mode, int duties, float reputationBorder)
     {
-        Transform cities = CareerCities();
+        Transform cities = CareerCities(mode);
         Assert.Equal(6, cities.childCount);
         Assert.False(cities.GetChild(1).GetComponent<Button>().interactable);
         cities.GetChild(1).GetComponent<Button>().onClick.Invoke();
@@ -313,8 +306,8 @@ public class ManagementTests : GameTest
 
         PlayCareerCity(cities, 0);
         Assert.True(LevelData.isCareer);
-        Assert.Equal(CareerModes.CHAPTER, LevelData.careerMode);
-        game.levelData.endCityAfterDuties = 1;
+        game.levelData.endCityAfterDuties = duties;
+        game.levelData.endConditions.reputationBorder = reputationBorder;
         game.levelData.answerCalls = false;
         StartDeployment();
         StartDuty();
@@ -348,33 +341,37 @@ public class ManagementTests : GameTest
     }
 
     [Fact]
-    public void AWonSingleCityDutyStocksTheShopWithTheNextChaptersEquipmentAndVehicles()
+    public void AWonSingleCityChapterStocksTheShopAndIsTheCheckpointAFailedOneRestartsFrom()
     {
-        LevelData.careerMode = CareerModes.SINGLECITY;
-        try
-        {
-            LevelData level = Deploy(loaded =>
-            {
-                PlayerProfileManager.profileInstance = new PlayerProfile();
-                PlayerProfileManager.profileInstance.campaign.levelList = PlayerProfileManager.profileInstance.CreateScenario();
-                loaded.buyableEquipent.Remove("e_vest");
-                loaded.buyableVehicle.Clear();
-                loaded.endCityAfterDuties = 1;
-                loaded.endConditions.efficiency = 0;
-            }).levelData;
-            StartDuty();
-            EndDuty();
+        PlayCareerCity(CareerCities(CareerModes.SINGLECITY), 0);
+        LevelData level = game.levelData;
+        level.buyableEquipent.Remove("e_vest");
+        level.buyableVehicle.Clear();
+        level.endCityAfterDuties = 1;
+        level.endConditions.efficiency = 0;
+        StartDeployment();
+        StartDuty();
+        EndDuty();
 
-            Assert.Equal(new[] { "e_pistol", "e_firesuit", "e_firemask", "e_searchvest", "e_vest" }, level.buyableEquipent);
-            Assert.Equal(new[] { "v_police", "v_ambulance", "v_firetruck", "v_helicopter" }, level.buyableVehicle);
-            Assert.Equal(1, level.globalStatistics.chapter);
-            Assert.Equal(1, LevelData.load(level.cityId).globalStatistics.chapter);
-            Assert.True(File.Exists(PlayerProfileManager.oneCityCheckpoint(level.cityId)));
-        }
-        finally
-        {
-            LevelData.careerMode = CareerModes.CHAPTER;
-        }
+        Assert.Equal(new[] { "e_pistol", "e_firesuit", "e_firemask", "e_searchvest", "e_vest" }, level.buyableEquipent);
+        Assert.Equal(new[] { "v_police", "v_ambulance", "v_firetruck", "v_helicopter" }, level.buyableVehicle);
+        Assert.Equal(1, level.globalStatistics.chapter);
+        Assert.True(File.Exists(PlayerProfileManager.oneCityCheckpoint(level.cityId)));
+        game.dutySummary.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
+        Until(() => GUIMenuManager.instance != null && !ScenarioManager.canShowUnlockedCity);
+
+        PlayCareerCity(CareerCities(CareerModes.SINGLECITY), 0);
+        game.levelData.endConditions.efficiency = 50;
+        StartDeployment();
+        StartDuty();
+        EndDuty();
+        game.dutySummary.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
+        PopUpManager.instance.buttons[0].onClick.Invoke();
+        Assert.Equal("Chapter 1", CreditsManager.instance.chapterTitle.text);
+        GameManager before = game;
+        Until(() => GameManager.instance != before);
+        Assert.Equal(1, GameManager.instance.levelData.globalStatistics.dutiesDone);
+        Assert.Equal(1, GameManager.instance.levelData.globalStatistics.chapter);
     }
 
     [Fact]

@@ -522,6 +522,8 @@ namespace Call911.Managers {
                 InAppPurchaseComponent.instance.InitializePurchasing();
             map.gameObject.SetActive(true);
             managementUI.gameObject.SetActive(false);
+            managementUI.getInfra = null;
+            managementUI.GetComponentInChildren<AssignmentManager>(true).gameObject.SetActive(false);
             levelData.statistics = new LevelStatistics();
             setScenarioEvent();
             setForLevelData(levelData);
