@@ -42,6 +42,8 @@ public static class MenuScene
         managers.AddComponent<MapDownloader>();
 
         GameObject menuButtons = Node("MenuButtons", canvas);
+        GameObject landscapeButtons = Node("Landscape", menuButtons.transform, false);
+        GameObject portraitButtons = Node("Portrait", menuButtons.transform);
         TipManager tips = BuildTips(managers, canvas, menuButtons);
         BuildPopUp(managers, canvas);
 
@@ -67,23 +69,14 @@ public static class MenuScene
         achievements.badgesGrid = Node("BadgesGrid", achievements.achievementsWindow.transform);
         achievements.achievementsWindow.AddComponent<GameObjectSwitchComponent>().objectsList = new[] { achievements.badgesGrid };
         achievements.achievementsWindowMobile.AddComponent<GameObjectSwitchComponent>().objectsList = new[] { achievements.badgesGrid };
-        achievements.achievementButton = LabelledButton("Achievements", menuButtons.transform, "menu.achievements");
         achievements.backButton = LabelledButton("Back", achievements.achievementsWindow.transform, "menu.back");
         achievements.backButtonMobile = LabelledButton("Back", achievements.achievementsWindowMobile.transform, "menu.back");
 
-        MenuButton(menuButtons, "Career", menu.careerWindow, menu.careerWindowMobile);
-        MenuButton(menuButtons, "FreeGame", menu.freeGameWindow, menu.freeGameMobileWindow);
-        MenuButton(menuButtons, "Extensions", menu.extensionsWindow, menu.extensionsWindow);
-        LabelledButton("Support", menuButtons.transform, "menu.support").onClick.AddListener(menu.sendSupportMail);
-        foreach (ScaleHelper.SCALE scale in Enum.GetValues(typeof(ScaleHelper.SCALE)))
-        {
-            LabelledButton("Size" + scale, menuButtons.transform, ScaleHelper.scaleText[scale]).gameObject.AddComponent<SizeOptionButtonComponent>().scaleMode = scale;
-        }
-        tips.menuButtons = new[] { menuButtons };
-
         MobileMenuManager mobileMenu = managers.AddComponent<MobileMenuManager>();
         mobileMenu.layoutsList = new[] { menu.careerWindow, menu.careerWindowMobile, menu.freeGameWindow, menu.freeGameMobileWindow, menu.extensionsWindow, achievements.achievementsWindow, achievements.achievementsWindowMobile };
-        LabelledButton("Close", menuButtons.transform, "menu.close").onClick.AddListener(mobileMenu.closeAll);
+        achievements.achievementButton = MenuButtons(landscapeButtons, menu, mobileMenu, menu.careerWindow, menu.freeGameWindow);
+        achievements.achievementButtonMobile = MenuButtons(portraitButtons, menu, mobileMenu, menu.careerWindowMobile, menu.freeGameMobileWindow);
+        tips.menuButtons = new[] { menuButtons };
 
         MobileDebuggerComponent debugger = managers.AddComponent<MobileDebuggerComponent>();
         DebuggerInfoComponent info = Node<DebuggerInfoComponent>("Debugger", canvas, false);
@@ -91,7 +84,7 @@ public static class MenuScene
         info.musicVolumeText = Label("MusicVolume", info.transform);
         debugger.debugger = new[] { info.gameObject };
         Node<InputField>("Code", info.transform).onEndEdit.AddListener(code => debugger.checkDebuggerCode(code));
-        BuildOrientation(managers, info.transform, Pair(menu.careerWindow, menu.careerWindowMobile), Pair(menu.freeGameWindow, menu.freeGameMobileWindow), Pair(achievements.achievementsWindow, achievements.achievementsWindowMobile));
+        BuildOrientation(managers, info.transform, Pair(landscapeButtons, portraitButtons), Pair(menu.careerWindow, menu.careerWindowMobile), Pair(menu.freeGameWindow, menu.freeGameMobileWindow), Pair(achievements.achievementsWindow, achievements.achievementsWindowMobile));
         MultipleClickInput taps = version.gameObject.AddComponent<MultipleClickInput>();
         taps.numOfClicks = 5;
         taps.maxClickDeltaTime = 0.5f;
@@ -192,27 +185,49 @@ public static class MenuScene
     static PaidProductUI Product(string name, Transform parent, bool buyable = true)
     {
         PaidProductUI product = Node<PaidProductUI>(name, parent);
+        product.showDescriptionButton = LabelledButton("Info", product.transform, "extensions.info");
+        product.descriptionPanel = Node("Description", product.transform, false);
         if (buyable)
         {
             product.buyButton = LabelledButton("Buy", product.transform, "extensions.buy");
+            product.activeToggle = Node<Toggle>("Use", product.transform);
+            product.activeToggle.interactable = false;
+            product.priceValueText = Label("Price", product.transform);
+            product.currencyText = Label("Currency", product.transform);
         }
-        product.showDescriptionButton = LabelledButton("Info", product.transform, "extensions.info");
-        product.descriptionPanel = Node("Description", product.transform, false);
-        product.activeToggle = Node<Toggle>("Use", product.transform);
-        product.activeToggle.interactable = false;
-        product.priceValueText = Label("Price", product.transform);
-        product.currencyText = Label("Currency", product.transform);
         return product;
     }
 
-    static void MenuButton(GameObject menuButtons, string name, GameObject landscapeWindow, GameObject portraitWindow)
+    /// <summary>
+    /// A layout's set of menu buttons, opening that layout's windows; gives its Achievements button.
+    /// </summary>
+    static Button MenuButtons(GameObject set, GUIMenuManager menu, MobileMenuManager mobileMenu, GameObject careerWindow, GameObject freeGameWindow)
+    {
+        Button achievements = LabelledButton("Achievements", set.transform, "menu.achievements");
+        MenuButton(set, "Career", careerWindow);
+        MenuButton(set, "FreeGame", freeGameWindow);
+        MenuButton(set, "Extensions", menu.extensionsWindow);
+        LabelledButton("Support", set.transform, "menu.support").onClick.AddListener(menu.sendSupportMail);
+        foreach (ScaleHelper.SCALE scale in Enum.GetValues(typeof(ScaleHelper.SCALE)))
+        {
+            LabelledButton("Size" + scale, set.transform, ScaleHelper.scaleText[scale]).gameObject.AddComponent<SizeOptionButtonComponent>().scaleMode = scale;
+        }
+        LabelledButton("Close", set.transform, "menu.close").onClick.AddListener(mobileMenu.closeAll);
+        return achievements;
+    }
+
+    /// <summary>
+    /// The button picks its window once, in Awake, so a set's button opens its layout's window
+    /// in either mode.
+    /// </summary>
+    static void MenuButton(GameObject menuButtons, string name, GameObject window)
     {
         GameObject button = Node(name, menuButtons.transform, false);
         button.AddComponent<Button>();
         Label("Text", button.transform, "menu." + name);
         MobileMenuButtonComponent opens = button.AddComponent<MobileMenuButtonComponent>();
-        opens.landscapeWindow = landscapeWindow;
-        opens.portraitWindow = portraitWindow;
+        opens.landscapeWindow = window;
+        opens.portraitWindow = window;
         button.SetActive(true);
     }
 

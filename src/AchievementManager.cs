@@ -181,15 +181,17 @@ public class AchievementManager : Singleton<AchievementManager> {
                     {
                         Debug.Log("Google Play Games Service " + success + ": On Increment By " + changeValue + " steps - id = " + achivID);
                     });
+                    checkAchievementState(achivID, changeValue);
 		}
     
     /// <summary>
     /// Reports 100 percent progress through Unity's Social API, which unlocks the achievement on
-    /// the active platform. The local Achievement state is not changed here.
+    /// the active platform, and unlocks it in the profile.
     /// </summary>
     internal void unlockAchievement(string v)
     {
         Social.ReportProgress(AchievementsHelper.toMobileAchievementID[v], 100, (bool success) => Debug.Log("Google Play Games Service " + success + ": On Achievement Unlock - id = " + v));
+        checkAchievementState(v);
 
     }
 

@@ -68,7 +68,10 @@ public class ExternalAssetsManager : Singleton<ExternalAssetsManager>
 			yield return getCallsAudio();
 
 		if (AchievementManager.instance.isAuthenticationError && PopUpManager.instance.popUp.activeSelf)
+		{
+			isOnLoad = false;
 			yield break;
+		}
 
 		// Shows the error popup only when no error is already flagged. If one is flagged and its
 		// panel is up, it just stops.
@@ -102,7 +105,7 @@ public class ExternalAssetsManager : Singleton<ExternalAssetsManager>
 	/// <summary>
 	/// Back from a won city, the career's next city is unlocked and the career shown, with the rate
 	/// us popup while it is enabled; sent to the add-ons, the extensions window opens, and otherwise
-	/// the add-ons' promo is offered while it is enabled.
+	/// the add-ons' promo is offered while it is enabled and that window isn't open.
 	/// </summary>
 	void showAfterGame()
 	{
@@ -125,7 +128,7 @@ public class ExternalAssetsManager : Singleton<ExternalAssetsManager>
 			ScenarioManager.canShowExtensions = false;
 			GUIMenuManager.instance.showExtensionsWindow();
 		}
-		else if (PreferencesEdit.instance.isPromoNotification)
+		else if (PreferencesEdit.instance.isPromoNotification && !GUIMenuManager.instance.extensionsWindow.activeSelf)
 			PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.promo"), PromoNotificationHelper.GoToExtensionsWindow, null);
 	}
 

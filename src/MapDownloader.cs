@@ -324,6 +324,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		Singleton<GUIMenuManager>.instance.freeGameWindow.GetComponent<SingleGameWindow>().searchTownsToggle.isOn = true;
 		Singleton<GUIMenuManager>.instance.freeGameMobileWindow.GetComponent<SingleGameWindow>().setSearchTowns(true);
 		Singleton<GUIMenuManager>.instance.freeGameMobileWindow.GetComponent<SingleGameWindow>().searchTownsToggle.isOn = true;
+		isRunning = true;
 		StartCoroutine (checkTranslator(cityname));
 	}
 
@@ -485,7 +486,15 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		}
 		yield return StartCoroutine (WaitForImage (cityId));
 		turnOffLoader ();
-		Singleton<GUIMenuManager>.instance.addCity (cityId);
+	}
+
+	/// <summary>
+	/// A city found by the search is downloaded, then played.
+	/// </summary>
+	IEnumerator downloadAndPlay(string cityId, string cityName)
+	{
+		yield return StartCoroutine (GetCity (cityId, cityName));
+		Singleton<GUIMenuManager>.instance.playCity (cityId);
 	}
 	
 	public IEnumerator WaitForImage(string cityID, string postfix = "BCG.png"){
@@ -601,7 +610,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		// This makes only a 500 ms check. A CDN hit downloads at once; otherwise a button for the
 		// city is offered in the tip panel.
 		if (fileAtUrlExists (url2,500)){
-			StartCoroutine(GetCity(id, cityName));
+			StartCoroutine(downloadAndPlay(id, cityName));
 		}
 		else{
 			Transform tip = null;
@@ -622,7 +631,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 				cityPrefab.name = "CityPrefab";
 				cityPrefab.AddComponent<DetectedCityTag>().cityId = id;
 				cityPrefab.GetComponent<DetectedCityTag>().cityName = cityName;
-				cityPrefab.GetComponent<DetectedCityTag>().button.onClick.AddListener(delegate {StartCoroutine(GetCity(id, cityName));});
+				cityPrefab.GetComponent<DetectedCityTag>().button.onClick.AddListener(delegate {StartCoroutine(downloadAndPlay(id, cityName));});
 				cityPrefab.GetComponentInChildren<Text>().text = cityName;
 				cityPrefab.transform.SetParent(tip,false);
 				// Waits a frame so the new child is in the hierarchy before the layouts are
@@ -647,6 +656,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		// A suggestion has no id: picking it searches again by its name.
 		city3.button.onClick.AddListener(delegate {
 			PopUpManager.instance.hidePopUp();
+			isRunning = true;
 			StartCoroutine(cft.id == null ? checkTranslator(cityname) : checkMaps(cft.id, cityname));
 		});
 		

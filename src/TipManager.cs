@@ -46,9 +46,9 @@ public class TipManager : Singleton<TipManager>
 
     public void displayLoaderWithTip(string message, bool withTip = false, bool hideButtons = true)
     {
-        GameObject shown = isLandscape ? loader : loaderMobile;
-        shown.SetActive(true);
-        shown.GetComponentInChildren<Text>().text = message;
+        (isLandscape ? loader : loaderMobile).SetActive(true);
+        loader.GetComponentInChildren<Text>(true).text = message;
+        loaderMobile.GetComponentInChildren<Text>(true).text = message;
         if (withTip)
         {
             displayTip(0);
@@ -60,13 +60,17 @@ public class TipManager : Singleton<TipManager>
     }
 
     /// <summary>
-    /// The tip of the day: a different one each day, offset moving on from it.
+    /// The tip of the day: a different one each day, offset moving on from it. Both forms carry
+    /// it and their Close, so a turned device shows it whole.
     /// </summary>
     public void displayTip(int offset)
     {
         (isLandscape ? tip : tipMobile).SetActive(true);
-        (isLandscape ? iPad : iPhone).GetComponentInChildren<Text>().text = LocalizationEditor.LEManager.Get("tip." + (DateTime.Now.DayOfYear + offset) % tipsCount);
-        (isLandscape ? closeTipButton : closeTipButtonMobile).gameObject.SetActive(true);
+        string text = LocalizationEditor.LEManager.Get("tip." + (DateTime.Now.DayOfYear + offset) % tipsCount);
+        iPad.GetComponentInChildren<Text>(true).text = text;
+        iPhone.GetComponentInChildren<Text>(true).text = text;
+        closeTipButton.gameObject.SetActive(true);
+        closeTipButtonMobile.gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -76,8 +80,8 @@ public class TipManager : Singleton<TipManager>
     {
         abortButton.gameObject.SetActive(false);
         abortButtonMobile.gameObject.SetActive(false);
-        closeTipButton.gameObject.SetActive(tip.activeSelf);
-        closeTipButtonMobile.gameObject.SetActive(tipMobile.activeSelf);
+        closeTipButton.gameObject.SetActive(tip.activeSelf || tipMobile.activeSelf);
+        closeTipButtonMobile.gameObject.SetActive(tip.activeSelf || tipMobile.activeSelf);
     }
 
     public void setButtonsVisible(bool visible)

@@ -143,6 +143,20 @@ public class ContentTests : EngineTest
     }
 
     [Fact]
+    public void TryAgainAfterASignInFailureWhileTheCallsLoadLoadsTheMenu()
+    {
+        Load("Menu");
+        Assert.False(AssetBundleManager.instance.isLoaded);
+        AuthenticationHelper.authenticationResult(false);
+        Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+        Assert.Null(PlayerProfileManager.profileInstance);
+
+        PopUpManager.instance.buttons[1].onClick.Invoke();
+        Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+        Assert.Equal(baseCities, Cities());
+    }
+
+    [Fact]
     public void ASignInFailureDuringLoadingKeepsTheCallsBundle()
     {
         string bundle = Path.Combine(Application.persistentDataPath, "Bundles", "calls");
@@ -172,7 +186,7 @@ public class ContentTests : EngineTest
         achievements = AchievementManager.instance;
         Assert.Contains("<id>achiv_valor</id>\n      <valueCondition>3</valueCondition>\n      <currentValue>3</currentValue>", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerProfile.xml")).Replace("\r", ""));
 
-        achievements.achievementButton.onClick.Invoke();
+        achievements.achievementButtonMobile.onClick.Invoke();
         Assert.True(achievements.achievementsWindowMobile.activeSelf);
         Badge[] badges = achievements.badgesGrid.GetComponentsInChildren<Badge>(true);
         Assert.Equal(18, badges.Length);
@@ -185,7 +199,7 @@ public class ContentTests : EngineTest
         Assert.Equal(0, achievements.badgesGrid.transform.childCount);
 
         Preferences.showAchievements = false;
-        achievements.achievementButton.onClick.Invoke();
+        achievements.achievementButtonMobile.onClick.Invoke();
         Preferences.showAchievements = true;
         Assert.Equal("Sorry, achievements are not yet available.", PopUpManager.instance.messageText.text);
     }

@@ -37,6 +37,7 @@ public abstract class EngineTest : IDisposable
         Screen.orientation = ScreenOrientation.Portrait;
         Input.deviceOrientation = DeviceOrientation.Portrait;
         AndroidJavaClass.accelerometerRotation = 1;
+        Preferences.lockOrientation = true;
         PlayerProfileManager.profileInstance = null;
         RandomPersonDatabase.instance = null;
         NotificationHelper.isError = false;

@@ -25,8 +25,8 @@ public abstract class GameTest : EngineTest
     }
 
     /// <summary>
-    /// The city's game, signed in and loaded as the menu leaves it; the main tutorial comes only
-    /// for a new player.
+    /// The city's game, signed in and loaded with a profile as the menu leaves it; the main
+    /// tutorial comes only for a new player.
     /// </summary>
     protected GameManager LoadGame(string cityId = "150921582", bool newPlayer = false)
     {
@@ -41,6 +41,8 @@ public abstract class GameTest : EngineTest
         }
         LevelData.isCareer = false;
         Load("Game");
+        PlayerProfileManager.profileInstance = new PlayerProfile();
+        PlayerProfileManager.profileInstance.checkAchievements();
         game = GameManager.instance;
         game.levelData.answerCalls = false;
         return game;

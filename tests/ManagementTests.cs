@@ -290,7 +290,7 @@ public class ManagementTests : GameTest
         PlayerPrefs.SetInt("showTutorial", 0);
         Load("Menu");
         Until(() => !ExternalAssetsManager.instance.IsOnLoad);
-        TipManager.instance.menuButtons[0].transform.Find("Career").GetComponent<Button>().onClick.Invoke();
+        TipManager.instance.menuButtons[0].transform.Find("Portrait/Career").GetComponent<Button>().onClick.Invoke();
         return GUIMenuManager.instance.cityWindowMobile.ActiveContainer;
     }
 
@@ -326,6 +326,23 @@ public class ManagementTests : GameTest
     }
 
     [Fact]
+    public void ABadgeEarnedOnDutyShowsInTheAchievementsWindowAfterARestart()
+    {
+        PlayCareerCity(CareerCities(), 0);
+        game.levelData.answerCalls = false;
+        StartDeployment();
+        game.levelData.unassignedPoliceman[0].fighter.healthPoints = 30f;
+        StartDuty();
+        EndDuty();
+
+        PlayerProfileManager.profileInstance = null;
+        CareerCities();
+        AchievementManager.instance.achievementButtonMobile.onClick.Invoke();
+        Badge heart = AchievementManager.instance.badgesGrid.GetComponentsInChildren<Badge>(true)[1];
+        Assert.True(heart.imageBadge.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void ACareerCityWithoutItsMapIsDownloadedFirst()
     {
         UseAddOn("every_life_matters", "isEveryLifeMattersDlc");
@@ -355,7 +372,6 @@ public class ManagementTests : GameTest
         {
             LevelData level = Deploy(loaded =>
             {
-                PlayerProfileManager.profileInstance = new PlayerProfile();
                 PlayerProfileManager.profileInstance.campaign.levelList = PlayerProfileManager.profileInstance.CreateScenario();
                 loaded.buyableEquipent.Remove("e_vest");
                 loaded.buyableVehicle.Clear();

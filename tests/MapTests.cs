@@ -52,20 +52,16 @@ public class MapTests : EngineTest
     }
 
     [Fact]
-    public void ACitySearchedInTheFreeGameWindowIsDownloadedListedAndPlayed()
+    public void ACitySearchedInTheFreeGameWindowIsDownloadedAndPlayed()
     {
         StartMenu();
         TipManager.instance.closeTipButtonMobile.onClick.Invoke();
         SearchFromTheWindow("Waipahi");
         Assert.Equal(new[] { "Waipahu" }, ListedCities());
 
-        PopUpManager.instance.citiesContainer.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Until(() => GUIMenuManager.instance.citiesList.childCount == 2);
-        Assert.False(TipManager.instance.loaderMobile.activeSelf);
         TipManager.instance.closeTipButtonMobile.onClick.Invoke();
-        Assert.True(TipManager.instance.menuButtons[0].activeSelf);
-
-        GUIMenuManager.instance.citiesList.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        PopUpManager.instance.citiesContainer.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Assert.True(TipManager.instance.abortButtonMobile.gameObject.activeSelf);
         Until(() => GameManager.instance != null);
         Assert.Equal("9000003 fullMap", GameManager.instance.cityData.name);
     }
@@ -111,14 +107,18 @@ public class MapTests : EngineTest
     public void NoMatchOffersTheTownsSearchWhichRetriesWithTowns()
     {
         StartMenu();
+        TipManager.instance.closeTipButtonMobile.onClick.Invoke();
         Search("Ewa Beach");
         Assert.Equal("No city found. Search towns too?", PopUpManager.instance.messageText.text);
 
         PopUpManager.instance.buttons[0].onClick.Invoke();
         Assert.True(Preferences.searchTowns);
         Assert.True(GUIMenuManager.instance.freeGameMobileWindow.GetComponent<SingleGameWindow>().searchTownsToggle.isOn);
-        Downloaded("9000005BCG.jpg");
+        Assert.True(TipManager.instance.abortButtonMobile.gameObject.activeSelf);
+        Until(() => GameManager.instance != null);
+        Assert.Equal("9000005", Preferences.cityID);
 
+        StartMenu();
         Search("Nowhere");
         Assert.Equal("No city found with that name.", PopUpManager.instance.messageText.text);
         Preferences.searchTowns = false;

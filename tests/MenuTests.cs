@@ -11,7 +11,7 @@ public class MenuTests : EngineTest
 {
     private static Button MenuButton(string name)
     {
-        return TipManager.instance.menuButtons[0].transform.Find(name).GetComponent<Button>();
+        return TipManager.instance.menuButtons[0].transform.Find("Portrait/" + name).GetComponent<Button>();
     }
 
     private static Text Label(Button button)
@@ -64,6 +64,8 @@ public class MenuTests : EngineTest
         elm.showDescriptionButton.onClick.Invoke();
         Assert.False(elm.descriptionPanel.activeSelf);
         Assert.Null(extensions.premiumMode.buyButton);
+        Assert.Null(extensions.premiumMode.GetComponentInChildren<Toggle>(true));
+        Assert.Single(extensions.premiumMode.GetComponentsInChildren<Text>(true));
         extensions.premiumMode.showDescriptionButton.onClick.Invoke();
         Assert.True(extensions.premiumMode.descriptionPanel.activeSelf);
 
@@ -178,6 +180,28 @@ public class MenuTests : EngineTest
         Assert.False(GUIMenuManager.instance.careerWindowMobile.activeSelf);
         Assert.True(GUIMenuManager.instance.extensionsWindow.activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("isPromoNotification", 1));
+    }
+
+    [Fact]
+    public void NoPromoComesOverTheExtensionsWindowWhenAnAddOnIsSwitchedOnThere()
+    {
+        PlayerPrefs.SetInt("isPromoNotification", 1);
+        BillingService.SetBoughtForTest("every_life_matters", true);
+        try
+        {
+            Load("Menu");
+            Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+            PopUpManager.instance.buttons[1].onClick.Invoke();
+            MenuButton("Extensions").onClick.Invoke();
+            Frames(1);
+            GUIMenuManager.instance.extensionsWindow.GetComponent<ExtensionsWindow>().everyLifeMattersDLC.activeToggle.isOn = true;
+            Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+            Assert.False(PopUpManager.instance.popUp.activeSelf);
+        }
+        finally
+        {
+            BillingService.SetBoughtForTest("every_life_matters", false);
+        }
     }
 
     [Fact]

@@ -81,7 +81,7 @@ public class OrientationTests : EngineTest
         AndroidJavaClass.accelerometerRotation = 0;
         Load("Menu");
         Until(() => !ExternalAssetsManager.instance.IsOnLoad);
-        TipManager.instance.menuButtons[0].transform.Find("Career").GetComponent<Button>().onClick.Invoke();
+        TipManager.instance.menuButtons[0].transform.Find("Portrait/Career").GetComponent<Button>().onClick.Invoke();
         GameObject career = Call911.Managers.GUIMenuManager.instance.careerWindow;
 
         Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
@@ -96,6 +96,29 @@ public class OrientationTests : EngineTest
         Assert.False(Call911.Managers.GUIMenuManager.instance.careerWindowMobile.activeSelf);
         Assert.True(TipManager.instance.tip.activeSelf);
         Assert.False(TipManager.instance.tipMobile.activeSelf);
+    }
+
+    [Fact]
+    public void TurnedWhileTheMenuLoadsTheLandscapeLoaderTipCloseAndMenuButtonsServe()
+    {
+        PlayerPrefs.SetInt("lockOrientation", 0);
+        Load("Menu");
+        TipManager tips = TipManager.instance;
+        Until(() => tips.loaderMobile.activeSelf);
+        Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
+        Frames(1, 0.5f);
+        Assert.True(tips.loader.activeSelf);
+        Assert.Equal(tips.loaderMobile.GetComponentInChildren<Text>(true).text, tips.loader.GetComponentInChildren<Text>().text);
+        Assert.Equal(tips.iPhone.GetComponentInChildren<Text>(true).text, tips.iPad.GetComponentInChildren<Text>().text);
+
+        Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+        Assert.True(tips.closeTipButton.gameObject.activeSelf);
+        tips.closeTipButton.onClick.Invoke();
+        Transform buttons = tips.menuButtons[0].transform;
+        Assert.True(buttons.Find("Landscape").gameObject.activeInHierarchy);
+        Assert.False(buttons.Find("Portrait").gameObject.activeSelf);
+        buttons.Find("Landscape/Career").GetComponent<Button>().onClick.Invoke();
+        Assert.True(Call911.Managers.GUIMenuManager.instance.careerWindow.activeSelf);
     }
 
     [Fact]

@@ -56,25 +56,18 @@ namespace Call911.Managers
         }
 
         /// <summary>
-        /// One button per map in persistent data.
+        /// One button per map in persistent data; a click plays that city.
         /// </summary>
         public void GetCities()
         {
             foreach (string map in Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Maps"), "*.xml"))
             {
-                addCity(Path.GetFileNameWithoutExtension(map));
+                string cityId = Path.GetFileNameWithoutExtension(map);
+                GameObject city = PrefabsDatabase.instance.Spawn("CityPrefab");
+                city.GetComponentInChildren<Text>().text = cityId;
+                city.GetComponent<Button>().onClick.AddListener(() => playCity(cityId));
+                city.transform.SetParent(citiesList, false);
             }
-        }
-
-        /// <summary>
-        /// The city's button in the list; a click plays that city.
-        /// </summary>
-        public void addCity(string cityId)
-        {
-            GameObject city = PrefabsDatabase.instance.Spawn("CityPrefab");
-            city.GetComponentInChildren<Text>().text = cityId;
-            city.GetComponent<Button>().onClick.AddListener(() => playCity(cityId));
-            city.transform.SetParent(citiesList, false);
         }
 
         public void playCity(string cityId)
