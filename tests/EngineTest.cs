@@ -37,6 +37,7 @@ public abstract class EngineTest : IDisposable
         Screen.orientation = ScreenOrientation.Portrait;
         Input.deviceOrientation = DeviceOrientation.Portrait;
         AndroidJavaClass.accelerometerRotation = 1;
+        Preferences.lockOrientation = true;
         PlayerProfileManager.profileInstance = null;
         Call911.GameLogic.LevelData.careerMode = Call911.GameLogic.CareerModes.CHAPTER;
         RandomPersonDatabase.instance = null;

@@ -276,7 +276,7 @@ public class ManagementTests : GameTest
         PlayerPrefs.SetInt("showTutorial", 0);
         Load("Menu");
         Until(() => !ExternalAssetsManager.instance.IsOnLoad);
-        TipManager.instance.menuButtons[0].transform.Find("Career").GetComponent<Button>().onClick.Invoke();
+        TipManager.instance.menuButtons[0].transform.Find("Portrait/Career").GetComponent<Button>().onClick.Invoke();
         GUIMenuManager.instance.careerWindowMobile.transform.Find(mode.ToString()).GetComponent<Button>().onClick.Invoke();
         return GUIMenuManager.instance.cityWindowMobile.ActiveContainer;
     }
@@ -316,6 +316,23 @@ public class ManagementTests : GameTest
 
         Until(() => GUIMenuManager.instance != null && !ScenarioManager.canShowUnlockedCity);
         Assert.False(PlayerProfileManager.profileInstance.campaign.levelList[1].locked);
+    }
+
+    [Fact]
+    public void ABadgeEarnedOnDutyShowsInTheAchievementsWindowAfterARestart()
+    {
+        PlayCareerCity(CareerCities(), 0);
+        game.levelData.answerCalls = false;
+        StartDeployment();
+        game.levelData.unassignedPoliceman[0].fighter.healthPoints = 30f;
+        StartDuty();
+        EndDuty();
+
+        PlayerProfileManager.profileInstance = null;
+        CareerCities();
+        AchievementManager.instance.achievementButtonMobile.onClick.Invoke();
+        Badge heart = AchievementManager.instance.badgesGrid.GetComponentsInChildren<Badge>(true)[1];
+        Assert.True(heart.imageBadge.gameObject.activeSelf);
     }
 
     [Fact]
