@@ -185,6 +185,23 @@ public class DutyTests : GameTest
     }
 
     [Fact]
+    public void ASquadEmptiedByInjuriesIsNotPlacedAtTheNextDeployment()
+    {
+        Deploy();
+        PoliceSquad medics = game.levelData.squads[2];
+        medics.members.ForEach(member => member.fighter.healthPoints = 40f);
+        StartDuty();
+        EndDuty();
+        game.dutySummary.hideSummary();
+
+        StartDeployment();
+
+        Assert.Empty(medics.members);
+        Assert.True(game.deploymentMode);
+        Assert.Equal(3, game.policeList.Count);
+    }
+
+    [Fact]
     public void ClosingTheSummaryChecksFailureThenTheCareerModesWinRule()
     {
         Deploy();

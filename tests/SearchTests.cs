@@ -21,11 +21,11 @@ public class SearchTests : GameTest
         return area.searchAreaPanel.GetComponentsInChildren<SearchCollider>();
     }
 
-    private void SearchIn(SearchCollider sector, int frames)
+    private void SearchIn(SearchCollider sector, int frames, int units = 1)
     {
         for (int i = 0; i < frames && sector.transform.parent != null && sector.transform.parent.gameObject.activeSelf; i++)
         {
-            game.policeList[0].transform.position = sector.transform.position;
+            game.policeList.Take(units).ToList().ForEach(unit => unit.transform.position = sector.transform.position);
             Frames(1, 1f);
         }
     }
@@ -70,7 +70,7 @@ public class SearchTests : GameTest
     }
 
     [Fact]
-    public void TheHoldingSectorShowsTheReportAndSendsThePatrolAndTheSquadsOnSiteThere()
+    public void TheHoldingSectorShowsTheReportSendsThePatrolAndTheSquadsOnSiteThereAndIsNotSearchedAgain()
     {
         Deploy();
         StartDuty();
@@ -78,9 +78,14 @@ public class SearchTests : GameTest
         ReportBase searched = Searched();
         game.policeList[1].behaviour.stateOnsite.setActive();
         area.reportInstance.eventScene.addSquad(game.policeList[1].squad);
+        PressPanel(Call911.GUI.UnitsTab.instance.tabController, game.policeList[2]);
+        Click(sector.transform.position);
+        List<LogType> logged = new List<LogType>();
+        Application.logMessageReceived += (condition, stackTrace, type) => logged.Add(type);
 
-        SearchIn(sector, 20);
+        SearchIn(sector, 20, 3);
 
+        Assert.DoesNotContain(LogType.Exception, logged);
         Assert.True(searched.gameObject.activeSelf);
         Assert.Contains(searched.reportInstance, game.queuedReportsList);
         Assert.Same(searched, game.policeList[0].behaviour.targetReport);

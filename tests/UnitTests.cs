@@ -101,6 +101,30 @@ public class UnitTests : GameTest
     }
 
     [Fact]
+    public void AClickTakesTheNearestReportAndAtASearchAreasCentreSendsTheUnitToSearch()
+    {
+        Deploy();
+        StartDuty();
+        ReportBase fight = game.addReportByID("rep_fight").eventScene.reportBase;
+        ReportBase fire = game.addReportByID("rep_trashfire").eventScene.reportBase;
+        fire.transform.position = fight.transform.position + new Vector3(0.6f, 0, 0);
+        PressPanel(UnitsTab.instance.tabController, Unit(0));
+        Click(fire.transform.position);
+        Assert.Same(fire, Unit(0).behaviour.targetReport);
+
+        game.addReportByID("rep_missing");
+        ReportBase area = game.queuedReportsList.Last().eventScene.reportBase;
+        Frames(2);
+        Click(area.transform.position);
+        for (int i = 0; i < 400 && area; i++)
+        {
+            Frames(1, 0.5f);
+        }
+        Assert.False(area);
+        Assert.NotEqual("ONSITE", Unit(0).behaviour.getStateName());
+    }
+
+    [Fact]
     public void APatrolStaysNearItsBaseAndTurnsToAReportItSees()
     {
         Deploy();

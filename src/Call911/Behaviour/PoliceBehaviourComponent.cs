@@ -189,12 +189,12 @@ namespace Call911.Behaviour
         }
 
         /// <summary>
-        /// A search sector touched makes the unit search it.
+        /// A search sector touched makes the unit search it, unless its search is over.
         /// </summary>
         protected void isInSearchCollider(Collider other, bool reactable)
         {
             SearchCollider sector = other.GetComponent<SearchCollider>();
-            if (sector != null)
+            if (sector != null && sector.remainedSearchTime >= 0f)
             {
                 sector.startSearchingArea(controller, reactable);
             }

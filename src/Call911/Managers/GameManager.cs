@@ -489,7 +489,8 @@ namespace Call911.Managers {
         private void setForLevelData(LevelData ld) {
             foreach (PoliceSquad a in ld.squads) {
                 // During a blizzard, squads whose first vehicle has speedModif 0 are not placed.
-                if (a.vehicles[0].ofType.speedModif == 0 && ScenarioEvent.isBlizzard()) {
+                // Nor is a squad with no members, as when all were injured in a duty.
+                if ((a.vehicles[0].ofType.speedModif == 0 && ScenarioEvent.isBlizzard()) || a.members.Count == 0) {
                     continue;
                 }
                 CreatePoliceBase(a, true, false);

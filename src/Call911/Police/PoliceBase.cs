@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TouchScript.Gestures;
 using UnityEngine;
 using Call911.Behaviour;
@@ -40,11 +41,12 @@ namespace Call911.Police
         }
 
         /// <summary>
-        /// Sends the unit to a point of the map; sent to a report's place, it takes the report on.
+        /// Sends the unit to a point of the map; sent to a report's place, it takes the nearest report
+        /// on. A search area's centre is a place to search, as its sectors are.
         /// </summary>
         public void GoToPoint(Vector3 point)
         {
-            Report.ReportBase report = GameManager.instance.reportList.Find(each => each.gameObject.activeSelf && Vector3.Distance(each.transform.position, point) < 1f);
+            Report.ReportBase report = GameManager.instance.reportList.Where(each => each.gameObject.activeSelf && each.reportInstance.ofType.type != "marker" && Vector3.Distance(each.transform.position, point) < 1f).OrderBy(each => Vector3.Distance(each.transform.position, point)).FirstOrDefault();
             if (report != null)
             {
                 behaviour.GoToReport(report);
