@@ -15,7 +15,7 @@ public static class MenuScene
     public static void Build()
     {
         // The bundle managers start first, so their folders are set before anything loads.
-        new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>().crcAndroid = 2634557527;
+        new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>().crcAndroid = 1644975459;
         AssetDLCManager dlc = new GameObject("AssetDLCManager").AddComponent<AssetDLCManager>();
         dlc.everyLifeMattersDLC = new BundleDLC { name = "elm", crcAndroid = 2207545197, mbSize = 100 };
         dlc.searchAndRescueDLC = new BundleDLC { name = "sar", crcAndroid = 1003237229, mbSize = 100 };

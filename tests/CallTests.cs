@@ -79,23 +79,33 @@ public class CallTests : GameTest
         game = Call911.Managers.GameManager.instance;
         StartDeployment();
         StartDuty();
-
-        game.startCall("wa1");
+        for (int i = 0; i < 100 && Ringing == null; i++)
+        {
+            Frames(1, 1f);
+        }
+        Conversation call = Ringing;
         Answer();
 
         AudioSource voice = game.DisplayedReport.reportWindow.talkDetailsPanel.GetComponent<AudioSource>();
         Assert.True(voice.isPlaying);
-        Assert.Equal("call_1", voice.clip.name);
+        Assert.Equal(call.audio, voice.clip.name);
     }
 
     [Fact]
     public void TenDutiesInARowStillGiveNamedCallersAndRecruits()
     {
-        Deploy();
+        Deploy(level => level.answerCalls = true);
         for (int duty = 0; duty < 10; duty++)
         {
             StartDuty();
-            Frames(120, 5f);
+            for (int i = 0; i < 120; i++)
+            {
+                if (Ringing != null)
+                {
+                    AnswerThrough();
+                }
+                Frames(1, 5f);
+            }
             EndDuty();
             game.dutySummary.hideSummary();
             StartDeployment();
@@ -162,7 +172,7 @@ public class CallTests : GameTest
     {
         Deploy();
         RandomPersonDatabase.instance = null;
-        game.levelData.generatedFaces = Enumerable.Range(1, 100).Where(i => i != 16).Select(i => string.Format("face{0:00}", i)).ToList();
+        game.levelData.generatedFaces = Enumerable.Range(1, 400).Where(i => i != 16).Select(i => string.Format("face{0:00}", i)).ToList();
 
         Conversation call = game.levelData.scenarioConversations.loadConversationByID("gen10_3", new List<string> { "injured2", "whoi" });
 
