@@ -53,9 +53,17 @@ public class CallTests : GameTest
         StartDuty();
         game.startCall("gensearch");
         AnswerThrough();
-        Frames(25, 1f);
+        Vector3 place = game.latLonToVect(game.DisplayedReport.lat, game.DisplayedReport.lon);
+        for (int i = 0; i < 30 && !game.reportList.Any(report => report.reportInstance.ofType.type == "marker"); i++)
+        {
+            game.policeList[0].transform.position = place;
+            Frames(1, 1f);
+        }
+
+        Frames(1, 1f);
 
         ReportBase area = game.reportList.Single(report => report.reportInstance.ofType.type == "marker");
+        Assert.False(game.DisplayedReport.eventScene.reportBase.gameObject.activeSelf);
         Assert.Same(game.DisplayedReport.conversation, area.reportInstance.conversation);
         SearchCollider sector = area.searchAreaPanel.GetComponentsInChildren<SearchCollider>()[0];
         float time = sector.remainedSearchTime;

@@ -76,6 +76,8 @@ public class SearchTests : GameTest
         StartDuty();
         SearchCollider sector = Search().Single(each => each.containsReport);
         ReportBase searched = Searched();
+        Assert.True(Vector3.Distance(searched.transform.position, sector.transform.position) < 0.5f);
+        Assert.True(Vector3.Distance(area.transform.position, sector.transform.position) > 3.5f);
         game.policeList[1].behaviour.stateOnsite.setActive();
         area.reportInstance.eventScene.addSquad(game.policeList[1].squad);
         PressPanel(Call911.GUI.UnitsTab.instance.tabController, game.policeList[2]);
@@ -133,5 +135,27 @@ public class SearchTests : GameTest
         Assert.True(searched.gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("searchTutorialCompleted"));
         Assert.False(tutorial.canStartSearchTutorial());
+    }
+
+    [Fact]
+    public void ASkippedSearchTutorialDoesNotComeAgain()
+    {
+        Deploy();
+        StartDuty();
+        EndDuty();
+        Preferences.searchTutorialCompleted = false;
+        StartDeployment();
+        StartDuty();
+        Assert.True(TutorialManager.instance.searchTutorialEnabled);
+
+        Frames(1, 0.25f, KeyCode.Escape);
+        PopUpManager.instance.buttons[0].onClick.Invoke();
+        EndDuty();
+        StartDeployment();
+        StartDuty();
+
+        Assert.Equal(TutorialManager.TUTORIAL_PHASE.OFF, TutorialManager.instance.state);
+        Assert.Empty(game.queuedReportsList);
+        Assert.Equal(1, PlayerPrefs.GetInt("searchTutorialCompleted"));
     }
 }

@@ -137,6 +137,11 @@ public class UnitTests : GameTest
             Assert.InRange(Unit(0).transform.position.y, station.y - 10.01f, station.y + 10.01f);
         }
 
+        game.addReportByID("rep_missing");
+        game.queuedReportsList.Last().eventScene.reportBase.transform.position = Unit(0).transform.position + new Vector3(1, 0, 0);
+        Frames(2);
+        Assert.Equal("PATROL", Unit(0).behaviour.getStateName());
+
         ReportInstance seen = game.reportGenerator.newReportByID("rep_fight");
         seen.createReportBase(Unit(0).transform.position + new Vector3(1, 0, 0), true);
         Frames(1);

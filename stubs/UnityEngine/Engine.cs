@@ -80,7 +80,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: input, time, Start, Update, coroutines, end of frame.
+        /// One frame: input, time, Start, triggers, mouse, Update, coroutines, end of frame. As in
+        /// Unity, an object made during a frame gets its Start before any trigger message.
         /// </summary>
         public static void Step(float deltaTime, IEnumerable<KeyCode> keys = null, IEnumerable<int> mouseButtons = null)
         {
@@ -100,6 +101,7 @@ namespace UnityEngine
                     Send(behaviour, "Start");
                 }
             }
+            Touches();
             MouseOver();
             foreach (MonoBehaviour behaviour in live)
             {
@@ -123,7 +125,6 @@ namespace UnityEngine
                 }
             }
             coroutines.RemoveAll(c => c.done);
-            Touches();
             foreach (Object obj in destroyQueue.ToList())
             {
                 DestroyNow(obj);

@@ -167,11 +167,12 @@ namespace Call911.Behaviour
         }
 
         /// <summary>
-        /// A report nobody handles yet, with something there the squad can do, is worth noticing.
+        /// A shown report nobody handles yet, with something there the squad can do, is worth
+        /// noticing; a search area's marker is not, its sectors are searched.
         /// </summary>
         public virtual bool ReactToVision(ReportBase report)
         {
-            return report.reportInstance.assigned.Count == 0 && report.reportInstance.eventScene.getSquads().Count == 0
+            return report.gameObject.activeSelf && report.reportInstance.ofType.type != "marker" && report.reportInstance.assigned.Count == 0 && report.reportInstance.eventScene.getSquads().Count == 0
                 && report.reportInstance.eventScene.elements.Values.Any(element => controller.policeBase.squad.members.Any(member => member.getBehavior().getEfficiencyFor(element.getCode()) > 0f));
         }
 

@@ -77,10 +77,15 @@ namespace Call911.Managers
         }
 
         /// <summary>
-        /// Skipped or done, the main tutorial is not shown again.
+        /// Skipped or done, the main tutorial is not shown again; skipped, nor is the search tutorial.
         /// </summary>
         public void turnOffTutorial()
         {
+            if (searchTutorialEnabled)
+            {
+                Preferences.searchTutorialCompleted = true;
+                PlayerPrefs.SetInt("searchTutorialCompleted", 1);
+            }
             setPhase(TUTORIAL_PHASE.OFF);
             searchTutorialEnabled = false;
             Preferences.showTutorial = false;

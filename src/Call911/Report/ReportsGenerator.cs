@@ -83,8 +83,8 @@ namespace Call911.Report
         }
 
         /// <summary>
-        /// Hides the searched report in one sector of a new search area around it: a marker report
-        /// whose scene holds the search, whose base is returned.
+        /// Hides the searched report in one sector, drawn at random, of a new search area: a marker
+        /// report at the area's centre whose scene holds the search, whose base is returned.
         /// </summary>
         public ReportBase createSearch(ReportInstance searched)
         {
@@ -93,15 +93,15 @@ namespace Call911.Report
             ReportInstance area = newReportByID("rep_searcharea");
             area.address = searched.address;
             area.conversation = searched.conversation;
-            ReportBase marker = area.createReportBase(hidden.transform.position, true);
+            int holding = Random.Range(0, SECTORS.Length);
+            ReportBase marker = area.createReportBase(hidden.transform.position - SECTORS[holding], true);
             area.eventScene.addElement("SEARCH", new SearchElement(area.eventScene) { searchedReport = hidden });
             marker.searchAreaPanel.gameObject.SetActive(true);
-            int holding = Random.Range(0, SECTORS.Length);
             for (int i = 0; i < SECTORS.Length; i++)
             {
                 GameObject sector = PrefabsDatabase.instance.Spawn("SearchSector");
                 sector.transform.SetParent(marker.searchAreaPanel, false);
-                sector.transform.localPosition = SECTORS[i] - SECTORS[holding];
+                sector.transform.localPosition = SECTORS[i];
                 sector.GetComponentInChildren<SearchCollider>().containsReport = i == holding;
             }
             return marker;
