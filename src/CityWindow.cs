@@ -14,7 +14,6 @@ using Call911.Managers;
 public class CityWindow : MonoBehaviour
 {
     public Transform ActiveContainer;
-    public CareerModes careerMode;
 
     /// <summary>
     /// The list is built when the window opens empty, as clearCampaignScreen leaves it.
@@ -50,11 +49,12 @@ public class CityWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// The career mode (a CareerModes value) the cities picked next are played in.
+    /// The career mode (a CareerModes value) the cities picked next, in either layout's window,
+    /// are played in.
     /// </summary>
     public void setCareerMode(int mode)
     {
-        careerMode = (CareerModes)mode;
+        LevelData.careerMode = (CareerModes)mode;
     }
 
     IEnumerator play(Scenario city)
@@ -72,7 +72,6 @@ public class CityWindow : MonoBehaviour
             }
         }
         LevelData.isCareer = true;
-        LevelData.careerMode = careerMode;
         GUIMenuManager.instance.playCity(city.cityId);
     }
 }

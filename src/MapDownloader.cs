@@ -331,16 +331,16 @@ public partial class MapDownloader : Singleton<MapDownloader>
 	public void displayLoader(string message)
 	{
 		Singleton<TipManager>.instance.displayLoaderWithTip (message);
-		// The tip and abort buttons are shown only while running and only when no tip is already
+		// The abort buttons are shown only while running, and the tip only when none is already
 		// visible.
 		if (Preferences.showTotd) {
 			if (isRunning) {
 				if(!Singleton<TipManager>.instance.tip.activeSelf && !Singleton<TipManager>.instance.tipMobile.activeSelf){
 					Singleton<TipManager>.instance.displayTip(0);
-					Singleton<TipManager>.instance.abortButton.gameObject.SetActive(true);
-					Singleton<TipManager>.instance.abortButtonMobile.gameObject.SetActive(true);
 					
 				}
+				Singleton<TipManager>.instance.abortButton.gameObject.SetActive(true);
+				Singleton<TipManager>.instance.abortButtonMobile.gameObject.SetActive(true);
 			}
 		}
 	}
@@ -552,12 +552,13 @@ public partial class MapDownloader : Singleton<MapDownloader>
 	}
 	
 	/// <summary>
-	/// Stops every coroutine on this component, including unrelated downloads, and deletes the
-	/// whole temporary Maps folder.
+	/// Stops every coroutine on this component, including unrelated downloads, forgets the cities
+	/// of the search stopped, and deletes the whole temporary Maps folder.
 	/// </summary>
 	public void abortDownload()
 	{
 		StopAllCoroutines ();
+		citiesXML.Clear ();
 		isRunning = false;
 		turnOffLoader ();
 		Singleton<TipManager>.instance.changeTipState ();

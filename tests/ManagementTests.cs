@@ -391,6 +391,42 @@ public class ManagementTests : GameTest
         Assert.Equal(1, GameManager.instance.levelData.globalStatistics.chapter);
     }
 
+    /// <summary>
+    /// Single city chosen in the portrait window holds for a city picked in the landscape one; the
+    /// chapter failed before anything is saved, Try again (0) restarts it and No (1) goes to the menu.
+    /// </summary>
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    public void ASingleCityChosenBeforeTheDeviceTurnsIsFailedWithNothingSavedAndBothAnswersWork(int answer)
+    {
+        PlayerPrefs.SetInt("lockOrientation", 0);
+        CareerCities(CareerModes.SINGLECITY);
+        Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
+        Frames(3);
+        PlayCareerCity(GUIMenuManager.instance.cityWindow.ActiveContainer, 0);
+        game.levelData.endCityAfterDuties = 1;
+        game.levelData.endConditions.efficiency = 50;
+        StartDeployment();
+        StartDuty();
+        EndDuty();
+        game.dutySummary.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("You failed. Try again?", PopUpManager.instance.messageText.text);
+
+        GameManager before = game;
+        PopUpManager.instance.buttons[answer].onClick.Invoke();
+
+        if (answer == 0)
+        {
+            Until(() => GameManager.instance != null && GameManager.instance != before);
+            Assert.Equal(0, GameManager.instance.levelData.globalStatistics.dutiesDone);
+        }
+        else
+        {
+            Until(() => GUIMenuManager.instance != null);
+        }
+    }
+
     [Fact]
     public void LeavingTheManagementScreenForTheMenuSavesTheLevel()
     {

@@ -59,7 +59,6 @@ public class MapTests : EngineTest
         SearchFromTheWindow("Waipahi");
         Assert.Equal(new[] { "Waipahu" }, ListedCities());
 
-        TipManager.instance.closeTipButtonMobile.onClick.Invoke();
         PopUpManager.instance.citiesContainer.GetChild(0).GetComponent<Button>().onClick.Invoke();
         Assert.True(TipManager.instance.abortButtonMobile.gameObject.activeSelf);
         Until(() => GameManager.instance != null);
@@ -108,7 +107,7 @@ public class MapTests : EngineTest
     {
         StartMenu();
         TipManager.instance.closeTipButtonMobile.onClick.Invoke();
-        Search("Ewa Beach");
+        SearchFromTheWindow("Ewa Beach");
         Assert.Equal("No city found. Search towns too?", PopUpManager.instance.messageText.text);
 
         PopUpManager.instance.buttons[0].onClick.Invoke();
@@ -240,6 +239,7 @@ public class MapTests : EngineTest
         MapDownloader maps = StartMenu();
         TipManager.instance.closeTipButtonMobile.onClick.Invoke();
         SearchFromTheWindow("Waipahu", false);
+        Until(() => maps.citiesXML.Count > 0);
 
         TipManager.instance.abortButtonMobile.onClick.Invoke();
         System.Threading.Thread.Sleep(1000);
@@ -248,6 +248,8 @@ public class MapTests : EngineTest
         Assert.False(maps.isRunning);
         Assert.Equal(1, GUIMenuManager.instance.citiesList.childCount);
         Assert.True(TipManager.instance.menuButtons[0].activeSelf);
+        SearchFromTheWindow("Waipahi");
+        Assert.Equal(new[] { "Waipahu" }, ListedCities());
     }
 
     [Fact]

@@ -337,7 +337,7 @@ namespace Call911.Managers {
 		/// <summary>
 		/// Each career mode has its own win rule. In single city mode, falling short of efficiency
 		/// after the last duty offers a checkpoint or the menu, and both delete the city's last
-		/// save.
+		/// save, if there is one.
 		/// </summary>
 		internal void checkIfSuccess(Action onEnd) {
 			if (LevelData.careerMode == CareerModes.CHAPTER)
@@ -364,12 +364,14 @@ namespace Call911.Managers {
 		}
 
 		private void LoadToMenu() {
-			File.Delete(PlayerProfileManager.oneCityLastSave(Preferences.cityID));
+			if (File.Exists(PlayerProfileManager.oneCityLastSave(Preferences.cityID)))
+				File.Delete(PlayerProfileManager.oneCityLastSave(Preferences.cityID));
 			StartCoroutine(menuCoroutine());
 		}
 
         private void LoadCheckpoint() {
-			File.Delete(PlayerProfileManager.oneCityLastSave(Preferences.cityID));
+			if (File.Exists(PlayerProfileManager.oneCityLastSave(Preferences.cityID)))
+				File.Delete(PlayerProfileManager.oneCityLastSave(Preferences.cityID));
 			CreditsManager.instance.LoadChapterAnimation(levelData.globalStatistics.chapter, true);
 		}
 
