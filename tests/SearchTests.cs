@@ -96,10 +96,10 @@ public class SearchTests : GameTest
         Assert.DoesNotContain(area, game.reportList);
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void TheSearchTutorialWaitsForItsUnitStaysClearsAndFindsInTheNextSector(bool nextHoldsTheReport)
+    /// <summary>
+    /// The duty after the first, on which the search tutorial comes.
+    /// </summary>
+    private void SearchTutorialDuty()
     {
         Deploy();
         StartDuty();
@@ -107,6 +107,14 @@ public class SearchTests : GameTest
         Preferences.searchTutorialCompleted = false;
         StartDeployment();
         StartDuty();
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheSearchTutorialWaitsForItsUnitStaysClearsAndFindsInTheNextSector(bool nextHoldsTheReport)
+    {
+        SearchTutorialDuty();
         TutorialManager tutorial = TutorialManager.instance;
         Assert.Equal(TutorialManager.TUTORIAL_PHASE.SEND_UNIT_TO_SEARCH, tutorial.state);
         area = game.queuedReportsList.Last().eventScene.reportBase;
@@ -140,12 +148,7 @@ public class SearchTests : GameTest
     [Fact]
     public void ASkippedSearchTutorialDoesNotComeAgain()
     {
-        Deploy();
-        StartDuty();
-        EndDuty();
-        Preferences.searchTutorialCompleted = false;
-        StartDeployment();
-        StartDuty();
+        SearchTutorialDuty();
         Assert.True(TutorialManager.instance.searchTutorialEnabled);
 
         Frames(1, 0.25f, KeyCode.Escape);
