@@ -266,4 +266,24 @@ public class MenuTests : EngineTest
         Assert.False(tips.tipMobile.activeSelf);
         Assert.True(tips.menuButtons[0].activeSelf);
     }
+
+    /// <summary>
+    /// The README's `./run Menu play-duty`: from the menu, the DutyPlayer's taps play one duty to
+    /// its settlement, and the game quits there.
+    /// </summary>
+    [Fact]
+    public void TheReadmesPlayDutyStartPlaysOneDutyFromTheMenuToItsSettlement()
+    {
+        Engine.LoadScene("Menu");
+        DutyPlayer player = new DutyPlayer();
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!Engine.quitRequested && clock.Elapsed.TotalSeconds < 60)
+        {
+            Engine.Step(1f / 30f);
+            player.Tap();
+        }
+
+        Assert.True(Engine.quitRequested);
+        Assert.True(GameManager.instance.dutySummary.gameObject.activeSelf);
+    }
 }
