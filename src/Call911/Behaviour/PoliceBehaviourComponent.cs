@@ -172,7 +172,7 @@ namespace Call911.Behaviour
         /// </summary>
         public virtual bool ReactToVision(ReportBase report)
         {
-            return report.gameObject.activeSelf && report.reportInstance.ofType.type != "marker"
+            return report.isUnitTarget()
                 && report.reportInstance.assigned.Count == 0 && report.reportInstance.eventScene.getSquads().Count == 0
                 && report.reportInstance.eventScene.elements.Values.Any(element => controller.policeBase.squad.members.Any(member => member.getBehavior().getEfficiencyFor(element.getCode()) > 0f));
         }

@@ -363,15 +363,22 @@ namespace Call911.Managers {
 			}
 		}
 
+		/// <summary>
+		/// The city's last save is deleted, if there is one.
+		/// </summary>
+		private static void deleteLastSave() {
+			string lastSave = PlayerProfileManager.oneCityLastSave(Preferences.cityID);
+			if (File.Exists(lastSave))
+				File.Delete(lastSave);
+		}
+
 		private void LoadToMenu() {
-			if (File.Exists(PlayerProfileManager.oneCityLastSave(Preferences.cityID)))
-				File.Delete(PlayerProfileManager.oneCityLastSave(Preferences.cityID));
+			deleteLastSave();
 			StartCoroutine(menuCoroutine());
 		}
 
         private void LoadCheckpoint() {
-			if (File.Exists(PlayerProfileManager.oneCityLastSave(Preferences.cityID)))
-				File.Delete(PlayerProfileManager.oneCityLastSave(Preferences.cityID));
+			deleteLastSave();
 			CreditsManager.instance.LoadChapterAnimation(levelData.globalStatistics.chapter, true);
 		}
 

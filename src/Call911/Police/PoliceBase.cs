@@ -46,7 +46,7 @@ namespace Call911.Police
         /// </summary>
         public void GoToPoint(Vector3 point)
         {
-            Report.ReportBase report = GameManager.instance.reportList.Where(each => each.gameObject.activeSelf && each.reportInstance.ofType.type != "marker" && Vector3.Distance(each.transform.position, point) < 1f).OrderBy(each => Vector3.Distance(each.transform.position, point)).FirstOrDefault();
+            Report.ReportBase report = GameManager.instance.reportList.Where(each => each.isUnitTarget() && Vector3.Distance(each.transform.position, point) < 1f).OrderBy(each => Vector3.Distance(each.transform.position, point)).FirstOrDefault();
             if (report != null)
             {
                 behaviour.GoToReport(report);

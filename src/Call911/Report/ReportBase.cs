@@ -29,6 +29,15 @@ namespace Call911.Report
         }
 
         /// <summary>
+        /// Shown on the map and not a search area's marker, whose sectors are searched instead: a
+        /// report a unit can be sent to.
+        /// </summary>
+        public bool isUnitTarget()
+        {
+            return gameObject.activeSelf && reportInstance.ofType.type != "marker";
+        }
+
+        /// <summary>
         /// The report fails and leaves the map; for the tutorial it is over, as a resolved one.
         /// </summary>
         public void failReport()
