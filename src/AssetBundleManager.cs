@@ -134,13 +134,13 @@ public class AssetBundleManager : MonoBehaviour
         www = UnityWebRequest.Get(serviceBundlesURL + name);
         www.SendWebRequest();
 
-        // With MAX_BUNDLE_SIZE 85 this is (int)(100 / 85) = 1.
+        // With MAX_BUNDLE_SIZE 85 this is (int)(100 / 85) = 1, in percent.
         var progressStep = (int)((float)100 / MAX_BUNDLE_SIZE);
         var progress = 0;
 
         while (!www.isDone)
         {
-            if (www.downloadProgress >= progressStep)
+            if (www.downloadProgress * 100 >= progressStep)
             {
                 // Whole megabytes received, e.g. 5,242,880 bytes gives 5. The loop then shows each
                 // megabyte since the last update, 12.5 ms apart, against a fixed total of 85.
@@ -155,12 +155,22 @@ public class AssetBundleManager : MonoBehaviour
             yield return null;
         }
 
+        // A failed download leaves the local file as it was.
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.Log("[Asset Bundle] error: " + www.error);
+            www.Dispose();
+            yield return internetConnectionErrorCoroutine();
+            yield break;
+        }
+
         if (System.IO.File.Exists(assetBundleDir + "/" + name))
             System.IO.File.Delete(assetBundleDir + "/" + name);
 
         yield return new WaitForSeconds(0.1f);
 
         byte[] results = www.downloadHandler.data;
+        www.Dispose();
         System.IO.File.WriteAllBytes(assetBundleDir + "/" + name, results);
 
         yield return new WaitForSeconds(0.1f);

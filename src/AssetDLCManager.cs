@@ -139,30 +139,39 @@ public class AssetDLCManager : MonoBehaviour
         www = UnityWebRequest.Get(serviceBundlesURL + dlc.name);
         www.SendWebRequest();
 
-        // Integer division happens first. For example, mbSize 250 gives 250 / 100 = 2, then 100 /
-        // 2 = 50.
-        var progressPart = (int)((float)100 / (dlc.mbSize / 100));
+        // A percent: for example, mbSize 250 gives 250 / 100 = 2.5, then 100 / 2.5 = 40.
+        var progressPart = (int)((float)100 / (dlc.mbSize / 100f));
         var progress = 0;
 
 
         while (!www.isDone)
         {
-            if (www.downloadProgress >= progressPart)
+            if (www.downloadProgress * 100 >= progressPart)
             {
-                NotificationHelper.displayLoader("(DLC) " + LocalizationEditor.LEManager.Get("popup.loader.update_content") + "\n" + (int)www.downloadProgress + " / " + "100" + " %" + "\n" + progress);
+                NotificationHelper.displayLoader("(DLC) " + LocalizationEditor.LEManager.Get("popup.loader.update_content") + "\n" + (int)(www.downloadProgress * 100) + " / " + "100" + " %" + "\n" + progress);
                 yield return new WaitForSeconds(0.0125f);
                 progress++;
             }
             yield return null;
         }
 
-        // Any existing file is removed before the new bytes are written.
+        // A failed download leaves any existing file as it was; otherwise that file is removed
+        // before the new bytes are written.
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.Log("[DLC Asset Bundle] error: " + www.error);
+            www.Dispose();
+            yield return internetConnectionErrorCoroutine(dlc);
+            yield break;
+        }
+
         if (System.IO.File.Exists(assetBundleDir + dlc.name))
             System.IO.File.Delete(assetBundleDir + dlc.name);
 
         yield return new WaitForSeconds(0.1f);
 
         byte[] results = www.downloadHandler.data;
+        www.Dispose();
         System.IO.File.WriteAllBytes(assetBundleDir + dlc.name, results);
 
         yield return new WaitForSeconds(0.1f);
@@ -185,7 +194,12 @@ public class AssetDLCManager : MonoBehaviour
         for (var i = 0; i < bundles.Count; i++)
         {
             if (bundles[i].name == bundleName)
+            {
+                // Unloaded and no longer flagged loaded, so the pack can be loaded again.
+                bundles[i].isLoaded = false;
+                bundles[i].assetBundle.Unload(false);
                 bundles.RemoveAt(i);
+            }
         }
     }
 

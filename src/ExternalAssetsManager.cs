@@ -227,6 +227,7 @@ public class ExternalAssetsManager : Singleton<ExternalAssetsManager>
 		}
 		else
 			Debug.Log("Streaming Assets Loading Error= " + www.error);
+		www.Dispose ();
 	}
 
 	public void turnOffLoader()

@@ -58,7 +58,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 				continue;
 			}
 			// Passing an empty name makes a missing map fail silently inside GetCity.
-			if (fileAtUrlExists(pl_map + ".xml", 3000)){
+			if (!fileAtUrlExists(pl_map + ".xml", 3000)){
 				StartCoroutine(GetCity(element, ""));
 			}
 			else StartCoroutine(GetCity(element, element));
@@ -134,9 +134,9 @@ public partial class MapDownloader : Singleton<MapDownloader>
 	{
 		string cityname = citynameDisplay.ToLower();
 		displayLoader (LEManager.Get("popup.loader.please_wait"));
-		String storagePath = storageCDNAddr + serviceVer + "/translatorData/" + cityname + ".xml";
-		String storagePathBack = storageAddr + serviceVer + "/translatorData/" + cityname + ".xml";
-		var getFiles = serviceAddr + "/translator?cityname=" +cityname;
+		String storagePath = storageCDNAddr + serviceVer + "/translatorData/" + Uri.EscapeDataString(cityname) + ".xml";
+		String storagePathBack = storageAddr + serviceVer + "/translatorData/" + Uri.EscapeDataString(cityname) + ".xml";
+		var getFiles = serviceAddr + "/translator?cityname=" +Uri.EscapeDataString(cityname);
 
 		// Non en-US locales use their two-letter prefix. For example, "de-DE" gives
 		// "/translatorData/de/" and "&lang=de".
@@ -170,7 +170,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 			yield break;
 		}
 
-		// Only spaces are escaped, so "new york" becomes "new%20york".
+		// The name is already escaped, so "new york" is "new%20york" and "a&b" is "a%26b".
 		getFiles = getFiles.Replace (" ", "%20");
 		Debug.Log ("getting " + getFiles);
 		UnityWebRequest www = UnityWebRequest.Get (getFiles);
@@ -183,6 +183,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 			if(localTimer > 5f){
 				PopUpManager.instance.displayPopUp(LEManager.Get ("popup.message.no_connection"));
 				turnOffLoader ();
+				www.Dispose ();
 				yield break;
 			}
 		}
@@ -201,6 +202,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 			switchServer();
 			turnOffLoader ();
 		}
+		www.Dispose ();
 		yield return null;
 	}
 
@@ -229,6 +231,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		Debug.Log ("parsing xml at:" + url);
 		XmlReaderSettings settings = new XmlReaderSettings ();
 		settings.IgnoreWhitespace = true;
+		settings.CloseInput = true;
 		var reader = XmlReader.Create (streamReader, settings);
 		while (reader.Read()) {
 			if (reader.Name == "osm" && reader.NodeType == XmlNodeType.Element){
@@ -355,7 +358,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 				StartCoroutine (GetCity (cityID,cityName));
 			}
 			else{
-				string url = serviceAddr + "/translator?cityname=" + cityName;
+				string url = serviceAddr + "/translator?cityname=" + Uri.EscapeDataString(cityName);
 				if (fileAtUrlExists(url,60000)) {
 					XmlTextReader reader = new XmlTextReader(url);
 					// A null resolver stops the reader from fetching external entities or DTDs.
@@ -433,17 +436,20 @@ public partial class MapDownloader : Singleton<MapDownloader>
 			yield break;
 		}
 		try {
-			// Write or decode failures are only logged. "xml" is still marked finished.
+			// A write or decode failure stops the download, as an invalid id does.
 			string text = WWWDecode.ToString(loadedData.bytes);
 			File.WriteAllText (cachedXml, text);
 		} catch (Exception ex) {
 			Debug.LogWarning("EXCEPTION while trying to decode WWW.text and then write to file: "+ex.Message);
+			abortDownload ();
+			yield break;
 		}
 		finishedCoroutines.Add("xml");
 		GoogleAnalyticsV3.getInstance().LogEvent("GET CITY", "MATCH", storageAddr + serviceVer + "/" + cityId + "/" + cityId + ".xml", (long)( (Time.realtimeSinceStartup - timer)*1000));
 
 		// The last scenario with a matching id decides. Day/night charts need BCGd and BCGn
-		// backgrounds, otherwise a single BCG. Each is requested as both png and jpg.
+		// backgrounds, otherwise a single BCG. Each is requested in the one format the servers
+		// hold.
 		String drs = "";
 		foreach (Scenario item in ScenariosDatabase.instance.scenarios) {
 			if (item.scenario.ToString ().Equals (cityId)) {
@@ -455,14 +461,11 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		}
 		
 		if (drs == "1") {
-			yield return StartCoroutine (GetMap (cityId, "BCGd.png"));
-			yield return StartCoroutine (GetMap (cityId, "BCGd.jpg"));
-			yield return StartCoroutine (GetMap (cityId, "BCGn.png"));
-			yield return StartCoroutine (GetMap (cityId, "BCGn.jpg"));
+			yield return StartCoroutine (GetMap (cityId, backgroundPostfix (cityId, "BCGd")));
+			yield return StartCoroutine (GetMap (cityId, backgroundPostfix (cityId, "BCGn")));
 		}
 		else {
-			yield return StartCoroutine (GetMap (cityId, "BCG.png"));
-			yield return StartCoroutine (GetMap (cityId, "BCG.jpg"));
+			yield return StartCoroutine (GetMap (cityId, backgroundPostfix (cityId, "BCG")));
 		}
 		yield return new WaitForSeconds (0.1f);
 		// Quiet mode builds the full map, then waits up to 4 s of frame time for a BCG image
@@ -497,6 +500,16 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		Singleton<GUIMenuManager>.instance.playCity (cityId);
 	}
 	
+	/// <summary>
+	/// A background is kept on the servers as a jpg or a png, not both: the jpg where one is found,
+	/// else the png, which GetMap waits for while it is converted.
+	/// </summary>
+	string backgroundPostfix(string cityId, string background)
+	{
+		string file = serviceVer + "/" + cityId + "/" + cityId + background + ".jpg";
+		return background + (fileAtUrlExists (storageCDNAddr + file, 6000) || fileAtUrlExists (storageAddr + file, 6000) ? ".jpg" : ".png");
+	}
+
 	public IEnumerator WaitForImage(string cityID, string postfix = "BCG.png"){
 		yield return StartCoroutine (GetMap (cityID, postfix));
 	}
@@ -616,6 +629,9 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		else{
 			Transform tip = null;
 			if(Preferences.showTotd){
+				// A tip closed before the city was picked is shown again to offer the city.
+				if(!Singleton<TipManager>.instance.tip.activeSelf && !Singleton<TipManager>.instance.tipMobile.activeSelf)
+					Singleton<TipManager>.instance.displayTip(0);
 				if(Singleton<TipManager>.instance.tip.activeSelf){
 					tip = Singleton<TipManager>.instance.iPad.transform;
 					
@@ -625,7 +641,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 				}
 				// Removes earlier city buttons from the end so only the newest one stays.
 				while(tip.GetChild(tip.childCount-1).name == "CityPrefab"){
-					Destroy(tip.GetChild(tip.childCount-1).gameObject);
+					DestroyImmediate(tip.GetChild(tip.childCount-1).gameObject);
 				}
 				
 				GameObject cityPrefab = Singleton<PrefabsDatabase>.instance.Spawn("CityPrefab");

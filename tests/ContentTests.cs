@@ -121,6 +121,48 @@ public class ContentTests : EngineTest
     }
 
     [Fact]
+    public void OfflineAtTheFirstStartTheMenuSaysSoAndTryAgainOnlineLoadsIt()
+    {
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try
+        {
+            StartMenu();
+        }
+        finally
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+        Assert.Equal("No internet connection. Check it and try again.", PopUpManager.instance.messageText.text);
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "Bundles", "calls")));
+
+        PopUpManager.instance.buttons[1].onClick.Invoke();
+        Until(() => !ExternalAssetsManager.instance.IsOnLoad);
+        Assert.Equal(baseCities, Cities());
+    }
+
+    [Fact]
+    public void AnAddOnPackThatCannotBeDownloadedOfflineKeepsItsFileAndSaysSo()
+    {
+        string bundles = Path.Combine(Application.persistentDataPath, "Bundles");
+        Directory.CreateDirectory(Path.Combine(bundles, "DLC"));
+        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "content", "911mobile", "bundles", "android", "calls"), Path.Combine(bundles, "calls"));
+        File.WriteAllText(Path.Combine(bundles, "DLC", "elm"), "an old pack");
+        UseAddOn("every_life_matters", "isEveryLifeMattersDlc");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try
+        {
+            StartMenu();
+        }
+        finally
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            UseAddOn("every_life_matters", "isEveryLifeMattersDlc", false);
+        }
+        Assert.Equal("an old pack", File.ReadAllText(Path.Combine(bundles, "DLC", "elm")));
+        Assert.StartsWith("No internet connection.", PopUpManager.instance.messageText.text);
+    }
+
+    [Fact]
     public void AFailedSignInOffersTheStoreRetryAndQuit()
     {
         StartMenu();

@@ -90,6 +90,22 @@ public class MapTests : EngineTest
     }
 
     [Fact]
+    public void ACityMissingOnTheCDNIsOfferedInTheTipEvenClosedAndPickedAgainReplacesIt()
+    {
+        StartMenu();
+        SearchFromTheWindow("Springfield");
+        TipManager.instance.closeTipButtonMobile.onClick.Invoke();
+        PopUpManager.instance.citiesContainer.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Frames(1);
+        Assert.Equal(new[] { "9000001" }, TipManager.instance.iPhone.GetComponentsInChildren<DetectedCityTag>().Select(city => city.cityId));
+
+        SearchFromTheWindow("Springfield");
+        PopUpManager.instance.citiesContainer.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Frames(1);
+        Assert.Equal(new[] { "9000002" }, TipManager.instance.iPhone.GetComponentsInChildren<DetectedCityTag>().Select(city => city.cityId));
+    }
+
+    [Fact]
     public void APickedSuggestionIsSearchedAndItsOnlyMatchDownloaded()
     {
         StartMenu();
@@ -98,7 +114,7 @@ public class MapTests : EngineTest
         Assert.Equal(new[] { "Kapolei" }, ListedCities());
 
         PopUpManager.instance.citiesContainer.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Downloaded("150921582BCG.jpg");
+        Downloaded("150921582BCG.png");
         Assert.StartsWith("<?xml", File.ReadAllText(Path.Combine(TempMaps, "150921582.xml")));
     }
 
@@ -159,7 +175,7 @@ public class MapTests : EngineTest
     {
         MapDownloader maps = StartMenu();
         maps.downloadCity("0", "Waipahu");
-        Downloaded("9000003BCG.jpg");
+        Downloaded("9000003BCG.png");
         Assert.True(File.Exists(Path.Combine(TempMaps, "9000003.xml")));
 
         string outside = Path.Combine(AppContext.BaseDirectory, "content", "911maps", "escape.xml");
@@ -203,7 +219,7 @@ public class MapTests : EngineTest
         maps.StartCoroutine(maps.downloadContent(() => ended = true));
         Until(() => ended);
         Downloaded("campaign_detroitBCGn.jpg");
-        Downloaded("campaign_miamiBCG.jpg");
+        Downloaded("campaign_miamiBCG.png");
 
         maps.abortDownload();
         Assert.Empty(Directory.GetFiles(TempMaps));

@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW, UnityEngine.Networking.UnityWebRequest, AssetBundle,
-// AssetBundleManifest and Caching. Requests really run, on a Task: http(s) through one shared
+// AssetBundleManifest and Caching. Requests really run, on a Task (http(s) fails while
+// Application.internetReachability says the device is offline): http(s) through one shared
 // HttpClient (which honours the http_proxy, https_proxy and no_proxy variables, and trusts the
 // authorities in the file SSL_CERT_FILE names, as read when a request is made), file:// URLs and
 // plain paths from disk. A bundle is a ZIP file with one entry per asset, named by the entry's
@@ -96,6 +97,10 @@ namespace UnityEngine
                     throw new ArgumentException("No URL given");
                 }
                 bool http = url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
+                if (http && Application.internetReachability == NetworkReachability.NotReachable)
+                {
+                    throw new HttpRequestException("Cannot resolve destination host");
+                }
                 data = http ? await Get(url) : ReadFile(url);
                 failure = whenRead == null ? null : whenRead(data);
             }
@@ -281,6 +286,11 @@ namespace UnityEngine
             return name != null && entries.ContainsKey(name);
         }
 
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            entries.Clear();
+        }
+
         /// <summary>
         /// Makes a new asset on each call.
         /// </summary>
@@ -379,7 +389,7 @@ namespace UnityEngine.Networking
     /// <summary>
     /// Nothing is fetched until SendWebRequest (or Send) is called.
     /// </summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private readonly WebDownload download;
         private UnityWebRequestAsyncOperation operation;
@@ -437,6 +447,11 @@ namespace UnityEngine.Networking
         public ulong downloadedBytes
         {
             get { return download.downloadedBytes; }
+        }
+
+        public void Dispose()
+        {
+            download.Abort();
         }
     }
 }
