@@ -28,15 +28,15 @@ public class RandomPersonDatabase
             tmpr.Save(Application.dataPath + "/Resources/PeopleDatabase.xml");
             Load();
         }
-        if (randomizablePeople.Count == 0)
+        if (instance.randomizablePeople.Count == 0)
             return null;
 
         // Unity's integer Random.Range excludes the upper bound, so the index runs from 0 to Count
         // - 1.
-        RandomPerson randomPerson = randomizablePeople[Random.Range(0, randomizablePeople.Count)];
+        RandomPerson randomPerson = instance.randomizablePeople[Random.Range(0, instance.randomizablePeople.Count)];
         // Removing the drawn person keeps later calls from returning them again; once the list is
         // empty, null is returned.
-        randomizablePeople.Remove(randomPerson);
+        instance.randomizablePeople.Remove(randomPerson);
 
         return randomPerson;
     }

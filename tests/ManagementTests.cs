@@ -112,8 +112,10 @@ public class ManagementTests : GameTest
         Assert.True(window.gameObject.activeSelf);
         Assert.Equal(buildings + 1, game.infastructureList.Count);
         Assert.InRange(Vector3.Distance(At("hospital"), game.infastructureList.Last().transform.position), 0f, 0.5f);
+        GameObject placed = game.infastructureList.Last().gameObject;
         window.transform.Find("Canvas/ReturnButton").GetComponent<Button>().onClick.Invoke();
         Frames(1);
+        Assert.False(placed);
         Assert.Equal(buildings, level.infrastructure.Count);
         Assert.Equal(buildings, game.infastructureList.Count);
         Assert.False(window.gameObject.activeSelf);

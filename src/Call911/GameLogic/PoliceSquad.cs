@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using Call911.GameLogic;
 using Call911.Managers;
 using System.Xml.Serialization;
@@ -39,13 +40,13 @@ namespace Call911.GameLogic
         }
 
         /// <summary>
-        /// Bumps the number each time the scan meets it in order; for example, squads 1, 2, 3 give
-        /// 4.
+        /// Bumps the number each time the scan meets it in numeric order; for example, squads 1, 2,
+        /// 3 give 4, and squads 3, 1 give 2.
         /// </summary>
         public PoliceSquad(LevelData ld)
         {
             int squadNo = 1;
-            foreach (PoliceSquad sq in ld.squads)
+            foreach (PoliceSquad sq in ld.squads.OrderBy(squad => squad.squadNo))
             {
                 if (sq.squadNo == squadNo)
                 {
@@ -60,7 +61,7 @@ namespace Call911.GameLogic
 
         public bool assignVehicle(PoliceVehicleInstance vehicle)
         {
-            if (this.vehicles.Count > 0 && this.vehicles[0].ofType.maxInTeam < this.vehicles.Count && this.vehicles[0].ofType == vehicle.ofType
+            if (this.vehicles.Count > 0 && this.vehicles.Count < this.vehicles[0].ofType.maxInTeam && this.vehicles[0].ofType == vehicle.ofType
                 || this.vehicles.Count == 0)
             {
                 this.vehicles.Add(vehicle);

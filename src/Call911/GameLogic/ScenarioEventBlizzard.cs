@@ -103,9 +103,11 @@ namespace Call911.GameLogic
 		IEnumerator makeBlizzard ()
 		{
 			// Every 30 s of gameplay time one slow squad is drawn at random; it only gets stuck if
-			// it is currently on its way.
+			// it is currently on its way. With no slow squad, none is.
 			while (GameManager.instance.timeLeft > 0.0f) {
 				yield return waitByGameplayTime (30f);
+				if (this.blockableSquad.Count == 0)
+					yield break;
 				int randomUnitIndex = UnityEngine.Random.Range (0, this.blockableSquad.Count);
 				PoliceBehaviourComponent behavior = this.blockableSquad [randomUnitIndex].GetComponent<PoliceBehaviourComponent> ();
 

@@ -718,7 +718,6 @@ namespace Call911.Managers {
                             newSelectedUnit = 0;
                         }
                     }
-                    gameEvents.RaiseOnPoliceSelect(policeList[newSelectedUnit]);   
                     gameEvents.RaiseOnPoliceSelect(policeList[newSelectedUnit]);
                     break;
                 }
