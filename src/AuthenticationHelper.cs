@@ -60,7 +60,7 @@ public class AuthenticationHelper
 			// Tip and loader objects are hidden only in the Menu scene.
 			if(SceneManager.GetActiveScene().name.Equals("Menu") && TipManager.instance != null)
 			{
-				if (TipManager.instance.tip != null || TipManager.instance.tipMobile != null)
+				if (TipManager.instance.tip != null && TipManager.instance.tipMobile != null)
 				{
 					TipManager.instance.tip.SetActive(false);
 					TipManager.instance.tipMobile.SetActive(false);

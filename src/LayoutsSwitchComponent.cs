@@ -6,6 +6,7 @@ public class LayoutsSwitchComponent : MonoBehaviour
 	public Layout[] layoutsContainer;
 	public bool isAutoCheckEnabled = true;
 	private bool isActive = true;
+	private bool isStarted = false;
 				
 	// Use this for initialization
 	void Start () 
@@ -15,6 +16,15 @@ public class LayoutsSwitchComponent : MonoBehaviour
 			StartCoroutine(layoutSwitchChecker());
 		else
 			ScreenOrientationComponent.onScreenOrientationChange += OnScreenOrientationChange;
+		isStarted = true;
+	}
+
+	void OnEnable()
+	{
+		// Polling starts again when the component comes back after a disable; the first time,
+		// Start begins it.
+		if(isAutoCheckEnabled && isStarted)
+			StartCoroutine(layoutSwitchChecker());
 	}
 
 	void OnScreenOrientationChange(GameOrientation.ORIENTATION_MODE orientationState)
@@ -36,7 +46,7 @@ public class LayoutsSwitchComponent : MonoBehaviour
 	
 	void OnDisable()
 	{
-		// Stops the polling. Only Start begins it, and Start runs once per component.
+		// Stops the polling, until OnEnable starts it again.
 		StopAllCoroutines();
 	}
 

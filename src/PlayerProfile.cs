@@ -41,11 +41,10 @@ public class PlayerProfile
         XmlSerializer s = new XmlSerializer(typeof(PlayerProfile));
 
         // FileMode.Create overwrites any earlier profile file.
-        FileStream fs = new FileStream(Application.persistentDataPath + "/PlayerProfile.xml", FileMode.Create);
-
-        s.Serialize(fs, this);
-
-        fs.Close();
+        using (FileStream fs = new FileStream(Application.persistentDataPath + "/PlayerProfile.xml", FileMode.Create))
+        {
+            s.Serialize(fs, this);
+        }
     }
 
     internal Achievement getAchivBId(string Id)

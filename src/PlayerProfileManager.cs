@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -103,16 +104,16 @@ public class PlayerProfileManager : Singleton<PlayerProfileManager>
 	}
 
 	/// <summary>
-	/// The save kind is told from the path text, with Stories checked before Career; a missing file
-	/// counts as not completed.
+	/// The save kind is told from the path text, with Stories checked before Career; a missing file,
+	/// or a value missing or unreadable in it, counts as not completed.
 	/// </summary>
 	private bool isPreviousCityCompleted(string path) {
 		bool completed = false;
 		if (File.Exists(path)) {
 			if (path.Contains("Stories")) {
-				completed = Int32.Parse(getFromXML(path, "globalStatistics", "dutiesDone")) >= Int32.Parse(getFromXML(path, "endCityAfterDuties")); 
+				completed = Int32.TryParse(getFromXML(path, "globalStatistics", "dutiesDone"), out int dutiesDone) && Int32.TryParse(getFromXML(path, "endCityAfterDuties"), out int endCityAfterDuties) && dutiesDone >= endCityAfterDuties; 
 			} else  if (path.Contains("Career") ) {
-				completed = Int32.Parse(getFromXML(path, "globalStatistics", "reputation")) >= Int32.Parse(getFromXML(path, "reputationBorder")); 
+				completed = float.TryParse(getFromXML(path, "globalStatistics", "reputation"), NumberStyles.Float, CultureInfo.InvariantCulture, out float reputation) && float.TryParse(getFromXML(path, "reputationBorder"), NumberStyles.Float, CultureInfo.InvariantCulture, out float reputationBorder) && reputation >= reputationBorder; 
 			}
 		}
 		return completed;
@@ -126,10 +127,9 @@ public class PlayerProfileManager : Singleton<PlayerProfileManager>
 	public object deserializeXML (string path, System.Type type)
 	{
 		XmlSerializer serializer = new XmlSerializer (type);
-		FileStream stream = new FileStream (path, FileMode.Open);		
-		object Instance = serializer.Deserialize (stream);
-		stream.Close ();
-		return Instance;
+		using (FileStream stream = new FileStream (path, FileMode.Open)) {
+			return serializer.Deserialize (stream);
+		}
 	}
 
 	#endregion
@@ -146,16 +146,16 @@ public class PlayerProfileManager : Singleton<PlayerProfileManager>
 		// Moves to the first firstFollow element, then to the next secondFollow after it, and
 		// returns that element's text. Any exception yields an empty string.
 		XmlReader xmlr = XmlReader.Create(path);
-		xmlr.ReadToFollowing(firstFollow);
-
-		if (secondFollow != null) {
-			xmlr.ReadToFollowing(secondFollow);
-		}
-
 		string elementvalue;
 
 		try
 		{	
+			xmlr.ReadToFollowing(firstFollow);
+
+			if (secondFollow != null) {
+				xmlr.ReadToFollowing(secondFollow);
+			}
+
 			xmlr.ReadStartElement();
 			elementvalue = xmlr.Value;
 			xmlr.Close();
@@ -163,6 +163,7 @@ public class PlayerProfileManager : Singleton<PlayerProfileManager>
 		}
 		catch(Exception ex)
 		{
+			xmlr.Close();
 			return string.Empty;
 		}	
 	}

@@ -15,7 +15,7 @@ public class Screenshoter : MonoBehaviour {
         {
           try {
               // Names repeat for presses within the same second.
-              string path = string.Format("{0}/Screenshots/{1}.png", Application.persistentDataPath, DateTime.Now.ToString("911Operator_yyyy-MM-dd_HH-mm-ss"));
+              string path = string.Format("{0}/Screenshots/{1}.png", Application.persistentDataPath, DateTime.Now.ToString("'911Operator_'yyyy-MM-dd_HH-mm-ss"));
               Debug.LogWarning("make screenshot: " + path);
               Application.CaptureScreenshot(path);
           } catch (Exception exception) { 

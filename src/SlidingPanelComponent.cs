@@ -157,6 +157,7 @@ public class SlidingPanelComponent : MonoBehaviour,
 		container.GetComponent<HorizontalLayoutGroup> ().spacing = (int)spacing;
 
 		float xStep = 0f;
+		pagePositions.Clear ();
 		foreach (PageDescription page in pages) {
 			if (page.isAutoWidth) {
 				page.width = containerCanvas.GetComponent<RectTransform>().rect.width - (containerCanvas.GetComponent<RectTransform>().rect.width * page.horizontalMargin/100f);

@@ -59,7 +59,9 @@ public class ContentTests : EngineTest
         StartMenu();
         string career = Path.Combine(Application.persistentDataPath, "Career");
         Directory.CreateDirectory(career);
-        File.WriteAllText(Path.Combine(career, "150921582.xml"), "<LevelData><globalStatistics><reputation>50</reputation></globalStatistics><reputationBorder>40</reputationBorder></LevelData>");
+        File.WriteAllText(Path.Combine(career, "150921582.xml"), "<LevelData><globalStatistics><reputation>50.5</reputation></globalStatistics><reputationBorder>40</reputationBorder></LevelData>");
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Stories"));
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "Stories", "150921582.xml"), "<LevelData><globalStatistics><dutiesDone>3");
 
         UseBothAddOns(true);
         try

@@ -34,7 +34,8 @@ public class OrientationTests : EngineTest
         LayoutsSwitchComponent follower = new GameObject("Follower").AddComponent<LayoutsSwitchComponent>();
         follower.isAutoCheckEnabled = false;
         follower.layoutsContainer = new[] { onEvent };
-        new GameObject("Poller").AddComponent<LayoutsSwitchComponent>().layoutsContainer = new[] { polled };
+        LayoutsSwitchComponent poller = new GameObject("Poller").AddComponent<LayoutsSwitchComponent>();
+        poller.layoutsContainer = new[] { polled };
         Frames(1);
 
         Assert.Equal("PORTRAIT", screens.infoText.text);
@@ -56,6 +57,12 @@ public class OrientationTests : EngineTest
         Assert.True(polled.landscape.activeSelf);
         Assert.False(polled.portrait.activeSelf);
         Assert.Equal(GameOrientation.ORIENTATION_MODE.LANDSCAPE, GameOrientation.current);
+
+        poller.enabled = false;
+        poller.enabled = true;
+        screens.orientationCamera_Click();
+        Frames(3);
+        Assert.True(polled.portrait.activeSelf);
     }
 
     [Fact]

@@ -92,6 +92,14 @@ public class SlidingPanelTests : EngineTest
         Assert.Equal(new Vector2(50, 0), panel.container.GetComponent<RectTransform>().anchoredPosition);
         Assert.Equal(900, panel.pages[1].pagePanel.GetComponent<LayoutElement>().minWidth);
 
+        PointerEventData pointer = new PointerEventData(null);
+        panel.OnBeginDrag(pointer);
+        panel.OnDrag(pointer);
+        panel.container.GetComponent<RectTransform>().anchoredPosition = new Vector2(-100, 0);
+        panel.OnEndDrag(pointer);
+        Frames(1);
+        Assert.Equal(new Vector2(-1050, 0), panel.container.GetComponent<RectTransform>().anchoredPosition);
+
         panel.displayPage(1);
         panel.displayPage(2);
         Frames(1);
