@@ -116,9 +116,9 @@ namespace Call911.GUI
                 Line("summary.cash", level.cash)
             });
             Debug.Log(summaryText.text);
-            foreach (Transform memberEvent in teamMembersParent)
+            foreach (Transform row in teamMembersParent)
             {
-                Destroy(memberEvent.gameObject);
+                Destroy(row.gameObject);
             }
             foreach (TeamMemberEvent memberEvent in duty.teamMemberEvents)
             {

@@ -60,7 +60,6 @@ namespace Call911.Managers {
 
         #region ScenarioEvent
 
-		[System.Diagnostics.DebuggerHidden]
         IEnumerator loaderBeforeCoroutine(IEnumerator coroutine) {
             TipManager.instance.displayLoaderWithTip(LEManager.Get("popup.loader.please_wait"), false, true);
             yield return null;
@@ -78,22 +77,21 @@ namespace Call911.Managers {
         }
         public bool IsGamePaused() { return gamePaused; }
 
-		[System.Diagnostics.DebuggerHidden]
 		public IEnumerator startDeploymentCtn() {
 			// Waits while a cloud scenario event still has both its atmosphere and its clouds set.
 			while (levelData.scenarioEvent != null && levelData.scenarioEvent is ScenarioCloudEvent && (levelData.scenarioEvent as ScenarioCloudEvent).atmosphereVarious != null && (levelData.scenarioEvent as ScenarioCloudEvent).clouds != null)
 				yield return null;
-			bool warmClose = true;
-			Transform ldmg = CameraWork.instance.transform.Find("lightMGrot");
-            // getFakeProgBar clears warmClose through ref. The loop ends only when that has
+			bool stillLoading = true;
+			Transform rotatingLight = CameraWork.instance.transform.Find("lightMGrot");
+            // getFakeProgBar clears stillLoading through ref. The loop ends only when that has
             // happened and deployment mode is on.
-            while (warmClose || !deploymentMode) {
+            while (stillLoading || !deploymentMode) {
 				yield return null;
-				if(ldmg!=null)
-					ldmg.Rotate(Vector3.up * Time.deltaTime * 8.75f, Space.Self);
+				if(rotatingLight!=null)
+					rotatingLight.Rotate(Vector3.up * Time.deltaTime * 8.75f, Space.Self);
 				if (levelData.scenarioEvent != null)
 					StartCoroutine(levelData.scenarioEvent.closingWarning());
-				new LoadingProg().getFakeProgBar(ref warmClose);
+				new LoadingProg().getFakeProgBar(ref stillLoading);
 				yield return null;
 			}
 		}
@@ -152,7 +150,6 @@ namespace Call911.Managers {
 			return false;
 		}		
 
-		[System.Diagnostics.DebuggerHidden]
 		public IEnumerator endDutyCtn() {
 			TutorialManager.instance.notifyAction(TutorialManager.TUTORIALACTION.ENDDUTY);
 			RadioControllerNew.instance.mute();
@@ -328,10 +325,10 @@ namespace Call911.Managers {
 		public int getOvertimePay() {
 			// When getSalaries is positive this amount is negative: overtime charges one more
 			// salary bill, or two on expert.
-			int hrlyWages = -levelData.getSalaries();
+			int overtimePay = -levelData.getSalaries();
 			if (IsExpertDifficulty)
-				hrlyWages *= 2;
-			return hrlyWages;
+				overtimePay *= 2;
+			return overtimePay;
 		}
 
 		/// <summary>
@@ -403,16 +400,16 @@ namespace Call911.Managers {
 
         private void checkAchievements() {
             AchievementManager.instance.setAchievementStat("stat_dutiesDone", 1, "achiv_meritorius");
-            bool success = false;
+            bool anyBadReport = false;
             foreach (ReportInstance ri in levelData.statistics.removedReports) {
                 if (ri.finalOpinion <= -3f) {
-                    success = true;
+                    anyBadReport = true;
                     break;
                 }
             }
             // The valor streak needs three shifts in a row with no removed report at opinion -3 or
             // lower and an overall death count of zero. Any other shift resets the streak.
-            if (!success && levelData.globalStatistics.death == 0) {
+            if (!anyBadReport && levelData.globalStatistics.death == 0) {
                 levelData.succeedDutyInRow += 1;
                 if (levelData.succeedDutyInRow == 3) {
                     AchievementManager.instance.unlockAchievement("achiv_valor");
@@ -491,18 +488,18 @@ namespace Call911.Managers {
             }
         }
 
-		internal void startCall(string v, bool forcereload = false) {
-			newCallButton.newCall(levelData.scenarioConversations.loadConversationByID(v, null, forcereload));
+		internal void startCall(string conversationId, bool forcereload = false) {
+			newCallButton.newCall(levelData.scenarioConversations.loadConversationByID(conversationId, null, forcereload));
 		}
 
-        private void setForLevelData(LevelData ld) {
-            foreach (PoliceSquad a in ld.squads) {
+        private void setForLevelData(LevelData level) {
+            foreach (PoliceSquad squad in level.squads) {
                 // During a blizzard, squads whose first vehicle has speedModif 0 are not placed.
                 // Nor is a squad with no members, as when all were injured in a duty.
-                if ((a.vehicles[0].ofType.speedModif == 0 && ScenarioEvent.isBlizzard()) || a.members.Count == 0) {
+                if ((squad.vehicles[0].ofType.speedModif == 0 && ScenarioEvent.isBlizzard()) || squad.members.Count == 0) {
                     continue;
                 }
-                CreatePoliceBase(a, true, false);
+                CreatePoliceBase(squad, true, false);
             }            
         }
 
@@ -601,7 +598,7 @@ namespace Call911.Managers {
                 NearestPoint np = new NearestPoint(VectToLatLon(p.transform.position.x, p.transform.position.y), "spawnpoint");
                 Vector3 vect = latLonToVect(np.lat, np.lon);
                 p.behaviour.stateOnway.setActive();
-                p.Follower.GoTo((vect), new Action(() => { removeReinforcement(p); }));
+                p.Follower.GoTo(vect, () => { removeReinforcement(p); });
             }
         }
 
@@ -637,8 +634,8 @@ namespace Call911.Managers {
 
                 // Iterates a copy because resolving or failing a report removes it from reportList
                 // during the loop.
-                List<ReportBase> reportList2 = new List<ReportBase>(reportList);
-                foreach (var r in reportList2) {
+                List<ReportBase> reportsCopy = new List<ReportBase>(reportList);
+                foreach (var r in reportsCopy) {
                     r.reportInstance.eventScene.iterate(getGameTimeDelta());
                     r.reportInstance.iterate(getGameTimeDelta());
                 }
@@ -797,7 +794,6 @@ namespace Call911.Managers {
         #endregion Duty Control
         #region Hud Functions
 
-		[System.Diagnostics.DebuggerHidden]
 		public IEnumerator menuCoroutine() {			
 			TipManager.instance.displayLoaderWithTip(LEManager.Get("popup.loader.loading_menu"), true, true);
 			yield return null;
@@ -817,15 +813,15 @@ namespace Call911.Managers {
             if (TutorialManager.instance.state == TutorialManager.TUTORIAL_PHASE.OFF) {
                 PopUpManager.instance.displayPopUp(LEManager.Get("popup.message.quitDuty"), () => { StartCoroutine(menuCoroutine()); }, () => { UnPauseGame(gameSpeed); });
             } else {
-                string text;
+                string message;
                 if (TutorialManager.instance.searchTutorialEnabled) {
                     // During the search tutorial only the text up to and including the first '?'
                     // is shown.
-                    text = LEManager.Get("tutorial.SURESKIP").Split('?')[0] + "?";
+                    message = LEManager.Get("tutorial.SURESKIP").Split('?')[0] + "?";
                 } else {
-                    text = LEManager.Get("tutorial.SURESKIP");
+                    message = LEManager.Get("tutorial.SURESKIP");
                 }
-                PopUpManager.instance.displayPopUp(text, () => { TurnOffTutorial(gameSpeed); }, () => { UnPauseGame(gameSpeed); });
+                PopUpManager.instance.displayPopUp(message, () => { TurnOffTutorial(gameSpeed); }, () => { UnPauseGame(gameSpeed); });
             }
 
         }
@@ -900,8 +896,7 @@ namespace Call911.Managers {
         }
 
         public bool IsExpertDifficulty {
-            // Only difficulty exactly 4 counts as expert.
-            get { return levelData.difficulty == 4f; }
+            get { return levelData.difficulty == Preferences.expertDifficultyFactor; }
         }
 
 		internal void addReputation(float finalOpinion, bool updateInfoPanel = true) {
@@ -910,21 +905,21 @@ namespace Call911.Managers {
 				infoPanel.UpdateInfoPanel();
 		}
 
-        public void changeTimeRequest(float mx) {
+        public void changeTimeRequest(float speed) {
             if (dutyMode) {
                 if (!isRollingConversation())
-                    SetTimeSpeedMx(mx);
+                    SetTimeSpeedMx(speed);
             }
         }
 
         /// <summary>
         /// Calls made while the game is paused are dropped, not queued.
         /// </summary>
-        public void SetTimeSpeedMx(float mx, bool lockbuttons = false) {
+        public void SetTimeSpeedMx(float speed, bool lockbuttons = false) {
 			if (!gamePaused)
 			{
-				timeSpeed = mx;
-				topPanel.clock.setSpeedHighlight(mx, lockbuttons);
+				timeSpeed = speed;
+				topPanel.clock.setSpeedHighlight(speed, lockbuttons);
 			}
         }
 
@@ -958,9 +953,9 @@ namespace Call911.Managers {
             }
         }
 
-		public void changeActiveSearchState(bool v) {
+		public void changeActiveSearchState(bool highlighted) {
 			foreach (var img in this.activeSearchRep.searchAreaPanel.GetComponentsInChildren<Image>())
-				img.enabled = v;
+				img.enabled = highlighted;
 		}
 
 
@@ -1041,7 +1036,6 @@ namespace Call911.Managers {
             if (PopUpManager.instance.popUp.activeSelf ) {
                 return;
             }
-            var oldSelected = SelectedPoliceTeam;
             SelectedPoliceTeam = police;
             TutorialManager.instance.notifyAction(TutorialManager.TUTORIALACTION.SELECT);
             TutorialManager.instance.notifyAction(TutorialManager.TUTORIALACTION.SELECT_UNIT_TO_SEARCH);
@@ -1112,7 +1106,7 @@ namespace Call911.Managers {
             }
 			// Non-interactable units get no units tab panel, and their press gesture is disabled.
 			if (interactable) {
-				PanelsTreeItemInd unitPanInd = UnitsTab.instance.tabController.addPanels("UnitPanel", pb);
+				UnitsTab.instance.tabController.addPanels("UnitPanel", pb);
 			} else {
 				pb.transform.GetChild(0).GetComponentInChildren<TouchScript.Gestures.PressGesture>().enabled = false;
 			}
@@ -1129,15 +1123,15 @@ namespace Call911.Managers {
                 poiType = "fire_station";
             if (police.squad.vehicles[0].ofType.type == "medical")
                 poiType = "hospital";
-            List<MapPoint> poiL = cityData.POIs[poiType];
-            if (poiL.Count == 0) {
-                poiL = cityData.POIs["police"];
+            List<MapPoint> stations = cityData.POIs[poiType];
+            if (stations.Count == 0) {
+                stations = cityData.POIs["police"];
             }
-            MapPoint stationChosen = poiL[UnityEngine.Random.Range(0, poiL.Count)];
+            MapPoint stationChosen = stations[UnityEngine.Random.Range(0, stations.Count)];
             // Makes up to 10 further draws for a named station. The result can still be unnamed.
             for (int i = 0; i < 10 && stationChosen.name == string.Empty; ++i)
             {
-                stationChosen = poiL[UnityEngine.Random.Range(0, poiL.Count)];
+                stationChosen = stations[UnityEngine.Random.Range(0, stations.Count)];
             }
             police.transform.localPosition = latLonToVect(stationChosen.lat, stationChosen.lon);
         }
@@ -1146,13 +1140,12 @@ namespace Call911.Managers {
             GameObject go = PrefabsDatabase.instance.Spawn("ObjectBase");
             go.transform.SetParent(cityData.transform);            
             go.transform.position = latLonToVect(obj.lat, obj.lon);
-            SpriteRenderer sp = go.transform.GetComponentInChildren<SpriteRenderer>();
-            sp.sprite = obj.ofType.getSprite();
+            go.transform.GetComponentInChildren<SpriteRenderer>().sprite = obj.ofType.getSprite();
             ObjectBase ob = go.GetComponent<ObjectBase>();
             ob.infrastructure = obj;           
             InitializeObject(go);
             infastructureList.Add(ob);
-            return go.GetComponent<ObjectBase>();
+            return ob;
         }
 
         public void destroyObjectBase(ObjectBase obj) {
@@ -1271,15 +1264,15 @@ namespace Call911.Managers {
         /// Counts vehicles of the type, not squads.
         /// </summary>
         public static int getSpecificTeamCount(string type, Squad[] squads) {
-            int c = 0;
-            foreach (Squad s in squads) {
-                foreach (PoliceVehicleInstance p in s.vehicles) {
-                    if (p.ofType.type == type) {
-                        c++;
+            int count = 0;
+            foreach (Squad squad in squads) {
+                foreach (PoliceVehicleInstance vehicle in squad.vehicles) {
+                    if (vehicle.ofType.type == type) {
+                        count++;
                     }
                 }
             }
-            return c;
+            return count;
         }
 
         public bool isRollingConversation() {
