@@ -34,21 +34,21 @@ namespace Call911.Behaviour
 			if (controller.currentOrder != null && controller.currentOrder.GetType() == typeof(OrderGoToReport))
 			{
 				Call911.Report.ReportBase targetReport = (controller.currentOrder as OrderGoToReport).targetReport;
-				if (!(targetReport == null) && targetReport.behaviour.getStateName() == ReportBehaviourComponent.STATE_ONRUN)
+				if (targetReport != null && targetReport.behaviour.getStateName() == ReportBehaviourComponent.STATE_ONRUN)
 				{
 					// The route to a fleeing report is re-planned only when this timer runs out,
 					// not on every tick.
 					if (timeToChangeDir <= 0f)
 					{
 						controller.GoToReport(targetReport);
-						Vector2 vector = controller.policeBase.transform.position;
-						Vector2 vector2 = targetReport.transform.position;
-						double num = Math.Sqrt(Math.Pow(vector2.x - vector.x, 2.0) + Math.Pow(vector2.y - vector.y, 2.0));
+						Vector2 unitPosition = controller.policeBase.transform.position;
+						Vector2 reportPosition = targetReport.transform.position;
+						double distance = Math.Sqrt(Math.Pow(reportPosition.x - unitPosition.x, 2.0) + Math.Pow(reportPosition.y - unitPosition.y, 2.0));
 						// The threshold is the absolute midpoint of the city's x range. With xmin
 						// 0 and xmax 100 it is 50, so a report 60 units from the base is
 						// re-planned every 5 game-time units and a closer one every 1.
-						double num2 = Math.Abs((GameManager.instance.cityData.xmax + GameManager.instance.cityData.xmin) / 2.0);
-						if (num > num2)
+						double threshold = Math.Abs((GameManager.instance.cityData.xmax + GameManager.instance.cityData.xmin) / 2.0);
+						if (distance > threshold)
 						{
 							timeToChangeDir = 5f;
 						}

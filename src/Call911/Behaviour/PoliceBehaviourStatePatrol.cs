@@ -79,13 +79,13 @@ namespace Call911.Behaviour
 			isInSearchCollider(other, reactable: true);
 		}
 
-		public override bool ReactToVision(Call911.Report.ReportBase rb)
+		public override bool ReactToVision(Call911.Report.ReportBase report)
 		{
 			// Only police-type units divert to a report they see.
-			if (base.ReactToVision(rb) && controller.policeBase.squad.vehicles[0].ofType.type == "police")
+			if (base.ReactToVision(report) && controller.policeBase.squad.vehicles[0].ofType.type == "police")
 			{
 				controller.policeBase.tellOnRadio("patrolonway", 3);
-				goToReport(rb);
+				goToReport(report);
 				return true;
 			}
 			return false;

@@ -17,7 +17,7 @@ namespace Call911.Follower
 			while (followedObject != null && !IsNearTarget(followedObject.gameObject.transform.position))
 			{
 				base.transform.position = Vector3.MoveTowards(base.transform.position, followedObject.gameObject.transform.position, EffectiveSpeed);
-				if ((bool)pathObject && (bool)followedObject)
+				if (pathObject && followedObject)
 				{
 					pathObject.SetPosition(1, base.transform.position);
 					pathObject.SetPosition(0, followedObject.gameObject.transform.position);

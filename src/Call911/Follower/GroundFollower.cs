@@ -60,11 +60,11 @@ namespace Call911.Follower
 				pathSize = myPath.path.Count;
 				// Points are written in reverse, so the last index is the first node. moveToStep
 				// keeps moving that last point along with the unit.
-				int num = myPath.path.Count - 1;
-				foreach (GraphNode item in myPath.path)
+				int index = myPath.path.Count - 1;
+				foreach (GraphNode node in myPath.path)
 				{
-					pathObject.SetPosition(num, (Vector3)item.position);
-					num--;
+					pathObject.SetPosition(index, (Vector3)node.position);
+					index--;
 				}
 			}
 		}
@@ -93,11 +93,11 @@ namespace Call911.Follower
 		/// </summary>
 		private float moveToBy(Transform who, Vector3 where, float by)
 		{
-			float num2 = Vector3.Distance(who.position, where);
-			if (by >= num2)
+			float distance = Vector3.Distance(who.position, where);
+			if (by >= distance)
 			{
 				who.position = where;
-				return by - num2;
+				return by - distance;
 			}
 			who.position = Vector3.MoveTowards(who.position, where, by);
 			return 0f;

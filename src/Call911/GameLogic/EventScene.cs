@@ -300,7 +300,7 @@ namespace Call911.GameLogic
         public bool armed;
         public Fighter fighter;
 
-        private float noPolice;
+        private float timeWithoutPolice;
         private float reload;
 
         public Criminal(EventScene scene) : base(scene)
@@ -313,8 +313,8 @@ namespace Call911.GameLogic
         public override void iterate(float deltaTime)
         {
             List<TeamMember> onSite = scene.getSquads().SelectMany(squad => squad.members).ToList();
-            noPolice = onSite.Any(member => member.type == "police") ? 0f : noPolice + deltaTime;
-            if (noPolice > 30f)
+            timeWithoutPolice = onSite.Any(member => member.type == "police") ? 0f : timeWithoutPolice + deltaTime;
+            if (timeWithoutPolice > 30f)
             {
                 scene.criminalsEscaped = true;
                 scene.removeElement(this);

@@ -226,7 +226,7 @@ namespace Call911.GameLogic
         /// </summary>
         public bool checkReputation()
         {
-            return Managers.GameManager.instance.levelData.globalStatistics.reputation >= reputationBorder;
+            return GameManager.instance.levelData.globalStatistics.reputation >= reputationBorder;
         }
     }
 }

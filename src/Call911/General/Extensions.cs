@@ -32,9 +32,9 @@ namespace Call911.General
 				action(cmp);
 		}
 
-		public static void PerformActionOnComponents<T>(this GameObject component, Action<T> action) where T : class
+		public static void PerformActionOnComponents<T>(this GameObject go, Action<T> action) where T : class
 		{
-			var cmps = component.GetComponents(typeof(T)).Cast<T>().Where(obj => obj != null);
+			var cmps = go.GetComponents(typeof(T)).Cast<T>().Where(obj => obj != null);
 			foreach (T cmp in cmps)
 				action(cmp);
 		}

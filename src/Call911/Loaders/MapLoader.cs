@@ -12,10 +12,10 @@ namespace Call911.Loaders
 	{
 		void Awake()
 		{
-			string map = Application.persistentDataPath + "/Maps/" + Preferences.cityID + ".xml";
-			if (!System.IO.File.Exists(map))
-				map = Application.temporaryCachePath + "/Maps/" + Preferences.cityID + ".xml";
-			GameManager.instance.cityData = MapDownloader.instance.GetCity(map, MapDownloader.size.fullMap, Preferences.drawRoads, MapDownloader.PlayerDistrict.all, Preferences.cityID);
+			string mapPath = Application.persistentDataPath + "/Maps/" + Preferences.cityID + ".xml";
+			if (!System.IO.File.Exists(mapPath))
+				mapPath = Application.temporaryCachePath + "/Maps/" + Preferences.cityID + ".xml";
+			GameManager.instance.cityData = MapDownloader.instance.GetCity(mapPath, MapDownloader.size.fullMap, Preferences.drawRoads, MapDownloader.PlayerDistrict.all, Preferences.cityID);
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace Call911.Police
 
         void Start()
         {
-            GetComponentInChildren<PressGesture>(true).Pressed += (sender, pressed) => GameManager.instance.gameEvents.RaiseOnPoliceSelect(this);
+            GetComponentInChildren<PressGesture>(true).Pressed += (sender, args) => GameManager.instance.gameEvents.RaiseOnPoliceSelect(this);
         }
 
         public void selectThis()
