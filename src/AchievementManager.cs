@@ -125,19 +125,19 @@ public class AchievementManager : Singleton<AchievementManager> {
     {
         GameObject tmpBadge = PrefabsDatabase.instance.Spawn("BadgePanel");
         tmpBadge.transform.SetParent(badgesGrid.transform, false);
-        Badge b = tmpBadge.GetComponent<Badge>();
+        Badge badge = tmpBadge.GetComponent<Badge>();
         
-        b.title.GetComponent<LELocalize>().localized_string_key = item.id + "_name";
-        b.description.GetComponent<LELocalize>().localized_string_key = item.id + "_desc";
+        badge.title.GetComponent<LELocalize>().localized_string_key = item.id + "_name";
+        badge.description.GetComponent<LELocalize>().localized_string_key = item.id + "_desc";
         if (PlayerProfileManager.profileInstance.getAchivBId(item.id).unlocked == true)
         {
-            b.imageBadge.gameObject.SetActive(true);
-            b.lightEffects.SetActive(true);
-            b.imageBadge.sprite = Resources.Load<Sprite>("Achievements/" + item.id);
+            badge.imageBadge.gameObject.SetActive(true);
+            badge.lightEffects.SetActive(true);
+            badge.imageBadge.sprite = Resources.Load<Sprite>("Achievements/" + item.id);
         }
         else
         {
-            b.imageBadge.gameObject.SetActive(false);
+            badge.imageBadge.gameObject.SetActive(false);
         }
     }
 
@@ -188,10 +188,10 @@ public class AchievementManager : Singleton<AchievementManager> {
     /// Reports 100 percent progress through Unity's Social API, which unlocks the achievement on
     /// the active platform, and unlocks it in the profile.
     /// </summary>
-    internal void unlockAchievement(string v)
+    internal void unlockAchievement(string achivID)
     {
-        Social.ReportProgress(AchievementsHelper.toMobileAchievementID[v], 100, (bool success) => Debug.Log("Google Play Games Service " + success + ": On Achievement Unlock - id = " + v));
-        checkAchievementState(v);
+        Social.ReportProgress(AchievementsHelper.toMobileAchievementID[achivID], 100, (bool success) => Debug.Log("Google Play Games Service " + success + ": On Achievement Unlock - id = " + achivID));
+        checkAchievementState(achivID);
 
     }
 

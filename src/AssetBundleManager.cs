@@ -69,10 +69,10 @@ public class AssetBundleManager : MonoBehaviour
     /// </summary>
     public IEnumerator loadAssetBundles(bool isCrcCheckNeed = true)
     {
-        var bundleName = assetBundleDir + "/" + callsBundleName;
+        var bundlePath = assetBundleDir + "/" + callsBundleName;
         var www = default(WWW);
 
-        if (File.Exists(bundleName) && !isLoaded && !isOnLoad)
+        if (File.Exists(bundlePath) && !isLoaded && !isOnLoad)
         {
             isOnLoad = true;
             NotificationHelper.displayLoader(LocalizationEditor.LEManager.Get("popup.loader.loading_content"));
@@ -135,7 +135,7 @@ public class AssetBundleManager : MonoBehaviour
         www.SendWebRequest();
 
         // With MAX_BUNDLE_SIZE 85 this is (int)(100 / 85) = 1, in percent.
-        var progressStep = (int)((float)100 / MAX_BUNDLE_SIZE);
+        var progressStep = (int)(100f / MAX_BUNDLE_SIZE);
         var progress = 0;
 
         while (!www.isDone)

@@ -79,10 +79,10 @@ public class AssetDLCManager : MonoBehaviour
 
     public IEnumerator loadBundle(BundleDLC dlc, bool isCrcCheckNeed = true)
     {
-        var bundleName = assetBundleDir + dlc.name;
+        var bundlePath = assetBundleDir + dlc.name;
         var www = default(WWW);
 
-        if (File.Exists(bundleName) && !dlc.isLoaded && !dlc.isOnLoad)
+        if (File.Exists(bundlePath) && !dlc.isLoaded && !dlc.isOnLoad)
         {
             dlc.isOnLoad = true;
             // The manager-wide flag is cleared after each pack, so it only covers the pack
@@ -94,10 +94,8 @@ public class AssetDLCManager : MonoBehaviour
             TipManager.instance.closeTipButton.gameObject.SetActive(false);
             TipManager.instance.closeTipButtonMobile.gameObject.SetActive(false);
 
-            www = null;
-            var crc = default(uint);
             // Only the Android checksum is used.
-            crc = dlc.crcAndroid;
+            var crc = dlc.crcAndroid;
 
             if (isCrcCheckNeed)
                 www = WWW.LoadFromCacheOrDownload(localBundlesURL + dlc.name, REQUIRED_BUNDLE_VERSION, crc);
@@ -134,13 +132,11 @@ public class AssetDLCManager : MonoBehaviour
 
     public IEnumerator downloadBundle(BundleDLC dlc)
     {
-        var www = default(UnityWebRequest);
-
-        www = UnityWebRequest.Get(serviceBundlesURL + dlc.name);
+        var www = UnityWebRequest.Get(serviceBundlesURL + dlc.name);
         www.SendWebRequest();
 
         // A percent: for example, mbSize 250 gives 250 / 100 = 2.5, then 100 / 2.5 = 40.
-        var progressPart = (int)((float)100 / (dlc.mbSize / 100f));
+        var progressPart = (int)(100 / (dlc.mbSize / 100f));
         var progress = 0;
 
 
@@ -148,7 +144,7 @@ public class AssetDLCManager : MonoBehaviour
         {
             if (www.downloadProgress * 100 >= progressPart)
             {
-                NotificationHelper.displayLoader("(DLC) " + LocalizationEditor.LEManager.Get("popup.loader.update_content") + "\n" + (int)(www.downloadProgress * 100) + " / " + "100" + " %" + "\n" + progress);
+                NotificationHelper.displayLoader("(DLC) " + LocalizationEditor.LEManager.Get("popup.loader.update_content") + "\n" + (int)(www.downloadProgress * 100) + " / 100 %" + "\n" + progress);
                 yield return new WaitForSeconds(0.0125f);
                 progress++;
             }

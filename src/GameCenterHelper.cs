@@ -48,7 +48,7 @@ public class GameCenterHelper
 	{
 		double progress = AchievementManager.instance.allAchievements[ID].percentCompleted;
 		// value counts against valueCondition in percent: value 2 with condition 8 adds 25.
-		double stepProgress = ((double)(value) / (double)AchievementManager.instance.allAchievements[ID].valueCondition) * 100.0;
+		double stepProgress = ((double)value / AchievementManager.instance.allAchievements[ID].valueCondition) * 100.0;
 		double fullProgress = progress + stepProgress;
 
 		// Local progress changes only after the platform confirms. Reaching 100 or more is stored

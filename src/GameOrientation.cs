@@ -8,16 +8,15 @@ public class GameOrientation {
     /// Screens with a diagonal over 6.75 inches start in landscape and all others in portrait.
     /// </summary>
     static GameOrientation() {
-        int ORIENTATION_MODE_DEFAULT;
+        ORIENTATION_MODE ORIENTATION_MODE_DEFAULT;
 
         if (GameOrientationHelper.IsTablet()) {
-            // These integers rely on the enum order: LANDSCAPE is 0 and PORTRAIT is 1.
-            ORIENTATION_MODE_DEFAULT = 0; // landscape
+            ORIENTATION_MODE_DEFAULT = ORIENTATION_MODE.LANDSCAPE;
         } else {
-            ORIENTATION_MODE_DEFAULT = 1; // portrait
+            ORIENTATION_MODE_DEFAULT = ORIENTATION_MODE.PORTRAIT;
         }
 
-        current = (ORIENTATION_MODE)ORIENTATION_MODE_DEFAULT;
+        current = ORIENTATION_MODE_DEFAULT;
         
     }
 

@@ -58,19 +58,15 @@ public class GameOrientationHelper {
             AndroidJavaClass settingSystemClass = new AndroidJavaClass("android.provider.Settings$System");
 
             // Any value other than 1 counts as auto-rotate off.
-            int sig = settingSystemClass.CallStatic<int>("getInt", currentActivity.Call<AndroidJavaObject>("getContentResolver"), "accelerometer_rotation");
+            int accelerometerRotation = settingSystemClass.CallStatic<int>("getInt", currentActivity.Call<AndroidJavaObject>("getContentResolver"), "accelerometer_rotation");
 
-            return sig == 1;
+            return accelerometerRotation == 1;
         }
     }
 
     public static bool IsTablet() {
-        bool isTablet = false;
-
         // Diagonal threshold in inches between phone and tablet.
-        isTablet = (DeviceDiagonalSizeInInches() > 6.75f);
-
-        return isTablet;
+        return DeviceDiagonalSizeInInches() > 6.75f;
     }
 
     /// <summary>
