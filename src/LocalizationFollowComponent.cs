@@ -72,8 +72,7 @@ public class LocalizationFollowComponent : Singleton<LocalizationFollowComponent
 		{
 			if (Input.location.isEnabledByUser)
 			{
-				LocationInfo data = Input.location.lastData;
-				latitude = data.latitude;
+				latitude = Input.location.lastData.latitude;
 				longitude = Input.location.lastData.longitude;
 			}
 			else

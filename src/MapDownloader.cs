@@ -78,12 +78,12 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		{
 			displayLoader(LEManager.Get("popup.loader.please_wait"));
 			
-			string map = scenario.scenario.ToString();
-			string map2 = scenario.city.GetName();
-			string map3 = scenario.city.GetCountry();
+			string cityId = scenario.scenario.ToString();
+			string cityName = scenario.city.GetName();
+			string country = scenario.city.GetCountry();
 			// Scenarios without a name or country fall back to their own id as the search name.
-			if (map2=="" && map3=="") StartCoroutine(GetCity(map, map));
-			else StartCoroutine(GetCity(map, map2+", "+map3));
+			if (cityName=="" && country=="") StartCoroutine(GetCity(cityId, cityId));
+			else StartCoroutine(GetCity(cityId, cityName+", "+country));
 			// Downloads start 0.1 s apart without being awaited, so onEnd runs once all are
 			// started, not finished.
 			yield return new WaitForSeconds(0.1f);
@@ -126,8 +126,7 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		WebRequest request = WebRequest.Create (url);
 		WebResponse response = request.GetResponse ();
 		Stream responseStream = response.GetResponseStream ();
-		StreamReader reader = new StreamReader (responseStream);
-		return reader;
+		return new StreamReader (responseStream);
 	}
 
 	public IEnumerator checkTranslator(string citynameDisplay)
@@ -316,8 +315,8 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		}
 		Debug.LogWarning ("parseXML exec time : " + (Time.realtimeSinceStartup - timer));
 		// Elapsed milliseconds, e.g. 0.25 s gives 250.
-		long sec = (long)( (Time.realtimeSinceStartup - timer)*1000);
-		GoogleAnalyticsV3.getInstance().LogEvent("TRANSLATOR", cityname, url, sec);
+		long elapsedMs = (long)( (Time.realtimeSinceStartup - timer)*1000);
+		GoogleAnalyticsV3.getInstance().LogEvent("TRANSLATOR", cityname, url, elapsedMs);
 		citiesXML.Clear ();
 		reader.Close ();
 	}
@@ -363,19 +362,19 @@ public partial class MapDownloader : Singleton<MapDownloader>
 					XmlTextReader reader = new XmlTextReader(url);
 					// A null resolver stops the reader from fetching external entities or DTDs.
 					reader.XmlResolver = null;
-					string cityID2 = null;
-					while (reader.Read() && cityID2 == null)
+					string resolvedCityId = null;
+					while (reader.Read() && resolvedCityId == null)
 					{
 						if (reader.Name == "city")
 						{
 							reader.ReadToDescendant("node");
-							cityID2 = reader.GetAttribute("id");
+							resolvedCityId = reader.GetAttribute("id");
 						}
 					}
 					reader.Close();
 					// The download is skipped when the map is already in persistent storage.
-					if(!File.Exists(Application.persistentDataPath+"/Maps/"+cityID2+".xml"))
-						StartCoroutine (GetCity (cityID2,cityName));
+					if(!File.Exists(Application.persistentDataPath+"/Maps/"+resolvedCityId+".xml"))
+						StartCoroutine (GetCity (resolvedCityId,cityName));
 				}	
 			}
 		}
@@ -385,11 +384,11 @@ public partial class MapDownloader : Singleton<MapDownloader>
 	{
 		float timer = Time.realtimeSinceStartup;
 		string url = storageAddr + serviceVer + "/" + cityId + "/" + cityId + ".xml";
-		string url2 = storageCDNAddr + serviceVer + "/" + cityId + "/" + cityId + ".xml";
+		string cdnUrl = storageCDNAddr + serviceVer + "/" + cityId + "/" + cityId + ".xml";
 		
 		// The CDN is tried first (6 s), then the storage server with a long 50 s wait.
-		if (fileAtUrlExists (url2,6000)) {
-			url = url2;
+		if (fileAtUrlExists (cdnUrl,6000)) {
+			url = cdnUrl;
 		}
 		else{
 			if(!quietDownloading){
@@ -517,13 +516,13 @@ public partial class MapDownloader : Singleton<MapDownloader>
 	public IEnumerator GetMap(string cityID, string postfix = "BCG.png")
 	{
 		string url = storageAddr + serviceVer + "/" + cityID + "/" + cityID + postfix;
-		string url2 = storageCDNAddr + serviceVer + "/" + cityID + "/" + cityID + postfix;
+		string cdnUrl = storageCDNAddr + serviceVer + "/" + cityID + "/" + cityID + postfix;
 		WWW webanswer = new WWW(null);
 		// The CDN is tried first, then the storage server. If storage lacks the image, each poll
 		// blocks on a 60 s HEAD check plus a 1 s pause, with no limit. A further 3 s pause follows
 		// once it appears.
-		if (fileAtUrlExists (url2,6000)) {
-			webanswer = new WWW (url2);
+		if (fileAtUrlExists (cdnUrl,6000)) {
+			webanswer = new WWW (cdnUrl);
 		}
 		else {
 			if (!fileAtUrlExists (url,6000)) {
@@ -608,22 +607,22 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		{
 			displayLoader(LEManager.Get("popup.loader.please_wait"));
 			
-			string map = scenario.scenario.ToString();
-			string map2 = scenario.city.GetName();
+			string cityId = scenario.scenario.ToString();
+			string cityName = scenario.city.GetName();
 			// Scenarios with an empty name are skipped entirely.
-			if (map2=="") map2 = map;
-			else StartCoroutine(GetCity(map, map2));
+			if (cityName=="") cityName = cityId;
+			else StartCoroutine(GetCity(cityId, cityName));
 			yield return new WaitForSeconds(0.1f);
 		}
 		
 	}
 	
 	public IEnumerator checkMaps(string id, string cityName){
-		string url2 = storageCDNAddr + serviceVer + "/"+ id +"/"+ id +".xml";
+		string cdnUrl = storageCDNAddr + serviceVer + "/"+ id +"/"+ id +".xml";
 
 		// This makes only a 500 ms check. A CDN hit downloads at once; otherwise a button for the
 		// city is offered in the tip panel.
-		if (fileAtUrlExists (url2,500)){
+		if (fileAtUrlExists (cdnUrl,500)){
 			StartCoroutine(downloadAndPlay(id, cityName));
 		}
 		else{
@@ -660,21 +659,21 @@ public partial class MapDownloader : Singleton<MapDownloader>
 		}
 	}
 	
-	public void addDetectedCityButt(CityHeaderData cft, string cityname, string cityInfo)
+	public void addDetectedCityButt(CityHeaderData cityHeader, string cityname, string cityInfo)
 	{
 		GameObject city = Singleton<PrefabsDatabase>.instance.Spawn("DetectedCityTag");
-		DetectedCityTag city3 = city.AddComponent<DetectedCityTag> ();
+		DetectedCityTag cityTag = city.AddComponent<DetectedCityTag> ();
 		
-		city3.cityId = cft.id;
-		city3.cityName = cityname;
-		city3.population = cft.population;
+		cityTag.cityId = cityHeader.id;
+		cityTag.cityName = cityname;
+		cityTag.population = cityHeader.population;
 		
 		city.GetComponentInChildren<Text> ().text = cityInfo;
 		// A suggestion has no id: picking it searches again by its name.
-		city3.button.onClick.AddListener(delegate {
+		cityTag.button.onClick.AddListener(delegate {
 			PopUpManager.instance.hidePopUp();
 			isRunning = true;
-			StartCoroutine(cft.id == null ? checkTranslator(cityname) : checkMaps(cft.id, cityname));
+			StartCoroutine(cityHeader.id == null ? checkTranslator(cityname) : checkMaps(cityHeader.id, cityname));
 		});
 		
 		city.transform.SetParent (Singleton<PopUpManager>.instance.citiesContainer,false);

@@ -32,7 +32,7 @@ public class MobileDebuggerComponent : Singleton<MobileDebuggerComponent>
 		}
 	}
 
-	static Dictionary<string, int> _stringSwitchMap;
+	static Dictionary<string, int> debuggerCodes;
 	/// <summary>
 	/// Exact, case-sensitive match; null is treated as empty. Returns true only for a recognised
 	/// code, otherwise nothing changes.
@@ -40,11 +40,11 @@ public class MobileDebuggerComponent : Singleton<MobileDebuggerComponent>
 	public bool checkDebuggerCode(string code)
 	{
 		// Turn nullable into not nullable
-		string _switch_on_ = code ?? "";
+		string codeOrEmpty = code ?? "";
 		
 		// If the dictionary of strings has not been initialized OR if the
 		// dictionary does not contain the key in question, set to default (-1), else use assigned integer
-		int selected = !(_stringSwitchMap ?? (_stringSwitchMap = new Dictionary<string, int>(2){{"showdebugger",0},{"hidedebugger",1}})).TryGetValue(_switch_on_, out selected) ? -1 : selected;
+		int selected = !(debuggerCodes ?? (debuggerCodes = new Dictionary<string, int>(2){{"showdebugger",0},{"hidedebugger",1}})).TryGetValue(codeOrEmpty, out selected) ? -1 : selected;
 		
 		switch (selected) // Essentially a lookup table
 		{

@@ -52,7 +52,7 @@ public class ObjectInput : BaseComponent<ObjectInput>, IInitializable
 		{
 			// Two presses within 0.5 seconds of scaled game time count as a double click.
 			// previousClickTime is updated on every press, so a third quick press also counts.
-			if (Time.time - previousClickTime < 0.5f)
+			if (Time.time - previousClickTime < MAX_DOUBLE_CLICK_TIME)
 			{
 				Debug.Log("Report double click");
 				if (GameManager.instance.SelectedPoliceTeam != null)

@@ -16,7 +16,7 @@ public class PathLineNew : RoadScript
     /// Pads with zero vectors or trims to size, e.g. 5 points and size 3 removes 2. A negative size
     /// is stored but leaves the points unchanged.
     /// </summary>
-    public override void setRoadSize(int size)//overridden function to set road width
+    public override void setRoadSize(int size)
     {
         this.size = size;
         if (newline.vectorLine.points2.Count < size)

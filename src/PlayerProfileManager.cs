@@ -134,36 +134,30 @@ public class PlayerProfileManager : Singleton<PlayerProfileManager>
 
 	#endregion
 
-	/// <summary>
-	/// Gets from XM.
-	/// </summary>
-	/// <returns>The from XM.</returns>
-	/// <param name="path">Path.</param>
-	/// <param name="firstFollow">First follow.</param>
 	public string getFromXML (string path, string firstFollow, string secondFollow = null)
 	{
 
 		// Moves to the first firstFollow element, then to the next secondFollow after it, and
 		// returns that element's text. Any exception yields an empty string.
-		XmlReader xmlr = XmlReader.Create(path);
+		XmlReader reader = XmlReader.Create(path);
 		string elementvalue;
 
 		try
 		{	
-			xmlr.ReadToFollowing(firstFollow);
+			reader.ReadToFollowing(firstFollow);
 
 			if (secondFollow != null) {
-				xmlr.ReadToFollowing(secondFollow);
+				reader.ReadToFollowing(secondFollow);
 			}
 
-			xmlr.ReadStartElement();
-			elementvalue = xmlr.Value;
-			xmlr.Close();
+			reader.ReadStartElement();
+			elementvalue = reader.Value;
+			reader.Close();
 			return elementvalue;
 		}
 		catch(Exception ex)
 		{
-			xmlr.Close();
+			reader.Close();
 			return string.Empty;
 		}	
 	}

@@ -12,7 +12,7 @@ public class PromoNotificationHelper
 		{
 			PreferencesEdit.instance.isPromoNotification = false;
 			// Stored as 1 when the flag is true and 0 when false, so this always writes 0.
-			PlayerPrefs.SetInt("isPromoNotification", !PreferencesEdit.instance.isPromoNotification ? 0 : 1);
+			PlayerPrefs.SetInt("isPromoNotification", PreferencesEdit.instance.isPromoNotification ? 1 : 0);
 		}
 	}
 

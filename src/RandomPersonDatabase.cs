@@ -18,14 +18,13 @@ public class RandomPersonDatabase
     {
         if (instance == null || instance.randomizablePeople == null)
         {
-            RandomPersonDatabase tmpr = new RandomPersonDatabase();
             Load();
         }
 
         if (instance == null || instance.randomizablePeople == null)
         {
-            RandomPersonDatabase tmpr = new RandomPersonDatabase();
-            tmpr.Save(Application.dataPath + "/Resources/PeopleDatabase.xml");
+            RandomPersonDatabase emptyDatabase = new RandomPersonDatabase();
+            emptyDatabase.Save(Application.dataPath + "/Resources/PeopleDatabase.xml");
             Load();
         }
         if (instance.randomizablePeople.Count == 0)
@@ -51,13 +50,13 @@ public class RandomPersonDatabase
 
         // Resources paths omit the extension; this reads the same PeopleDatabase.xml that Save
         // writes under Resources.
-        TextAsset ta = Resources.Load("PeopleDatabase") as TextAsset;
-        if (!ta)
+        TextAsset peopleAsset = Resources.Load("PeopleDatabase") as TextAsset;
+        if (!peopleAsset)
         {
             Debug.LogError("no PeopleDatabase??");
             return;
         }
-        StringReader reader = new StringReader(ta.text);
+        StringReader reader = new StringReader(peopleAsset.text);
         RandomPersonDatabase db = (RandomPersonDatabase)serializer.Deserialize(reader);
         instance = db;
         reader.Close();

@@ -40,10 +40,9 @@ public class SendMail
 
 	private static void send()
 	{
-		string email = emailAddress;
 		string subject = MyEscapeURL(topic);
 		string body = MyEscapeURL(message);
-		Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
+		Application.OpenURL("mailto:" + emailAddress + "?subject=" + subject + "&body=" + body);
 	}
 
 	private static string MyEscapeURL(string url)

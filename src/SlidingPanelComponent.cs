@@ -222,8 +222,8 @@ public class SlidingPanelComponent : MonoBehaviour,
 			GetComponent<ScrollRect> ().enabled = false;
 		}
 		
-        foreach(PageDescription b in pages) {
-            b.pagePanel.GetComponent<LayoutElement>().minWidth = 0;
+        foreach(PageDescription page in pages) {
+            page.pagePanel.GetComponent<LayoutElement>().minWidth = 0;
 		}
 		container.GetComponent<HorizontalLayoutGroup> ().padding.left = defaultPaddingLeft;
 		container.GetComponent<HorizontalLayoutGroup> ().padding.right = defaultPaddingRight;
