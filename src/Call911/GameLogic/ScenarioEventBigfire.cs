@@ -40,11 +40,11 @@ namespace Call911.GameLogic
 				roll = false;
 				
 				//set popularity of fire calls to 0
-				foreach(ReportType _type in GameManager.instance.reportGenerator.reportTypes.Values)
+				foreach(ReportType reportType in GameManager.instance.reportGenerator.reportTypes.Values)
 				{
 				    // Nothing in this class sets these fire popularities back after the event.
-				    if(_type.type == "fire")
-					   _type.popularity = 0;
+				    if(reportType.type == "fire")
+					   reportType.popularity = 0;
 				}
 					   
 
@@ -64,36 +64,36 @@ namespace Call911.GameLogic
 		IEnumerator bigfire() 
 		{
 		    Debug.LogWarning("BIGFIRE START!");
-			Conversation con1 = dutyConversations.Find(x => x.id == "det1fireworks");
-			dutyConversations.Remove(con1);
+			Conversation fireworksCall = dutyConversations.Find(x => x.id == "det1fireworks");
+			dutyConversations.Remove(fireworksCall);
 			
 			//first firework with stupidDM
 			Debug.LogWarning("FIRST CALL");
-			GameManager.instance.newCallButton.newCall(con1);
+			GameManager.instance.newCallButton.newCall(fireworksCall);
 			
 			// Pushes the next scenario call far out while the fire sequence runs.
 			GameManager.instance.levelData.scenarioConversations.timeToNextCall = 1000f;
 			
 			// The wait also ends if the conversation stops rolling without a result.
-			while(con1.reportInstance.wayResolved == ReportInstance.ResolveType.NONEYET && con1.rolling) 
+			while(fireworksCall.reportInstance.wayResolved == ReportInstance.ResolveType.NONEYET && fireworksCall.rolling) 
 				yield return null;
 				
-			if(con1.reportInstance.wayResolved == ReportInstance.ResolveType.NOREACTION) 
+			if(fireworksCall.reportInstance.wayResolved == ReportInstance.ResolveType.NOREACTION) 
 			{
 				//fallback if stupidDM did not autoresolve fireworks
-				 GameManager.instance.levelData.statistics.removedReports.Remove(con1.reportInstance);
+				 GameManager.instance.levelData.statistics.removedReports.Remove(fireworksCall.reportInstance);
 				 yield return ScenarioEvent.waitByGameplayTime(5);
 				 
-  			     con1 = GameManager.instance.levelData.scenarioConversations.loadConversationByID("det1fireworks");
+  			     fireworksCall = GameManager.instance.levelData.scenarioConversations.loadConversationByID("det1fireworks");
 			     Debug.LogWarning("SECOND CALL");
-	             GameManager.instance.newCallButton.newCall(con1);
+	             GameManager.instance.newCallButton.newCall(fireworksCall);
 		
-			     while(con1.reportInstance.wayResolved == ReportInstance.ResolveType.NONEYET && con1.rolling) 
+			     while(fireworksCall.reportInstance.wayResolved == ReportInstance.ResolveType.NONEYET && fireworksCall.rolling) 
 				     yield return null;
 			}
 			
 			//manage the fire report instance
-			fireRepInstance = con1.reportInstance;
+			fireRepInstance = fireworksCall.reportInstance;
 			
 			//play audio
 			ScenarioEventBehaviour.instance.GetComponent<AudioSource>().clip = (AudioClip)Resources.Load("Audio/fireworks_start", typeof(AudioClip));
@@ -123,7 +123,7 @@ namespace Call911.GameLogic
 			megafire.work = 1000;  //to make it detected
 			megafire.workChange = 40; //to make it meedc+ state
 			
-			con1.timeLeftToLocalize = 0;
+			fireworksCall.timeLeftToLocalize = 0;
 			
 			if(fireRepInstance.reportWindow) //reinstanciate actions list
 				fireRepInstance.reportWindow.talkDetailsPanel.checkCloseButtons();
@@ -161,11 +161,11 @@ namespace Call911.GameLogic
 		/// </summary>
 		IEnumerator waitForSupport() 
 		{
-		    Conversation cure1 = dutyConversations.Find(x => x.id == "det6support");
-			dutyConversations.Remove(cure1);
+		    Conversation supportCall = dutyConversations.Find(x => x.id == "det6support");
+			dutyConversations.Remove(supportCall);
 		
 		    // A huge value keeps the support call from running out of localize time.
-		    cure1.timeLeftToLocalize = 1e+06f;
+		    supportCall.timeLeftToLocalize = 1e+06f;
 
 			if(isFireNOTResolved()) 
 			{
@@ -182,7 +182,7 @@ namespace Call911.GameLogic
 		
 					if(isFireNOTResolved()) 
 					{
-						GameManager.instance.newCallAnswered(cure1);
+						GameManager.instance.newCallAnswered(supportCall);
 					}
 				}
 			}

@@ -53,7 +53,7 @@ namespace Call911.GameLogic
 		{
 			if ((this.toStart -= GameManager.instance.getGameTimeDelta ()) < 0.0f && this.roll && !GameManager.instance.isRollingConversation ()) {
 				this.roll = false;
-				string[] eventsOfTaxing = { "rep_house_invade", "rep_family_abuse", "rep_beating" };
+				string[] domesticTypes = { "rep_house_invade", "rep_family_abuse", "rep_beating" };
 
                 // Type "anch" gets 10, listed winter reports 7–9 (integer Range excludes the upper
                 // bound), bridge jams a fixed 3, the three domestic types 1–6, and every other
@@ -68,7 +68,7 @@ namespace Call911.GameLogic
 						} else {
 							rep.popularity = UnityEngine.Random.Range (7, 10);
 						}
-					} else if (eventsOfTaxing.Contains (rep.id)) {
+					} else if (domesticTypes.Contains (rep.id)) {
 						rep.popularity = UnityEngine.Random.Range (1, 7);
 					} else {
 						rep.popularity = 0;
@@ -117,12 +117,12 @@ namespace Call911.GameLogic
 						// With the popup enabled, a stuck event is skipped entirely while a
 						// conversation is rolling.
 						if (!GameManager.instance.isRollingConversation ()) {
-							ReportBase snowStation = this.SpawnStuckInSnow (this.blockableSquad [randomUnitIndex]);
-							GameManager.instance.showReportPanel (snowStation.reportInstance);
+							ReportBase stuckReport = this.SpawnStuckInSnow (this.blockableSquad [randomUnitIndex]);
+							GameManager.instance.showReportPanel (stuckReport.reportInstance);
 
 							// Waits frame by frame until the report window has built its on-site
 							// panel, because the details panel is shown next.
-							while (snowStation.reportInstance.reportWindow.onSiteDetailsPanel == null) {
+							while (stuckReport.reportInstance.reportWindow.onSiteDetailsPanel == null) {
 								yield return null;
 							}
 
@@ -131,10 +131,10 @@ namespace Call911.GameLogic
 							float lastTimeSpeedMx = GameManager.instance.getTimeMultiplexer ();
 							GameManager.instance.SetTimeSpeedMx (0, false);
 
-							snowStation.reportInstance.reportWindow.showReportDetailsPanel ();
+							stuckReport.reportInstance.reportWindow.showReportDetailsPanel ();
 
 							yield return new WaitForSeconds (0.5f);
-							snowStation.showAndFollow ();
+							stuckReport.showAndFollow ();
 
                             yield return new WaitForSeconds (1f);
 
@@ -167,15 +167,15 @@ namespace Call911.GameLogic
 		/// </summary>
 		private ReportBase SpawnStuckInSnow (PoliceBase squadToBlock)
 		{
-			var temp = GameManager.instance.reportGenerator.newReportByID ("rep_squadblock");
-			temp.ignorable = false;
-			ReportBase event_minor = temp.createReportBase (squadToBlock.transform.position, true);
+			var report = GameManager.instance.reportGenerator.newReportByID ("rep_squadblock");
+			report.ignorable = false;
+			ReportBase event_minor = report.createReportBase (squadToBlock.transform.position, true);
 
 			squadToBlock.GetComponent<PoliceBehaviourComponent> ().GoToReport (event_minor);
 			var position = GameManager.instance.VectToLatLon (event_minor.transform.position.x, event_minor.transform.position.y);
-			temp.lon = position.x;
-			temp.lat = position.y;
-			temp.address = temp.setAdress (UnityEngine.Random.Range (100, 300).ToString (), GameManager.instance.cityData.getWayNameFor (temp.lat, temp.lon));
+			report.lon = position.x;
+			report.lat = position.y;
+			report.address = report.setAdress (UnityEngine.Random.Range (100, 300).ToString (), GameManager.instance.cityData.getWayNameFor (report.lat, report.lon));
 
 			return event_minor;
 		}
@@ -183,23 +183,23 @@ namespace Call911.GameLogic
 		public override void loadEventConversations ()
 		{
 
-            EventLog el = GameManager.instance.levelData.eventsLog.Find(x => x.id == "event_blizzard");
+            EventLog eventLog = GameManager.instance.levelData.eventsLog.Find(x => x.id == "event_blizzard");
 
             if (LevelData.isCareer) {
-                if (el.dutyNo == 1) {
+                if (eventLog.dutyNo == 1) {
                     this.FirstDayConversations();
 
                 }
-                else if (el.dutyNo == 2) {
+                else if (eventLog.dutyNo == 2) {
                     this.SecondDayConversations();
                 }
             } else {
-                if (el.dutyNo == 0)
+                if (eventLog.dutyNo == 0)
                 {
                     this.FirstDayConversations();
 
                 }
-                else if (el.dutyNo == 1)
+                else if (eventLog.dutyNo == 1)
                 {
                     this.SecondDayConversations();
                 }

@@ -42,12 +42,11 @@ namespace Call911.GameLogic
 		    if(Preferences.cityID == "campaign_miami") 
 			{
 				List<MapPoint>  pois = GameManager.instance.cityData.POIs["park"];
-				Way way = null;
-				way = GameManager.instance.cityData.ways[764];
+				Way way = GameManager.instance.cityData.ways[764];
 				
 				concertReport.lat = 25.77578;
 				concertReport.lon = -80.18496;
-				concertReport.address = concertReport.setAdress( UnityEngine.Random.Range(100, 300).ToString(), (way).name);
+				concertReport.address = concertReport.setAdress( UnityEngine.Random.Range(100, 300).ToString(), way.name);
 				concertReport.createReportBase(ReportBase.getNearestPath( GameManager.instance.latLonToVect(concertReport.lat, concertReport.lon)), true);
 			}
 			else
@@ -116,11 +115,11 @@ namespace Call911.GameLogic
 			// breathing calls.
 			if(eventLog.dutyNo == 0)
 			{
-			    Conversation det1 = GameManager.instance.levelData.scenarioConversations.loadConversationByID("mia1noise");
+			    Conversation noiseCall = GameManager.instance.levelData.scenarioConversations.loadConversationByID("mia1noise");
 				// The noise call is placed within 0.006 of the venue base.
-				det1.reportInstance.setCallNextToReport(concertReport.eventScene.reportBase, 0.006f);
+				noiseCall.reportInstance.setCallNextToReport(concertReport.eventScene.reportBase, 0.006f);
 				
-			    dutyConversations.Add(det1);
+			    dutyConversations.Add(noiseCall);
 				
 			    dutyConversations.Add(GameManager.instance.levelData.scenarioConversations.loadConversationByID("genvandals", new List<string>(){ "2a", "pedestrian", "destroybuild", "park", "shop"}));
 						
@@ -134,7 +133,7 @@ namespace Call911.GameLogic
 				    barAlarm.reportInstance.randLocation = false;
 					barAlarm.reportInstance.lat = poi.lat;
 					barAlarm.reportInstance.lon = poi.lon;
-					barAlarm.reportInstance.address = barAlarm.reportInstance.setAdress( UnityEngine.Random.Range(100, 300).ToString(), (way).name);
+					barAlarm.reportInstance.address = barAlarm.reportInstance.setAdress( UnityEngine.Random.Range(100, 300).ToString(), way.name);
 				}
 				else
 					barAlarm.reportInstance.setCallNextToReport(concertReport.eventScene.reportBase, 0.002f);
@@ -143,9 +142,9 @@ namespace Call911.GameLogic
 			}
 			else if(eventLog.dutyNo == 1)
 			{
-				Conversation det2 = GameManager.instance.levelData.scenarioConversations.loadConversationByID("mia4water", new List<string>(){ "introa", "introc", "conyes", "shark", "nothing"});
+				Conversation waterCall = GameManager.instance.levelData.scenarioConversations.loadConversationByID("mia4water", new List<string>(){ "introa", "introc", "conyes", "shark", "nothing"});
 
-				dutyConversations.Add(det2);
+				dutyConversations.Add(waterCall);
 
 				dutyConversations.Add(GameManager.instance.levelData.scenarioConversations.loadConversationByID("mia3snake"));
 				dutyConversations.Add(GameManager.instance.levelData.scenarioConversations.loadConversationByID("genbreath", new List<string>(){ "2gym", "2house", "2street", "3gym", "heartattackgym", "heartattackhouse", "heartattackstreet"}));

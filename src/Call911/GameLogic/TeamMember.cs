@@ -170,9 +170,9 @@ namespace Call911.GameLogic
         /// <summary>
         /// Matches by equipment type id in either slot. Empty slots never match.
         /// </summary>
-        internal bool hasEquipment(string v)
+        internal bool hasEquipment(string typeId)
         {
-            return (equipment1 != null && equipment1.ofTypeId.Equals(v)) || (equipment2 != null && equipment2.ofTypeId.Equals(v));
+            return (equipment1 != null && equipment1.ofTypeId.Equals(typeId)) || (equipment2 != null && equipment2.ofTypeId.Equals(typeId));
         }
 
         /// <summary>
@@ -301,8 +301,7 @@ namespace Call911.GameLogic
 
         public override string getTooltip()
         {
-            String tooltip = string.Empty;
-            tooltip = appearance.name.ToUpper() + "\n";
+            String tooltip = appearance.name.ToUpper() + "\n";
             // Recovery time is shown only outside duty mode, and so are driving, efficiencies and
             // salary below.
             if (fighter.healthPoints < 100 && !GameManager.instance.dutyMode)
@@ -427,8 +426,7 @@ namespace Call911.GameLogic
 
         public override string getName()
         {
-            string name = appearance.name;
-            return name;
+            return appearance.name;
         }
 
         /// <summary>
