@@ -16,7 +16,6 @@ using Call911.Report;
 using Pathfinding;
 using TouchScript.Gestures;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static SceneBuilder;
 
@@ -41,7 +40,7 @@ public static class GameScene
         prefabs.prefabs["SearchSector"] = SearchSectorPrefab;
         prefabs.prefabs["SquadPanel"] = SquadPanelPrefab;
         prefabs.prefabs["ShopItem"] = () => Label("Text", Node<ShopItem>("ShopItem", null).transform).transform.parent.gameObject;
-        MenuScene.BuildTips(managers, canvas, null).menuButtons = new GameObject[0];
+        MenuScene.BuildTips(managers, canvas).menuButtons = new GameObject[0];
         MenuScene.BuildPopUp(managers, canvas);
         MenuScene.BuildOrientation(managers, canvas);
         managers.AddComponent<InAppPurchaseComponent>();

@@ -44,7 +44,7 @@ public static class MenuScene
         GameObject menuButtons = Node("MenuButtons", canvas);
         GameObject landscapeButtons = Node("Landscape", menuButtons.transform, false);
         GameObject portraitButtons = Node("Portrait", menuButtons.transform);
-        TipManager tips = BuildTips(managers, canvas, menuButtons);
+        TipManager tips = BuildTips(managers, canvas);
         BuildPopUp(managers, canvas);
 
         GUIMenuManager menu = managers.AddComponent<GUIMenuManager>();
@@ -99,7 +99,7 @@ public static class MenuScene
         rateUs.rateNeverButton = LabelledButton("Never", rateUs.popUp.transform, "popup.rateus.never");
     }
 
-    public static TipManager BuildTips(GameObject managers, Transform canvas, GameObject menuButtons)
+    public static TipManager BuildTips(GameObject managers, Transform canvas)
     {
         TipManager tips = managers.AddComponent<TipManager>();
         tips.tipsCount = 3;

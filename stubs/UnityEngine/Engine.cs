@@ -101,7 +101,7 @@ namespace UnityEngine
                     Send(behaviour, "Start");
                 }
             }
-            Touches();
+            SendTriggerStays();
             MouseOver();
             foreach (MonoBehaviour behaviour in live)
             {
@@ -144,7 +144,7 @@ namespace UnityEngine
         /// Each pair of overlapping colliders tells each other's object OnTriggerStay, every frame
         /// they overlap, as Unity's trigger messages do.
         /// </summary>
-        private static void Touches()
+        private static void SendTriggerStays()
         {
             List<Collider> colliders = LiveColliders();
             for (int i = 0; i < colliders.Count; i++)
@@ -184,9 +184,9 @@ namespace UnityEngine
         /// <summary>
         /// The message to the running behaviours of the collider's object.
         /// </summary>
-        private static void Tell(Collider own, string message, Collider argument = null)
+        private static void Tell(Collider collider, string message, Collider argument = null)
         {
-            foreach (MonoBehaviour behaviour in own.gameObject.components.OfType<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour behaviour in collider.gameObject.components.OfType<MonoBehaviour>().ToList())
             {
                 if (IsRunning(behaviour))
                 {

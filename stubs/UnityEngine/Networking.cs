@@ -171,9 +171,6 @@ namespace UnityEngine
             download = new WebDownload(url).Start();
         }
 
-        /// <summary>
-        /// There is no cache, so version is unused and the URL is read every time.
-        /// </summary>
         private WWW(string url, uint crc)
         {
             this.url = url;
@@ -185,6 +182,9 @@ namespace UnityEngine
             return WebUtility.UrlEncode(s);
         }
 
+        /// <summary>
+        /// There is no cache, so version is unused and the URL is read every time.
+        /// </summary>
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
             return new WWW(url, 0u);
